@@ -1,0 +1,10 @@
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Routing;
+using FenreTix.ViewModel;
+
+namespace FenreTix
+{
+    public partial class App : ComponentBase
+    {
+    }
+}

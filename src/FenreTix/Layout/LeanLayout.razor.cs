@@ -1,0 +1,988 @@
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.JSInterop;
+using PriviTec;
+using FenreTix.Service;
+using FenreTix.ViewModel;
+using System.Diagnostics.CodeAnalysis;
+
+namespace FenreTix.Layout
+{
+    public partial class LeanLayout : LayoutComponentBase
+    {
+        StateLiff LiffState;
+        StateStore StoreState;
+        bool IsBusy = false;
+        string StoreId;
+
+        List<StoreViewModel> Stores;
+        List<RequestContract> Requests;
+
+        bool IsLayoutInit = false;
+
+        bool IsShowStore = false;
+        bool IsShowCreateStore = false;
+        bool IsShowEditStore = false;
+
+        bool IsShowDeleteStore = false;
+        bool IsShowRemoveMember = false;
+        bool IsShowSetupStore = false;
+        bool IsShowUnauthorize = false;
+
+        bool IsShowNotFound = false;
+        bool IsShowEditMember = false;
+        bool IsShowEditDevice = false;
+        bool IsShowRemoveDevice = false;
+
+        bool IsShowAddDevice = false;
+
+        StoreViewModel? StoreSelected = null;
+        StoreContract UnauthorizeStore = null;
+        bool IsStoreRequestPending = false;
+
+        MemberContract SelectMember = null;
+        DeviceContract SelectDevice = null;
+        bool formCreateInvalid;
+        EditContext? createContext;
+        public StoreContract ModelCreate { get; set; } = new StoreContract();
+        bool CreateBackClose = false;
+
+        string SenderId = "";
+
+        string? errorMessage;
+
+        StoreViewModel? StoreEditSelected = null;
+        bool formEditInvalid;
+        EditContext? editContext;
+        public StoreContract ModelEdit { get; set; } = new StoreContract();
+
+        EditContext? editMemberContext;
+        public MemberContract ModelMemberEdit { get; set; } = new MemberContract();
+
+        EditContext? editDeviceContext;
+        public DeviceContract ModelDeviceEdit { get; set; } = new DeviceContract();
+
+        EditContext? createDeviceContext;
+        public DeviceContract ModelDeviceCreate { get; set; } = new DeviceContract();
+
+        /* Injection */
+        [Inject] HttpClient HttpClient { get; set; }
+        [Inject] IUserService UserService { get; set; }
+        [Inject] IUIService UIService { get; set; }
+        [Inject] NavigationManager NavigationManager { get; set; }
+        [Inject] IConfiguration Configuration { get; set; }
+        [Inject] IJSRuntime JSRuntime { get; set; }
+
+        private async void Initialization()
+        {
+            Close();
+
+            bool isLoggedIn = await LIFFv2Extension.LIFF_IsLoggedInAsync(JSRuntime);
+            // Both checks are awaited; the window is closed only when the user is logged in and
+            // the page runs inside the messaging app's client.
+            if (isLoggedIn & await LIFFv2Extension.LIFF_IsInClientAsync(JSRuntime))
+            {
+                await LIFFv2Extension.LIFF_CloseWindowAsync(JSRuntime);
+            }
+
+            // The start message is pushed only when a sender id and a selected store exist; with
+            // an empty sender id nothing is sent.
+            if (isLoggedIn && SenderId != "" && StoreSelected!=null)
+            {
+                await UserService.PushMessageStartAsync(UIService.AccessToken, SenderId, StoreSelected.StoreId);
+            }
+        }
+
+        [ExcludeFromCodeCoverage]
+        async void InitializationLayout(string StoreId)
+        {
+            /* Initialization */
+
+            if (IsLayoutInit==true)
+                return;
+
+            // The flag is set before the first await, so a second call that arrives while this one
+            // is still awaiting also returns early.
+            IsLayoutInit = true;
+
+            try
+            {
+                await UIService.InitializationAsync();
+                LiffState = StateLiff.LoadCompleted;
+
+                /* Assign */
+                this.StoreId = StoreId;
+                IsBusy = true;
+                StateHasChanged();
+
+                // Profile, stores and requests are loaded only for a logged-in session; otherwise
+                // the store list stays as it was.
+                if (UIService.LIFF != null && UIService.LIFF.IsLogin)
+                {
+                    await LoadStoreProfileRequestAsync();
+                    // Registers SetStores as the callback, so later store-selection changes in the
+                    // UI service are copied into this layout.
+                    UIService.InitializationStoreSelectChanged(SetStores);
+                }
+
+                StoreState = StateStore.LoadCompleted;
+                StoreStateChanged();
+
+                // With a store id from the route and a non-empty access token, the store is
+                // fetched directly so access can be checked before it is shown.
+                if (StoreId != null && StoreId != "" && UIService.AccessToken != null && UIService.AccessToken != "")
+                {
+                    var storeResult = await UserService.GetStoreAsync(UIService.AccessToken, StoreId);
+
+                    if (storeResult.Success == false)
+                    {
+                        StoreState = StateStore.LoadCompleted_Unauthorized;
+                        StoreStateChanged();
+
+                        // The error code is expected at the very start of the message; each code
+                        // picks a different unauthorized view, and any other message leaves only
+                        // the unauthorized state set.
+                        if (storeResult.ErrorMessage.IndexOf("E01") == 0)
+                        {
+                            UIService.UIShowUnauthorizeStore();
+                        }
+                        else if (storeResult.ErrorMessage.IndexOf("E02") == 0)
+                        {
+                            // Here the service result still carries store data, so the view can
+                            // show which store the user may ask to join.
+                            UIService.UIShowUnauthorizeStore(storeResult.Data);
+                        }
+                        else if (storeResult.ErrorMessage.IndexOf("E03") == 0)
+                        {
+                            // A request for this store already exists, so the pending variant of
+                            // the unauthorized view is shown.
+                            UIService.UIShowUnauthorizeStorePending(storeResult.Data);
+                        }
+                    }
+                    else
+                    {
+                        List<StoreViewModel> stores = new List<StoreViewModel>();
+                        var store = new StoreViewModel(storeResult.Data);
+                        UIService.SetStores(stores, store);
+                        StoreState = StateStore.LoadCompleted_Authorized;
+                        StoreStateChanged();
+                    }
+                }
+                else
+                {
+                    // Without a route store id, the no-store state is set only when the store list
+                    // is empty; it relies on Stores having been filled before this point.
+                    if (Stores.Count == 0)
+                    {
+                        StoreState = StateStore.LoadCompleted_NoStore;
+                        StoreStateChanged();
+                    }
+                }
+
+                IsBusy = false;
+                StateHasChanged();
+            }
+            catch (Exception ex)
+            {
+                await JSRuntime.InvokeVoidAsync("console.log", ex.Message);
+            }
+
+            StateHasChanged();
+        }
+
+        /// <summary>
+        /// Loads the profile, chooses the selected store and hands the stores and pending requests
+        /// to the UI service. Order of choice: the route store id, then the profile's default
+        /// store, then the first store, which also becomes the new default.
+        /// </summary>
+        async Task LoadStoreProfileRequestAsync()
+        {
+            ResultContract<ProfileContract> Profile;
+
+            List<StoreViewModel> stores = new List<StoreViewModel>();
+            StoreViewModel store = null;
+
+            bool isLogin = (UIService.LIFF != null ? UIService.LIFF.IsLogin : false);
+            Profile = await UserService.GetProfileAsync(UIService.AccessToken, isLogin);
+
+            if (Profile.Success && Profile.Data.Stores.Count > 0)
+            {
+                stores = Profile.Data.Stores.Select(s => new StoreViewModel(s)).ToList();
+
+                if (StoreId != null && StoreId != "")
+                { 
+                    // Store ids from the route are compared case-insensitively; an id that is not
+                    // in the user's list shows the not-found view and leaves no store selected.
+                    if (stores.Any(s => s.StoreId.ToLower() == StoreId.ToLower()))
+                        store = stores.Where(s => s.StoreId.ToLower() == StoreId.ToLower()).First();
+                    else
+                        ShowNotFound();
+                }
+                else if (Profile.Data.DefaultStoreId != "" && stores.Any(s => s.StoreId == Profile.Data.DefaultStoreId))
+                    store = stores.Where(s => s.StoreId == Profile.Data.DefaultStoreId).First();
+                else
+                {
+                    store = stores.FirstOrDefault();
+                    await UserService.SetDefaultStoreAsync(UIService.AccessToken, store.StoreId);
+                }
+            }
+            else
+            {
+                // A successful profile with no stores selects nothing. A failed profile yields a
+                // placeholder store with id "-" so the selector shows an error entry instead of
+                // being empty.
+                if (Profile.Success == true)
+                    store = null;
+                else
+                {
+                    StoreContract s = new StoreContract();
+                    s.StoreId = "-";
+                    s.StoreName = $"Error : GetStores";
+                    store = new StoreViewModel(s);
+                }
+            }
+
+            // Requests is always replaced with a fresh list, so requests from an earlier load
+            // never linger when the profile has none or fails.
+            Requests = new List<RequestContract>();
+            if (Profile.Success == true && Profile.Data.Requests.Count>0)
+            {
+                Requests = Profile.Data.Requests;
+            }
+
+            UIService.SetStores(stores, store);
+            UIService.SetRequests(Requests);
+        }
+
+        async void SubmitRequestUnauthorize()
+        {
+            IsBusy = true;
+            StateHasChanged();
+
+            // On success the view switches to the pending state; on failure the busy flag is
+            // cleared and the form stays as it was.
+            var result = await UserService.RequestPermissionStoreAsync(UIService.AccessToken, UnauthorizeStore.StoreId);
+
+            IsBusy = false;
+            if (result.Success)
+                IsStoreRequestPending = true;
+            StateHasChanged();
+        }
+
+        async void SubmitRequestConfirm(RequestContract request)
+        {
+            IsBusy = true;
+            StateHasChanged();
+
+            // The profile is reloaded whether or not the confirm call succeeded, so the request
+            // list reflects the server either way.
+            var response = await UserService.RequestPermissionConfirmAsync(UIService.AccessToken, request.RequestId);
+            await LoadStoreProfileRequestAsync();
+
+            IsBusy = false;
+            StateHasChanged();
+        }
+
+        async void SubmitRequestDenied(RequestContract request)
+        {
+            IsBusy = true;
+            StateHasChanged();
+
+            var response = await UserService.RequestPermissionDeniedAsync(UIService.AccessToken, request.RequestId);
+            await LoadStoreProfileRequestAsync();
+
+            IsBusy = false;
+            StateHasChanged();
+        }
+
+        async void SubmitCreate()
+        {
+            if (createContext.Validate() == true)
+            {
+                errorMessage = "";
+
+                IsBusy = true;
+                StateHasChanged();
+
+                try
+                {
+                    // Store ids are stored in lower case, matching the case-insensitive comparison
+                    // used when a route id is looked up.
+                    ModelCreate.StoreId = ModelCreate.StoreId.ToLower();
+
+                    var result = await UserService.CreateStoreAsync(UIService.AccessToken, ModelCreate.StoreId, ModelCreate);
+                    if (result.Success)
+                    {
+                        var resultProfile = await UserService.GetProfileAsync(UIService.AccessToken);
+
+                        if (resultProfile.Data.Stores.Count > 0)
+                        {
+                            Stores = resultProfile.Data.Stores.Select(s => new StoreViewModel(s)).ToList();
+
+                            // An existing selection is kept after the list is refreshed; only when
+                            // nothing is selected does the first store become selected.
+                            if (StoreSelected == null)
+                                StoreSelected = Stores.First();
+
+                            UIService.SetStores(Stores, StoreSelected);
+                        }
+
+                        // SetStores copies the UI service's list and selection back into this
+                        // layout, so local fields and the service agree before the view changes.
+                        SetStores();
+                        BackToShow();
+
+                        StoreStateChanged();
+                    }
+                    else
+                    {
+                        errorMessage = $"Error: {result.ErrorMessage}";
+                    }
+                }
+                catch (Exception ex)
+                {
+                    errorMessage = $"Exception: {ex.Message}";
+                }
+
+                IsBusy = false;
+                StateHasChanged();
+            }
+            else
+            {
+                errorMessage = $"กรุณาระบุข้อมูลให้เรียบร้อย";
+                StateHasChanged();
+            }
+        }
+
+        async void SubmitEdit()
+        {
+            if (editContext.Validate() == true)
+            {
+                errorMessage = "";
+
+                IsBusy = true;
+                StateHasChanged();
+
+                try
+                {
+                    var result = await UserService.UpdateStoreAsync(UIService.AccessToken, ModelEdit.StoreId, ModelEdit);
+                    if (result.Success)
+                    {
+                        var resultProfile = await UserService.GetProfileAsync(UIService.AccessToken);
+
+                        if (resultProfile.Data.Stores.Count > 0)
+                        {
+                            Stores = resultProfile.Data.Stores.Select(s => new StoreViewModel(s)).ToList();
+
+                            if (StoreSelected == null)
+                                StoreSelected = Stores.First();
+
+                            UIService.SetStores(Stores, StoreSelected);
+                        }
+
+                        SetStores();
+                        BackToShow();
+
+                        StoreStateChanged();
+                    }
+                    else
+                    {
+                        errorMessage = $"Error: {result.ErrorMessage}";
+                    }
+                }
+                catch (Exception ex)
+                {
+                    errorMessage = $"Exception: {ex.Message}";
+                }
+
+                IsBusy = false;
+                StateHasChanged();
+            }
+            else
+            {
+                errorMessage = $"กรุณาระบุข้อมูลให้เรียบร้อย";
+                StateHasChanged();
+            }
+        }
+
+        async void SubmitMemberEdit()
+        {
+            if (editContext.Validate() == true)
+            {
+                errorMessage = "";
+
+                IsBusy = true;
+                StateHasChanged();
+
+                try
+                {
+                    // Members are saved under the store being edited, taken from the edit model.
+                    var result = await UserService.UpdateMemberAsync(UIService.AccessToken, ModelEdit.StoreId, ModelMemberEdit);
+                    if (result.Success)
+                    {
+                        var resultProfile = await UserService.GetProfileAsync(UIService.AccessToken);
+
+                        if (resultProfile.Data.Stores.Count > 0)
+                        {
+                            Stores = resultProfile.Data.Stores.Select(s => new StoreViewModel(s)).ToList();
+
+                            if (StoreSelected == null)
+                                StoreSelected = Stores.First();
+
+                            UIService.SetStores(Stores, StoreSelected);
+                        }
+
+                        SetStores();
+
+                        errorMessage = "";
+
+                        // After a member change the user returns to the edit view, not the store
+                        // list.
+                        BackToEdit();
+
+                        StoreStateChanged();
+                    }
+                    else
+                    {
+                        errorMessage = $"Error: {result.ErrorMessage}";
+                    }
+                }
+                catch (Exception ex)
+                {
+                    errorMessage = $"Exception: {ex.Message}";
+                }
+
+                IsBusy = false;
+                StateHasChanged();
+            }
+            else
+            {
+                errorMessage = $"กรุณาระบุข้อมูลให้เรียบร้อย";
+                StateHasChanged();
+            }
+        }
+
+        async void RemoveSelectMember()
+        {
+            if (SelectMember != null)
+            {
+                IsBusy = true;
+                StateHasChanged();
+
+                var result = await UserService.RemoveMemberFromStoreAsync(UIService.AccessToken, StoreEditSelected.StoreId, SelectMember.UserId);
+                if (result.Success)
+                {
+                    await LoadStoreProfileRequestAsync();
+
+                    // The member is also removed from the local copy so the edit view updates
+                    // without fetching that store again.
+                    var member = StoreEditSelected.Members.Where(m => m.UserId == SelectMember.UserId).First();
+                    StoreEditSelected.Members.Remove(member);
+
+                    BackToEdit();
+                }
+
+                IsBusy = false;
+                StateHasChanged();
+                // The selected member is cleared after the attempt whether it succeeded or not, so
+                // the next removal starts with no selection.
+                SelectMember = null;
+            }
+        }
+
+        async void SubmitDeviceAdd()
+        {
+            if (createDeviceContext.Validate() == true)
+            {
+                errorMessage = "";
+
+                IsBusy = true;
+                StateHasChanged();
+
+                try
+                {
+                    var result = await UserService.AddOrUpdateDeviceAsync(UIService.AccessToken, ModelEdit.StoreId, ModelDeviceCreate);
+                    if (result.Success)
+                    {
+                        // The submitted device is added to the local device list on success so it
+                        // appears without a reload.
+                        StoreEditSelected.Devices.Add(ModelDeviceCreate);
+
+                        errorMessage = "";
+
+                        BackToEdit();
+
+                        StoreStateChanged();
+                    }
+                    else
+                    {
+                        errorMessage = $"Error: {result.ErrorMessage}";
+                    }
+                }
+                catch (Exception ex)
+                {
+                    errorMessage = $"Exception: {ex.Message}";
+                }
+
+                IsBusy = false;
+                StateHasChanged();
+            }
+            else
+            {
+                errorMessage = $"กรุณาระบุข้อมูลให้เรียบร้อย";
+                StateHasChanged();
+            }
+        }
+
+        async void SubmitDeviceEdit()
+        {
+            if (editDeviceContext.Validate() == true)
+            {
+                errorMessage = "";
+
+                IsBusy = true;
+                StateHasChanged();
+
+                try
+                {
+                    var result = await UserService.AddOrUpdateDeviceAsync(UIService.AccessToken, ModelEdit.StoreId, ModelDeviceEdit);
+                    if (result.Success)
+                    {
+                        errorMessage = "";
+
+                        BackToEdit();
+
+                        StoreStateChanged();
+                    }
+                    else
+                    {
+                        errorMessage = $"Error: {result.ErrorMessage}";
+                    }
+                }
+                catch (Exception ex)
+                {
+                    errorMessage = $"Exception: {ex.Message}";
+                }
+
+                IsBusy = false;
+                StateHasChanged();
+            }
+            else
+            {
+                errorMessage = $"กรุณาระบุข้อมูลให้เรียบร้อย";
+                StateHasChanged();
+            }
+        }
+
+        async void SubmitDeviceRemove()
+        {
+            if (editDeviceContext.Validate() == true)
+            {
+                errorMessage = "";
+
+                IsBusy = true;
+                StateHasChanged();
+
+                try
+                {
+                    var result = await UserService.RemoveDeviceAsync(UIService.AccessToken, ModelEdit.StoreId, SelectDevice);
+                    if (result.Success)
+                    {
+                        // The local device is found by id, not by reference, because the selected
+                        // device may be a different instance from the one in the list.
+                        var device = StoreEditSelected.Devices.Where(d => d.DeviceId == SelectDevice.DeviceId).First();
+                        StoreEditSelected.Devices.Remove(device);
+
+                        errorMessage = "";
+
+                        BackToEdit();
+
+                        StoreStateChanged();
+                    }
+                    else
+                    {
+                        errorMessage = $"Error: {result.ErrorMessage}";
+                    }
+                }
+                catch (Exception ex)
+                {
+                    errorMessage = $"Exception: {ex.Message}";
+                }
+
+                IsBusy = false;
+                StateHasChanged();
+            }
+            else
+            {
+                errorMessage = $"กรุณาระบุข้อมูลให้เรียบร้อย";
+                StateHasChanged();
+            }
+        }
+
+        async void DeleteEditStore()
+        {
+            IsBusy = true;
+            StateHasChanged();
+            
+            var result = await UserService.DeleteStoreAsync(UIService.AccessToken, StoreEditSelected.StoreId);
+
+            // The profile is reloaded whatever the delete result, and the selection moves to the
+            // first store when the current route store is no longer in the list.
+            var resultProfile = await UserService.GetProfileAsync(UIService.AccessToken);
+
+            if (resultProfile.Data.Stores.Count > 0)
+            {
+                Stores = resultProfile.Data.Stores.Select(s => new StoreViewModel(s)).ToList();
+
+                if (!Stores.Any(s => s.StoreId == StoreId))
+                    StoreSelected = Stores.First();
+            }
+            else
+            {
+                // With no stores left, both the list and the selection are cleared so nothing
+                // points at the deleted store.
+                Stores = new List<StoreViewModel>();
+                StoreSelected = null;
+            }
+
+            UIService.SetStores(Stores, StoreSelected);
+
+            SetStores();
+            ShowStore();
+
+            IsBusy = false;
+            StoreStateChanged();
+            
+        }
+
+        /// <summary>
+        /// Only scan results that start with the expected prefix and contain an underscore are
+        /// accepted; the part after the first underscore is used as the device access token, for
+        /// example "prefix_abc" gives "abc".
+        /// </summary>
+        async void ExecutionScanQRAddDevice()
+        {
+            if (UIService.LIFF != null && UIService.LIFF.IsLogin)
+            {
+                var result = await LIFFv2Extension.LIFF_ScanCodeV2Async(JSRuntime);
+
+                if (result != null && result.Value != null && result.Value.IndexOf("zenbero") == 0)
+                {
+                    string url = result.Value;
+                    if(url.IndexOf('_') != -1)
+                    {
+                        // Split takes the second segment only, so any text after a later
+                        // underscore is dropped.
+                        string toeken = url.Split('_')[1];
+                        ShowAddDevice(toeken);
+                        StateHasChanged();
+                    }
+                    else
+                    {
+                        await JSRuntime.InvokeVoidAsync("alert", $"QR Code ไม่ถูกต้อง โปรดสแกน QR Code จากหน้า https://qrdevice.example บนอุปกรณ์ที่ต้องการเพิ่ม");
+                    }
+                }
+                else
+                {
+                    await JSRuntime.InvokeVoidAsync("alert", $"QR Code ไม่ถูกต้อง กรุณาทดลองใหม่");
+                }
+            }
+        }
+
+        void BackToShow()
+        {
+            Close();
+            ShowStore();
+        }
+
+        void BackToCreate()
+        {
+            Close();
+            ShowCreateStore();
+        }
+
+        void BackToEdit()
+        {
+            Close();
+            // Passing null keeps the store already being edited and rebuilds its edit model.
+            ShowEditStore(null);
+        }
+
+        async void SwitchStore(StoreViewModel store)
+        {
+            var context = UIService.Context;
+
+            // Reads LIFF state directly, so this is expected to run only after the UI service has
+            // initialized LIFF.
+            bool isInClient = UIService.LIFF.IsInClient;
+            bool isLogin = UIService.LIFF.IsLogin;
+
+            // The previous selection is kept so its id can be found and replaced in the current
+            // path after the switch.
+            StoreViewModel storeSelectedOld = StoreSelected;
+            StoreSelected = store;
+            // The new default is saved before the route is changed, so a reload after navigation
+            // opens the same store.
+            await UserService.SetDefaultStoreAsync(UIService.AccessToken, StoreSelected.StoreId, context.UserId, isInClient);
+
+            StoreId = StoreSelected.StoreId;
+            UIService.SetStores(StoreSelected);
+
+            if (StoreId != null && StoreId != "")
+            {
+                string url = NavigationManager.Uri;
+                string Origin = NavigationManager.BaseUri;
+                string path = url.Replace(Origin, "");
+
+                // The path is only rewritten when it begins with the previous store id, so pages
+                // that do not carry a store id in their path stay where they are.
+                if (path.ToLower().IndexOf(storeSelectedOld.StoreId.ToLower()) == 0)
+                {
+                    // The old store id is matched case-insensitively at the start of the relative
+                    // path and replaced with the new one, so a path that starts with "abc/orders"
+                    // becomes "xyz/orders" after switching from "abc" to "xyz"; the whole path is
+                    // lowercased as part of this.
+                    NavigationManager.NavigateTo(path.ToLower().Replace(storeSelectedOld.StoreId.ToLower(), StoreSelected.StoreId.ToLower()), false, false);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Shows the store list and hides every other panel, apart from the remove-member panel.
+        /// </summary>
+        void ShowStore()
+        {
+            IsShowStore = true;
+            IsShowCreateStore = false;
+            IsShowEditStore = false;
+
+            IsShowDeleteStore = false;
+            IsShowSetupStore = false;
+            IsShowUnauthorize = false;
+
+            IsShowNotFound = false;
+            IsShowEditMember = false;
+            IsShowEditDevice = false;
+            IsShowRemoveDevice = false;
+
+            IsShowAddDevice = false;
+        }
+
+        void ShowSetupStore()
+        {
+            IsShowStore = false;
+            IsShowCreateStore = false;
+            IsShowEditStore = false;
+
+            IsShowDeleteStore = false;
+            IsShowSetupStore = true;
+            IsShowUnauthorize = false;
+
+            IsShowNotFound = false;
+
+            IsShowEditMember = false;
+        }
+
+        void ShowUnauthorize(StoreContract store)
+        {
+            IsShowStore = false;
+            IsShowCreateStore = false;
+            IsShowEditStore = false;
+
+            IsShowDeleteStore = false;
+            IsShowSetupStore = false;
+            IsShowUnauthorize = true;
+
+            IsShowNotFound = false;
+
+            IsShowEditMember = false;
+
+            UnauthorizeStore = store;
+            IsStoreRequestPending = false;
+        }
+
+        void ShowNotFound()
+        {
+            IsShowStore = false;
+            IsShowCreateStore = false;
+            IsShowEditStore = false;
+
+            IsShowDeleteStore = false;
+            IsShowSetupStore = false;
+            IsShowUnauthorize = false;
+
+            IsShowNotFound = true;
+
+            IsShowEditMember = false;
+        }
+
+        void ShowCreateStore()
+        {
+            IsShowStore = false;
+            IsShowCreateStore = true;
+
+            IsShowDeleteStore = false;
+            IsShowSetupStore = false;
+            IsShowUnauthorize = false;
+
+            IsShowEditMember = false;
+
+            createContext = new EditContext(ModelCreate);
+        }
+
+        /// <summary>
+        /// A null store keeps the current edit target. The edit view shows only when a target
+        /// exists; otherwise an empty model is bound.
+        /// </summary>
+        void ShowEditStore(StoreViewModel store)
+        {
+            if (store != null)
+                StoreEditSelected = store;
+
+            IsShowStore = false;
+            
+            IsShowCreateStore = false;
+            IsShowEditStore = StoreEditSelected != null;
+            IsShowDeleteStore = false;
+            IsShowSetupStore = false;
+            IsShowUnauthorize = false;
+
+            IsShowEditMember = false;
+
+            // The form edits a copy, so cancelling leaves the selected store's data untouched.
+            ModelEdit = StoreEditSelected != null ? new StoreContract(StoreEditSelected) : new StoreContract();
+            editContext = new EditContext(ModelEdit);
+
+            if (StoreEditSelected != null)
+                ModelEdit.Devices.Add(new DeviceContract { DeviceId = UIService.Context.DeviceId, DeviceName = UIService.Context.DeviceName });
+        }
+
+        void ShowEditMember(MemberContract member)
+        {
+            IsShowEditMember = true;
+            IsShowEditDevice = false;
+            IsShowRemoveDevice = false;
+
+            IsShowAddDevice = false;
+
+            // Members and devices are edited as copies, so an unsaved form never changes the list
+            // shown behind it.
+            ModelMemberEdit = member != null ? new MemberContract(member) : new MemberContract();
+            editMemberContext = new EditContext(ModelMemberEdit);
+        }
+        void ShowEditDevice(DeviceContract device)
+        {
+            IsShowEditMember = false;
+            IsShowEditDevice = true;
+            IsShowRemoveDevice = false;
+            IsShowAddDevice = false;
+            IsShowCreateStore = false;
+
+            ModelDeviceEdit = device != null ? new DeviceContract(device) : new DeviceContract();
+            editDeviceContext = new EditContext(ModelDeviceEdit);
+        }
+        void ShowAddDevice(string accessToken)
+        {
+            IsShowEditMember = false;
+            IsShowEditDevice = false;
+
+            IsShowRemoveDevice = false;
+            IsShowAddDevice = true;
+            IsShowCreateStore = false;
+
+            // The scanned token is set on the shared create model; other fields keep values from
+            // any earlier add.
+            ModelDeviceCreate.AccessToken = accessToken;
+
+            createDeviceContext = new EditContext(ModelDeviceCreate);
+        }
+
+        void ShowRemoveDevice(DeviceContract device)
+        {
+            IsShowEditMember = false;
+            IsShowEditDevice = false;
+
+            IsShowRemoveDevice = true;
+            IsShowAddDevice = false;
+            IsShowCreateStore = false;
+        }
+
+        void ShowDelete()
+        {
+            IsShowDeleteStore = true;
+
+            IsShowEditMember = false;
+            IsShowEditDevice = false;
+            IsShowRemoveDevice = false;
+            IsShowAddDevice = false;
+            IsShowCreateStore = false;
+        }
+
+        void ShowRemoveMember(MemberContract member)
+        {
+            IsShowRemoveMember = true;
+
+            IsShowEditMember = false;
+            IsShowEditDevice = false;
+            IsShowRemoveDevice = false;
+            IsShowAddDevice = false;
+            IsShowCreateStore = false;
+        }
+
+        /// <summary>
+        /// Initialization is not awaited, so the store view is shown while the window-close and
+        /// start-message calls are still running.
+        /// </summary>
+        void CloseAndStart()
+        {
+            Initialization();
+            BackToShow();
+        }
+
+        void CloseAndClearData()
+        {
+            Close();
+        }
+
+        /// <summary>
+        /// Hides every panel, including remove-member, which the Show methods leave as it is.
+        /// </summary>
+        void Close()
+        {
+            IsShowStore = false;
+            IsShowCreateStore = false;
+            IsShowEditStore = false;
+
+            IsShowDeleteStore = false;
+            IsShowRemoveMember = false;
+            IsShowSetupStore = false;
+            IsShowUnauthorize = false;
+
+            IsShowNotFound = false;
+            IsShowEditMember = false;
+
+            IsShowEditDevice = false;
+            IsShowRemoveDevice = false;
+            IsShowAddDevice = false;
+        }
+
+        void StoreStateChanged()
+        {
+            // While the setup view is open it is shown again, which resets the other main panels
+            // before rendering.
+            if (IsShowSetupStore == true) ShowSetupStore();
+
+            StateHasChanged();
+        }
+
+        /* Event from IUIService */
+        void SetStores()
+        {
+            Stores = UIService.Stores;
+            StoreSelected = UIService.StoreSelected;
+            StoreEditSelected = UIService.StoreSelected;
+
+            StateHasChanged();
+        }
+    }
+}

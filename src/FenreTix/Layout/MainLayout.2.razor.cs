@@ -1,0 +1,52 @@
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
+using PriviTec;
+using FenreTix.Service;
+using static FenreTix.Service.LIFFv2Extension;
+using FenreTix.ViewModel;
+
+namespace FenreTix.Layout
+{
+    public partial class MainLayout
+    {
+
+        #region Store
+        /// <summary>
+        /// Copies the current lists and selection from UIService, which is the single holder shared
+        /// with other components.
+        /// </summary>
+        private void SetStores()
+        {
+            Stores = UIService.Stores;
+            Requests = UIService.Requests;
+            StoreSelected = UIService.StoreSelected;
+        }
+        #endregion
+
+        #region Actions
+        /// <summary>
+        /// Builds the edit model from the store. The owner is the first member with role "Owner";
+        /// if none exists the owner id is empty and a fixed placeholder label is shown. A new
+        /// EditContext is made for each store so validation state does not carry over.
+        /// </summary>
+        private void SelectStoreEditHandler(StoreViewModel store)
+        {
+            StoreEditSelected = store;
+            var Mem = store.Members.Where(m => m.Role == "Owner").FirstOrDefault();
+
+            ModelEdit = new StoreContract
+            {
+                StoreId = store.StoreId,
+                StoreName = store.StoreName,
+                OwnerUserId = Mem == null ? "" : Mem.UserId,
+                OwnerDisplayName = Mem == null ? "รายการข้อมูล" : Mem.DisplayName
+            };
+            editContext = new Microsoft.AspNetCore.Components.Forms.EditContext(ModelEdit);
+            ShowEdit(store);
+        }
+
+
+        #endregion
+
+    }
+}

@@ -1,0 +1,33 @@
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
+
+namespace FenreTix.Service
+{
+    public class CustomValidation : ComponentBase
+    {
+        private ValidationMessageStore? messageStore;
+        [CascadingParameter]
+        private EditContext? CurrentEditContext { get; set; }
+
+        /// <summary>
+        /// Each key becomes a field on the cascaded edit context and its messages are attached to
+        /// that field; this does nothing without an edit context.
+        /// </summary>
+        public void DisplayErrors(Dictionary<string, List<string>> errors)
+        {
+            if (CurrentEditContext is not null)
+            {
+                foreach (var err in errors)
+                {
+                    // The store is never assigned in this component, so the null-conditional call
+                    // skips every add while it stays null.
+                    messageStore?.Add(CurrentEditContext.Field(err.Key), err.Value);
+                }
+
+                // Raised even when nothing was added, so the form re-renders its validation
+                // messages.
+                CurrentEditContext.NotifyValidationStateChanged();
+            }
+        }
+    }
+}

@@ -1,0 +1,55 @@
+using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.JSInterop;
+using PriviTec;
+using FenreTix.ViewModel;
+
+namespace FenreTix.Service;
+
+public class UIServiceMockLogin : IUIService
+{
+    private readonly IJSRuntime JSRuntime;
+    private readonly Microsoft.Extensions.Configuration.IConfiguration Configuration;
+    private string _accessToken = null!;
+    private LiffViewModel _liff = null!;
+    private UserProfile _profile = null!;
+    private Context _context = null!;
+    private bool _isUtouOrExternal = false;
+    private bool _isUtou = false;
+    private List<StoreViewModel> _stores = null!;
+    private StoreViewModel _store = null!;
+    private Action Execution = null!;
+    private List<RequestContract> _requests = null!;
+    private Action<string> ExecutionInitAsync = null!;
+    private Action<string> ExecutionUISetupStore = null!;
+    private Action ExecutionUIShowStore = null!;
+    private Action<bool> ExecutionUIShowCreate = null!;
+    private Action ExecutionUIShowNotFound = null!;
+    private Action ExecutionUIUnauthorizeStore = null!;
+    private Action<StoreContract> ExecutionUIShowUnauthorizeStore = null!;
+    private Action<StoreContract> ExecutionUIUnauthorizeStorePending = null!;
+
+    public string AccessToken { get; private set; }
+    public LiffViewModel LIFF { get; private set; }
+    public UserProfile Profile { get; private set; }
+    public Context Context { get; private set; }
+    public bool IsUtouOrExternal { get; private set; }
+    public bool IsUtou { get; private set; }
+    public List<StoreViewModel> Stores { get; private set; }
+    public StoreViewModel StoreSelected { get; private set; }
+    public List<RequestContract> Requests { get; private set; }
+
+    public async Task InitAsync()
+    {
+        await LIFFv2Extension.LIFF_InitAsync(JSRuntime, Configuration["LiffId"]);
+        // IsLogin is true while IsInClient is false, which models a signed-in session in an
+        // external browser.
+        LIFF = new() { IsInClient = false, IsLogin = true };
+        AccessToken = "<ACCESS_TOKEN>";
+        Profile = new() { UserId = "U00000000000000000000000000000000", DisplayName = "Test User", StatusMessage = "จงวาดความจริงลงบนความฝัน แล้วทำมันให้สำเร็จ", PictureUrl = "https://profile.example/test-user.png" };
+        // The context UserId matches Profile.UserId, so code comparing the two sees the same user.
+        // Type "external" gives IsUtouOrExternal true and IsUtou false.
+        Context = new() { Type = "external", UserId = "U00000000000000000000000000000000" };
+        IsUtouOrExternal = Context.Type == "utou" || Context.Type == "external";
+        IsUtou = Context.Type == "utou";
+    }
+}

@@ -1,0 +1,10 @@
+namespace FenreTix.ViewModel
+{
+    public class StaffViewModel
+    {
+        /// <summary>
+        /// Key that identifies the staff member.
+        /// </summary>
+        public string KeyName { get; set; } = default!;
+    }
+}

@@ -1,0 +1,22 @@
+using PriviTec;
+
+namespace FenreTix.ViewModel
+{
+    public class StoreViewModel
+    {
+        public string StoreId { get; set; } = default!;
+        public string StoreName { get; set; } = default!;
+        public string StoreImgUrl { get; set; } = default!;
+        /// <summary>
+        /// Plan, Members and Devices come from PriviTec contract types.
+        /// </summary>
+        public StorePlan Plan { get; set; } = default!;
+        public List<MemberContract> Members { get; set; } = default!;
+        public List<DeviceContract> Devices { get; set; } = default!;
+        /// <summary>
+        /// Marks whether the signed-in user owns this store rather than being a member of it.
+        /// </summary>
+        public bool IsOwner { get; set; }
+        public string NickName { get; set; } = default!;
+    }
+}

@@ -1,0 +1,15 @@
+namespace FenreTix.ViewModel
+{
+    public class TodoViewModel
+    {
+        public int Id { get; set; }
+        /// <summary>
+        /// Sets where the task appears among the others.
+        /// </summary>
+        public int OrderId { get; set; }
+        public string Name { get; set; } = default!;
+        public string Group { get; set; } = default!;
+        public string StaffName { get; set; } = default!;
+        public bool IsCompleted { get; set; }
+    }
+}

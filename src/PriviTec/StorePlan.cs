@@ -1,0 +1,12 @@
+namespace PriviTec
+{
+    /// <summary>
+    /// Subscription level of a store.
+    /// </summary>
+    public enum StorePlan
+    {
+        Free,
+        FullAccess,
+        Partner
+    }
+}
