@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Configuration;
-using FenreTix.Standard.Base;
 using FenreTix.Standard.DataContract;
 using System;
 using System.Collections.Generic;
@@ -22,6 +21,12 @@ namespace PriviTec
         // Configuration for accessing app settings
         private readonly IConfiguration Configuration;
 
+        public FunctionTodoService(HttpClient HttpClient, IConfiguration Configuration)
+        {
+            this.HttpClient = HttpClient;
+            this.Configuration = Configuration;
+        }
+
         /// <summary>
         /// Adds a new todo item to the specified store.
         /// </summary>
@@ -29,7 +34,7 @@ namespace PriviTec
         /// <param name="StoreId">The ID of the store.</param>
         /// <param name="Todo">The todo item to add.</param>
         /// <returns>A task representing the result of the add operation.</returns>
-        public async Task<ResultContract> AddTodo(
+        public async Task<ResultContract> AddTodoAsync(
             string AccessToken,
             string StoreId,
             CreateOrUpdateTodoContract Todo)
@@ -69,7 +74,7 @@ namespace PriviTec
         /// <param name="Id">The ID of the todo item to edit.</param>
         /// <param name="Todo">The updated todo item data.</param>
         /// <returns>A task representing the result of the edit operation.</returns>
-        public async Task<ResultContract> EditTodo(
+        public async Task<ResultContract> EditTodoAsync(
             string AccessToken,
             string StoreId,
             int Id,
@@ -107,7 +112,7 @@ namespace PriviTec
         /// <param name="StoreId">The ID of the store.</param>
         /// <param name="DateUTC">The date in UTC to filter todos.</param>
         /// <returns>A task representing the result, containing a list of todos.</returns>
-        public async Task<ResultContract<List<TodoContract>>> GetTodos(
+        public async Task<ResultContract<List<TodoContract>>> GetTodosAsync(
             string AccessToken,
             string StoreId,
             DateTime DateUTC)
@@ -148,7 +153,7 @@ namespace PriviTec
         /// <param name="StoreId">The ID of the store.</param>
         /// <param name="Id">The ID of the todo item to remove.</param>
         /// <returns>A task representing the result of the remove operation.</returns>
-        public async Task<ResultContract> RemoveTodo(
+        public async Task<ResultContract> RemoveTodoAsync(
             string AccessToken,
             string StoreId,
             int Id)
@@ -187,7 +192,7 @@ namespace PriviTec
         /// <param name="IsChecked">Whether the todo item is checked.</param>
         /// <param name="DateUTC">The date in UTC to apply the check.</param>
         /// <returns>A task representing the result of the operation.</returns>
-        public async Task<ResultContract> SetCheckTodo(
+        public async Task<ResultContract> SetCheckTodoAsync(
             string AccessToken,
             string StoreId,
             int Id,
@@ -231,7 +236,7 @@ namespace PriviTec
         /// <param name="StaffName">The name of the staff member to assign.</param>
         /// <param name="DateUTC">The date in UTC to apply the assignment.</param>
         /// <returns>A task representing the result of the operation.</returns>
-        public async Task<ResultContract> SetStaffTodo(
+        public async Task<ResultContract> SetStaffTodoAsync(
             string AccessToken,
             string StoreId,
             int Id,

@@ -16,11 +16,17 @@ namespace FenreTix.Service
         private readonly HttpClient HttpClient;
         private readonly IConfiguration Configuration;
 
+        public FunctionSchedulerService(HttpClient HttpClient, IConfiguration Configuration)
+        {
+            this.HttpClient = HttpClient;
+            this.Configuration = Configuration;
+        }
+
         /// <summary>
         /// Adds a shift range to the given weekday of a store. On success the reply carries the
         /// range as the backend stored it.
         /// </summary>
-        public async Task<ResultContract<ScheduleRangeContract?>> AddRange(
+        public async Task<ResultContract<ScheduleRangeContract?>> AddRangeAsync(
             string? AccessToken,
             string StoreId,
             DayOfWeek DayOfWeek,
@@ -63,7 +69,7 @@ namespace FenreTix.Service
         /// <summary>
         /// Loads all schedule templates for a store. The list in the result may be null.
         /// </summary>
-        public async Task<ResultContract<List<ScheduleTemplateContract>?>> GetScheduleTemplates(
+        public async Task<ResultContract<List<ScheduleTemplateContract>?>> GetScheduleTemplatesAsync(
             string AccessToken,
             string StoreId)
         {
@@ -93,7 +99,7 @@ namespace FenreTix.Service
         /// <summary>
         /// Loads the work history entries for a store. The list in the result may be null.
         /// </summary>
-        public async Task<ResultContract<List<WorkHistoryContract>?>> GetWorkingHistories(
+        public async Task<ResultContract<List<WorkHistoryContract>?>> GetWorkingHistoriesAsync(
             string AccessToken,
             string StoreId)
         {
@@ -124,7 +130,7 @@ namespace FenreTix.Service
         /// Removes a range, identified by OrderId within that weekday. Only success or failure
         /// comes back, with no payload.
         /// </summary>
-        public async Task<ResultContract> RemoveRange(
+        public async Task<ResultContract> RemoveRangeAsync(
             string? AccessToken,
             string StoreId,
             DayOfWeek DayOfWeek,
@@ -161,7 +167,7 @@ namespace FenreTix.Service
         /// Assigns StaffName to the range with the given Id on that weekday. The updated range is
         /// returned.
         /// </summary>
-        public async Task<ResultContract<ScheduleRangeContract?>> SetStaff(
+        public async Task<ResultContract<ScheduleRangeContract?>> SetStaffAsync(
             string? AccessToken,
             string StoreId,
             DayOfWeek DayOfWeek,

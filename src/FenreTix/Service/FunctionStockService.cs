@@ -17,17 +17,23 @@ namespace FenreTix.Service
 
         /// <summary>
         /// Shared client used by every call here; each request is a POST with a JSON body,
-        /// including the read in GetStocks.
+        /// including the read in GetStocksAsync.
         /// </summary>
         private readonly HttpClient HttpClient;
         private readonly Microsoft.Extensions.Configuration.IConfiguration Configuration;
+
+        public FunctionStockService(HttpClient HttpClient, Microsoft.Extensions.Configuration.IConfiguration Configuration)
+        {
+            this.HttpClient = HttpClient;
+            this.Configuration = Configuration;
+        }
 
 
         /// <summary>
         /// Only a non-success status becomes a failure result; a network error or a malformed
         /// success body throws out of the method instead.
         /// </summary>
-        public async Task<ResultContract> AddStock(string AccessToken, string StoreId, CreateOrUpdateStockContract Stock)
+        public async Task<ResultContract> AddStockAsync(string AccessToken, string StoreId, CreateOrUpdateStockContract Stock)
         {
             // The function code from configuration travels in the query string, and each value is
             // inserted unescaped; if either key is absent, its slot is left empty.
@@ -61,7 +67,7 @@ namespace FenreTix.Service
             }
         }
 
-        public async Task<ResultContract> EditStock(string AccessToken, string StoreId, int Id, CreateOrUpdateStockContract Stock)
+        public async Task<ResultContract> EditStockAsync(string AccessToken, string StoreId, int Id, CreateOrUpdateStockContract Stock)
         {
             var url = $"{Configuration["function_url"]}/api/StockService/EditStock?code={Configuration["function_code"]}";
 
@@ -89,7 +95,7 @@ namespace FenreTix.Service
             }
         }
 
-        public async Task<ResultContract<List<StockContract>>> GetStocks(string AccessToken, string StoreId)
+        public async Task<ResultContract<List<StockContract>>> GetStocksAsync(string AccessToken, string StoreId)
         {
             var url = $"{Configuration["function_url"]}/api/StockService/GetStocks?code={Configuration["function_code"]}";
 
@@ -119,7 +125,7 @@ namespace FenreTix.Service
             }
         }
 
-        public async Task<ResultContract> RemoveStock(string AccessToken, string StoreId, int Id)
+        public async Task<ResultContract> RemoveStockAsync(string AccessToken, string StoreId, int Id)
         {
             var url = $"{Configuration["function_url"]}/api/StockService/RemoveStock?code={Configuration["function_code"]}";
 
@@ -150,7 +156,7 @@ namespace FenreTix.Service
         /// IsChecked sets the flag to the given value rather than toggling it, so repeating a call
         /// with the same value leaves the same state.
         /// </summary>
-        public async Task<ResultContract> SetCheckStock(string AccessToken, string StoreId, int Id, bool IsChecked)
+        public async Task<ResultContract> SetCheckStockAsync(string AccessToken, string StoreId, int Id, bool IsChecked)
         {
             var url = $"{Configuration["function_url"]}/api/StockService/SetCheckStock?code={Configuration["function_code"]}";
 
@@ -182,7 +188,7 @@ namespace FenreTix.Service
         /// StockNumber is sent as a double, so fractional quantities reach the backend unchanged,
         /// e.g. 2.5.
         /// </summary>
-        public async Task<ResultContract> SetStockNumber(string AccessToken, string StoreId, int Id, double StockNumber)
+        public async Task<ResultContract> SetStockNumberAsync(string AccessToken, string StoreId, int Id, double StockNumber)
         {
             var url = $"{Configuration["function_url"]}/api/StockService/SetStockNumber?code={Configuration["function_code"]}";
 

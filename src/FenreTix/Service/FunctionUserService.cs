@@ -17,7 +17,13 @@ public class FunctionUserService : IUserService
     private readonly HttpClient HttpClient;
     private readonly IConfiguration Configuration;
 
-    public async Task<ResultContract> AddOrUpdateDevice(string AccessToken, string StoreId, DeviceContract Device)
+    public FunctionUserService(HttpClient HttpClient, IConfiguration Configuration)
+    {
+        this.HttpClient = HttpClient;
+        this.Configuration = Configuration;
+    }
+
+    public async Task<ResultContract> AddOrUpdateDeviceAsync(string AccessToken, string StoreId, DeviceContract Device)
     {
         // The function key travels in the query string, so both configuration values must be set;
         // if a key is missing, the indexer yields null and the string concatenation drops it
@@ -46,7 +52,7 @@ public class FunctionUserService : IUserService
     /// NumberHistories is forwarded to the server unchanged; the returned list is the history the
     /// server sends back after the check-in.
     /// </summary>
-    public async Task<ResultContract<List<WorkHistoryContract>>> CheckIn(string QRCode, string AccessToken, string StoreId, int NumberHistories)
+    public async Task<ResultContract<List<WorkHistoryContract>>> CheckInAsync(string AccessToken, string StoreId, string QRCode, int NumberHistories)
     {
         string url = Configuration["function_url"] + "/api/UserService/checkin?code=" + Configuration["function_code"];
         // An empty QR code is replaced with a fixed non-empty placeholder before sending, so the
@@ -74,7 +80,7 @@ public class FunctionUserService : IUserService
         }
     }
 
-    public async Task<ResultContract> CreateOrUpdateStore(string AccessToken, string StoreId, StoreContract Store)
+    public async Task<ResultContract> CreateStoreAsync(string AccessToken, string StoreId, StoreContract Store)
     {
         string url = Configuration["function_url"] + "/api/UserService/createstore?code=" + Configuration["function_code"];
         var respone = await HttpClient.PostAsJsonAsync(url, new CreateOrUpdateStoreContract()
@@ -94,7 +100,7 @@ public class FunctionUserService : IUserService
         }
     }
 
-    public async Task<ResultContract> DeleteStore(string AccessToken, string StoreId)
+    public async Task<ResultContract> DeleteStoreAsync(string AccessToken, string StoreId)
     {
         string url = Configuration["function_url"] + "/api/UserService/deletestore?code=" + Configuration["function_code"];
         var respone = await HttpClient.PostAsJsonAsync(url, new DeleteStoreContract()
@@ -116,7 +122,7 @@ public class FunctionUserService : IUserService
     /// <summary>
     /// Same as the two-argument overload with IsInClient fixed to false.
     /// </summary>
-    public async Task<ResultContract<ProfileContract>> GetProfile(string AccessToken)
+    public async Task<ResultContract<ProfileContract>> GetProfileAsync(string AccessToken)
     {
         string url = Configuration["function_url"] + "/api/UserService/profile?code=" + Configuration["function_code"];
         var respone = await HttpClient.PostAsJsonAsync(url, new AccessContract()
@@ -135,7 +141,7 @@ public class FunctionUserService : IUserService
         }
     }
 
-    public async Task<ResultContract<ProfileContract>> GetProfile(string AccessToken, bool IsInClient)
+    public async Task<ResultContract<ProfileContract>> GetProfileAsync(string AccessToken, bool IsInClient)
     {
         string url = Configuration["function_url"] + "/api/UserService/profile?code=" + Configuration["function_code"];
         var respone = await HttpClient.PostAsJsonAsync(url, new AccessContract()
@@ -154,7 +160,7 @@ public class FunctionUserService : IUserService
         }
     }
 
-    public async Task<ResultContract<List<string>>> GetStaffs(string AccessToken, string StoreId)
+    public async Task<ResultContract<List<string>>> GetStaffsAsync(string AccessToken, string StoreId)
     {
         string url = Configuration["function_url"] + "/api/UserService/GetStaffs?code=" + Configuration["function_code"];
         // The staff list is requested with SetDefaultStoreContract, the same body shape as
@@ -179,7 +185,7 @@ public class FunctionUserService : IUserService
         }
     }
 
-    public async Task<ResultContract<StoreContract>> GetStore(string AccessToken, string StoreId)
+    public async Task<ResultContract<StoreContract>> GetStoreAsync(string AccessToken, string StoreId)
     {
         string url = Configuration["function_url"] + "/api/UserService/GetStore?code=" + Configuration["function_code"];
         var respone = await HttpClient.PostAsJsonAsync(url, new GetStoreContract()
@@ -204,7 +210,7 @@ public class FunctionUserService : IUserService
     /// Range query. StartTime and EndTime are sent as given, with no check that StartTime precedes
     /// EndTime or adjustment of DateTime.Kind, so the server sees their JSON form directly.
     /// </summary>
-    public async Task<ResultContract<List<WorkHistoryContract>>> GetWorkHistories(string AccessToken, string StoreId, DateTime StartTime, DateTime EndTime)
+    public async Task<ResultContract<List<WorkHistoryContract>>> GetWorkHistorieRangesAsync(string AccessToken, string StoreId, DateTime StartTime, DateTime EndTime)
     {
         string url = Configuration["function_url"] + "/api/UserService/workhistorieranges?code=" + Configuration["function_code"];
         // Number is left at its default here; only the time range is set.
@@ -230,7 +236,7 @@ public class FunctionUserService : IUserService
     /// Count query on the "workhistories" route, using the same contract as the range overload but
     /// leaving StartTime and EndTime at their defaults.
     /// </summary>
-    public async Task<ResultContract<List<WorkHistoryContract>>> GetWorkHistories(string AccessToken, string StoreId, int Number)
+    public async Task<ResultContract<List<WorkHistoryContract>>> GetWorkHistoriesAsync(string AccessToken, string StoreId, int Number)
     {
         string url = Configuration["function_url"] + "/api/UserService/workhistories?code=" + Configuration["function_code"];
         var respone = await HttpClient.PostAsJsonAsync(url, new GetWorkHistoriesContract()
@@ -254,7 +260,7 @@ public class FunctionUserService : IUserService
     /// Same request shape as the count-based GetWorkHistories, but sent to the "workstorehistories"
     /// route.
     /// </summary>
-    public async Task<ResultContract<List<WorkHistoryContract>>> GetWorkStoreHistories(string AccessToken, string StoreId, int Number)
+    public async Task<ResultContract<List<WorkHistoryContract>>> GetWorkStoreHistoriesAsync(string AccessToken, string StoreId, int Number)
     {
         string url = Configuration["function_url"] + "/api/UserService/workstorehistories?code=" + Configuration["function_code"];
         var respone = await HttpClient.PostAsJsonAsync(url, new GetWorkHistoriesContract()
@@ -274,7 +280,7 @@ public class FunctionUserService : IUserService
         }
     }
 
-    public async Task<ResultContract> PushMessageStart(string AccessToken, string TargetId, string StoreId)
+    public async Task<ResultContract> PushMessageStartAsync(string AccessToken, string TargetId, string StoreId)
     {
         string url = Configuration["function_url"] + "/api/UserService/PushMessageStart?code=" + Configuration["function_code"];
         var respone = await HttpClient.PostAsJsonAsync(url, new PushMessageStoreContract()
@@ -297,7 +303,7 @@ public class FunctionUserService : IUserService
     /// <summary>
     /// Uses the same ManageDeviceContract as AddOrUpdateDevice; only the route differs.
     /// </summary>
-    public async Task<ResultContract> RemoveDevice(string AccessToken, string StoreId, DeviceContract Device)
+    public async Task<ResultContract> RemoveDeviceAsync(string AccessToken, string StoreId, DeviceContract Device)
     {
         string url = Configuration["function_url"] + "/api/UserService/RemoveDevice?code=" + Configuration["function_code"];
         var respone = await HttpClient.PostAsJsonAsync(url, new ManageDeviceContract()
@@ -319,7 +325,7 @@ public class FunctionUserService : IUserService
         }
     }
 
-    public async Task<ResultContract> RemoveMemberFromStore(string AccessToken, string UserId, string StoreId)
+    public async Task<ResultContract> RemoveMemberFromStoreAsync(string AccessToken, string StoreId, string UserId)
     {
         string url = Configuration["function_url"] + "/api/UserService/RemoveMemberFromStore?code=" + Configuration["function_code"];
         var respone = await HttpClient.PostAsJsonAsync(url, new RemoveMemberContract()
@@ -342,7 +348,7 @@ public class FunctionUserService : IUserService
     /// <summary>
     /// RequestId is an int here, while store and user ids elsewhere in this class are strings.
     /// </summary>
-    public async Task<ResultContract> RequestPermissionConfirm(string AccessToken, int RequestId)
+    public async Task<ResultContract> RequestPermissionConfirmAsync(string AccessToken, int RequestId)
     {
         string url = Configuration["function_url"] + "/api/UserService/RequestPermissionConfirm?code=" + Configuration["function_code"];
         var respone = await HttpClient.PostAsJsonAsync(url, new PermissionContract()
@@ -363,7 +369,7 @@ public class FunctionUserService : IUserService
         }
     }
 
-    public async Task<ResultContract> RequestPermissionDenied(string AccessToken, int RequestId)
+    public async Task<ResultContract> RequestPermissionDeniedAsync(string AccessToken, int RequestId)
     {
         string url = Configuration["function_url"] + "/api/UserService/RequestPermissionDenied?code=" + Configuration["function_code"];
         var respone = await HttpClient.PostAsJsonAsync(url, new PermissionContract()
@@ -382,7 +388,7 @@ public class FunctionUserService : IUserService
         }
     }
 
-    public async Task<ResultContract> RequestPermissionStore(string AccessToken, string StoreId)
+    public async Task<ResultContract> RequestPermissionStoreAsync(string AccessToken, string StoreId)
     {
         string url = Configuration["function_url"] + "/api/UserService/RequestPermissionStore?code=" + Configuration["function_code"];
         // The permission request reuses GetStoreContract, so it sends only the access token and
@@ -409,7 +415,7 @@ public class FunctionUserService : IUserService
     /// <summary>
     /// Overload that sends an empty ContextUserId and IsInClient = false.
     /// </summary>
-    public async Task<ResultContract> SetDefaultStore(string AccessToken, string StoreId)
+    public async Task<ResultContract> SetDefaultStoreAsync(string AccessToken, string StoreId)
     {
         string url = Configuration["function_url"] + "/api/UserService/setdefaultstore?code=" + Configuration["function_code"];
         // ContextUserId is sent as an empty string rather than left null, so this body has the
@@ -436,7 +442,7 @@ public class FunctionUserService : IUserService
     /// ContextUserId and IsInClient are passed through unchanged; this overload and the
     /// two-argument one share the "setdefaultstore" route.
     /// </summary>
-    public async Task<ResultContract> SetDefaultStore(string AccessToken, string StoreId, string ContextUserId, bool IsInClient)
+    public async Task<ResultContract> SetDefaultStoreAsync(string AccessToken, string StoreId, string ContextUserId, bool IsInClient)
     {
         string url = Configuration["function_url"] + "/api/UserService/setdefaultstore?code=" + Configuration["function_code"];
         var respone = await HttpClient.PostAsJsonAsync(url, new SetDefaultStoreContract()
@@ -457,7 +463,7 @@ public class FunctionUserService : IUserService
         }
     }
 
-    public async Task<ResultContract> SetStaffs(string AccessToken, string StoreId, List<string> Staffs)
+    public async Task<ResultContract> SetStaffsAsync(string AccessToken, string StoreId, List<string> Staffs)
     {
         string url = Configuration["function_url"] + "/api/UserService/SetStaffs?code=" + Configuration["function_code"];
         // The list is serialized as given; a null Staffs is sent as JSON null.
@@ -480,7 +486,7 @@ public class FunctionUserService : IUserService
         }
     }
 
-    public async Task<ResultContract> UpdateMember(string AccessToken, string StoreId, MemberContract Member)
+    public async Task<ResultContract> UpdateMemberAsync(string AccessToken, string StoreId, MemberContract Member)
     {
         string url = Configuration["function_url"] + "/api/UserService/UpdateMember?code=" + Configuration["function_code"];
         var respone = await HttpClient.PostAsJsonAsync(url, new UpdateMemberContract()
@@ -501,10 +507,10 @@ public class FunctionUserService : IUserService
     }
 
     /// <summary>
-    /// Uses the "updatestore" route, while CreateOrUpdateStore uses "createstore" with the same
+    /// Uses the "updatestore" route, while CreateStoreAsync uses "createstore" with the same
     /// CreateOrUpdateStoreContract body.
     /// </summary>
-    public async Task<ResultContract> UpdateStore(string AccessToken, string StoreId, StoreContract Store)
+    public async Task<ResultContract> UpdateStoreAsync(string AccessToken, string StoreId, StoreContract Store)
     {
         string url = Configuration["function_url"] + "/api/UserService/updatestore?code=" + Configuration["function_code"];
         var respone = await HttpClient.PostAsJsonAsync(url, new CreateOrUpdateStoreContract()

@@ -49,7 +49,9 @@ namespace FenreTix.Service
     }
     public enum StateLiff
     {
+        LoadWait,
         Loading,
+        ServiceInitCompleted,
         LoadCompleted,
     }
     /// <summary>
@@ -58,6 +60,7 @@ namespace FenreTix.Service
     /// </summary>
     public enum StateStore
     {
+        LoadWait,
         Loading,
         LoadCompleted,
         LoadCompleted_Authorized,

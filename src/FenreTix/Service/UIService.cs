@@ -10,7 +10,7 @@ namespace FenreTix.Service;
 
 /// <summary>
 /// Live implementation backed by the platform login SDK through JS interop. It holds the session
-/// state that InitAsync reads, plus the UI callbacks that pages register. Program.cs registers it
+/// state that InitializationAsync reads, plus the UI callbacks that pages register. Program.cs registers it
 /// as a singleton, so this state and the callbacks are shared app-wide.
 /// </summary>
 public class UIService : IUIService
@@ -37,6 +37,12 @@ public class UIService : IUIService
     private Action<StoreContract> ExecutionUIShowUnauthorizeStore = null!;
     private Action<StoreContract> ExecutionUIUnauthorizeStorePending = null!;
 
+    public UIService(IJSRuntime JSRuntime, Microsoft.Extensions.Configuration.IConfiguration Configuration)
+    {
+        this.JSRuntime = JSRuntime;
+        this.Configuration = Configuration;
+    }
+
     public string AccessToken { get; private set; }
     public LiffViewModel LIFF { get; private set; }
     public UserProfile Profile { get; private set; }
@@ -55,10 +61,10 @@ public class UIService : IUIService
     /// The SDK must be initialised with the configured LiffId before any other SDK call. Every
     /// query below depends on that init having completed.
     /// </summary>
-    public async Task InitAsync()
+    public async Task InitializationAsync()
     {
         await LIFFv2Extension.LIFF_InitAsync(JSRuntime, Configuration["LiffId"]);
-        if (AccessToken == "")
+        if (string.IsNullOrEmpty(AccessToken))
         {
             var t = await LIFFv2Extension.LIFF_GetAccessTokenAsync(JSRuntime);
             AccessToken = t;
@@ -89,19 +95,41 @@ public class UIService : IUIService
         IsUtou = Context.Type == "utou";
     }
 
-    public async Task CloseWindowAsync() => await LIFFv2Extension.LIFF_CloseWindow(JSRuntime);
+    public async Task CloseWindowAsync() => await LIFFv2Extension.LIFF_CloseWindowAsync(JSRuntime);
 
     /// <summary>
     /// Each registration overwrites the stored callback, so only the most recently registered
     /// handler for each slot is kept.
     /// </summary>
-    void IUIService.ExecutionUIShowStore(Action execute) => ExecutionUIShowStore = execute;
-    void IUIService.ExecutionUIShowCreate(Action<bool> execute) => ExecutionUIShowCreate = execute;
+    void IUIService.InitializationUIShowStore(Action execute) => ExecutionUIShowStore = execute;
+    void IUIService.InitializationUIShowCreate(Action<bool> execute) => ExecutionUIShowCreate = execute;
 
-    void IUIService.ExecutionInitAsync(Action<string> execute) => ExecutionInitAsync = execute;
-    void IUIService.ExecutionUISetupStore(Action<string> execute) => ExecutionUISetupStore = execute;
-    void IUIService.ExecutionUIShowUnauthorizeStore(Action<StoreContract> execute) => ExecutionUIShowUnauthorizeStore = execute;
-    void IUIService.ExecutionUIUnauthorizeStore(Action execute) => ExecutionUIUnauthorizeStore = execute;
-    void IUIService.ExecutionUIUnauthorizeStorePending(Action<StoreContract> execute) => ExecutionUIUnauthorizeStorePending = execute;
-    void IUIService.ExecutionUIShowNotFound(Action execute) => ExecutionUIShowNotFound = execute;
+    void IUIService.InitializationLayoutInit(Action<string> execute) => ExecutionInitAsync = execute;
+    void IUIService.InitializationUISetupStore(Action<string> execute) => ExecutionUISetupStore = execute;
+    void IUIService.InitializationUIUnauthorizeStore(Action<StoreContract> execute) => ExecutionUIShowUnauthorizeStore = execute;
+    void IUIService.InitializationUIUnauthorize(Action execute) => ExecutionUIUnauthorizeStore = execute;
+    void IUIService.InitializationUIUnauthorizeStorePending(Action<StoreContract> execute) => ExecutionUIUnauthorizeStorePending = execute;
+    void IUIService.InitializationUIShowNotFound(Action execute) => ExecutionUIShowNotFound = execute;
+
+    public void SetStores(List<StoreViewModel> Stores, StoreViewModel StoreSelected)
+    {
+        this.Stores = Stores;
+        this.StoreSelected = StoreSelected;
+        Execution?.Invoke();
+    }
+    public void SetStores(StoreViewModel StoreSelected)
+    {
+        this.StoreSelected = StoreSelected;
+        Execution?.Invoke();
+    }
+    public void SetRequests(List<RequestContract> Requests) => this.Requests = Requests;
+    public void InitializationStoreSelectChanged(Action ExecutionStoreSelectChanged) => Execution = ExecutionStoreSelectChanged;
+    public void LayoutInit(string StoreId) => ExecutionInitAsync?.Invoke(StoreId);
+    public void UISetupStore(string SenderId) => ExecutionUISetupStore?.Invoke(SenderId);
+    public void UIShowStore() => ExecutionUIShowStore?.Invoke();
+    public void UIShowCreate(bool IsBackClose = false) => ExecutionUIShowCreate?.Invoke(IsBackClose);
+    public void UIShowNotFound() => ExecutionUIShowNotFound?.Invoke();
+    public void UIShowUnauthorizeStore() => ExecutionUIUnauthorizeStore?.Invoke();
+    public void UIShowUnauthorizeStore(StoreContract Store) => ExecutionUIShowUnauthorizeStore?.Invoke(Store);
+    public void UIShowUnauthorizeStorePending(StoreContract Store) => ExecutionUIUnauthorizeStorePending?.Invoke(Store);
 }

@@ -27,6 +27,12 @@ public class UIServiceMock : IUIService
     private Action<StoreContract> ExecutionUIShowUnauthorizeStore = null!;
     private Action<StoreContract> ExecutionUIUnauthorizeStorePending = null!;
 
+    public UIServiceMock(IJSRuntime JSRuntime, Microsoft.Extensions.Configuration.IConfiguration Configuration)
+    {
+        this.JSRuntime = JSRuntime;
+        this.Configuration = Configuration;
+    }
+
     public string AccessToken { get; private set; }
     public LiffViewModel LIFF { get; private set; }
     public UserProfile Profile { get; private set; }
@@ -37,7 +43,7 @@ public class UIServiceMock : IUIService
     public StoreViewModel StoreSelected { get; private set; }
     public List<RequestContract> Requests { get; private set; }
 
-    public async Task InitAsync()
+    public async Task InitializationAsync()
     {
         await LIFFv2Extension.LIFF_InitAsync(JSRuntime, Configuration["LiffId"]);
         // The token is empty and IsLogin is false, which matches a user who has not signed in.
@@ -50,4 +56,35 @@ public class UIServiceMock : IUIService
         IsUtouOrExternal = Context.Type == "utou" || Context.Type == "external";
         IsUtou = Context.Type == "utou";
     }
+
+    void IUIService.InitializationUIShowStore(Action execute) => ExecutionUIShowStore = execute;
+    void IUIService.InitializationUIShowCreate(Action<bool> execute) => ExecutionUIShowCreate = execute;
+    void IUIService.InitializationLayoutInit(Action<string> execute) => ExecutionInitAsync = execute;
+    void IUIService.InitializationUISetupStore(Action<string> execute) => ExecutionUISetupStore = execute;
+    void IUIService.InitializationUIUnauthorizeStore(Action<StoreContract> execute) => ExecutionUIShowUnauthorizeStore = execute;
+    void IUIService.InitializationUIUnauthorize(Action execute) => ExecutionUIUnauthorizeStore = execute;
+    void IUIService.InitializationUIUnauthorizeStorePending(Action<StoreContract> execute) => ExecutionUIUnauthorizeStorePending = execute;
+    void IUIService.InitializationUIShowNotFound(Action execute) => ExecutionUIShowNotFound = execute;
+
+    public void SetStores(List<StoreViewModel> Stores, StoreViewModel StoreSelected)
+    {
+        this.Stores = Stores;
+        this.StoreSelected = StoreSelected;
+        Execution?.Invoke();
+    }
+    public void SetStores(StoreViewModel StoreSelected)
+    {
+        this.StoreSelected = StoreSelected;
+        Execution?.Invoke();
+    }
+    public void SetRequests(List<RequestContract> Requests) => this.Requests = Requests;
+    public void InitializationStoreSelectChanged(Action ExecutionStoreSelectChanged) => Execution = ExecutionStoreSelectChanged;
+    public void LayoutInit(string StoreId) => ExecutionInitAsync?.Invoke(StoreId);
+    public void UISetupStore(string SenderId) => ExecutionUISetupStore?.Invoke(SenderId);
+    public void UIShowStore() => ExecutionUIShowStore?.Invoke();
+    public void UIShowCreate(bool IsBackClose = false) => ExecutionUIShowCreate?.Invoke(IsBackClose);
+    public void UIShowNotFound() => ExecutionUIShowNotFound?.Invoke();
+    public void UIShowUnauthorizeStore() => ExecutionUIUnauthorizeStore?.Invoke();
+    public void UIShowUnauthorizeStore(StoreContract Store) => ExecutionUIShowUnauthorizeStore?.Invoke(Store);
+    public void UIShowUnauthorizeStorePending(StoreContract Store) => ExecutionUIUnauthorizeStorePending?.Invoke(Store);
 }
