@@ -24,6 +24,28 @@ namespace PriviTec
         private List<DeviceContract> _devices = [];
         private bool _isOwner;
         private string? _nickName = null;
+        private string _ownerUserId = "";
+        private string _ownerDisplayName = "";
+
+        /// <summary>
+        /// 空の店舗を作成します。
+        /// </summary>
+        public StoreContract() { }
+
+        /// <summary>
+        /// 表示用モデルから作成します。メンバーとデバイスはコピーします。
+        /// </summary>
+        public StoreContract(FenreTix.ViewModel.StoreViewModel Store)
+        {
+            _storeId = Store.StoreId;
+            _storeName = Store.StoreName;
+            _storeImageUrl = Store.StoreImgUrl;
+            _plan = Store.Plan;
+            _members = Store.Members?.Select(x => new MemberContract(x)).ToList() ?? [];
+            _devices = Store.Devices?.Select(x => new DeviceContract(x)).ToList() ?? [];
+            _isOwner = Store.IsOwner;
+            _nickName = Store.NickName;
+        }
 
         /// <summary>
         /// 店舗IDです。
@@ -79,5 +101,17 @@ namespace PriviTec
         /// </summary>
         [JsonPropertyName("nickName")]
         public string? NickName { get => _nickName; set => _nickName = value; }
+
+        /// <summary>
+        /// オーナーのユーザーIDです。
+        /// </summary>
+        [JsonPropertyName("ownerUserId")]
+        public string OwnerUserId { get => _ownerUserId; set => _ownerUserId = value; }
+
+        /// <summary>
+        /// オーナーの表示名です。
+        /// </summary>
+        [JsonPropertyName("ownerDisplayName")]
+        public string OwnerDisplayName { get => _ownerDisplayName; set => _ownerDisplayName = value; }
     }
 }

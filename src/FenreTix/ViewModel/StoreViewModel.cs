@@ -4,6 +4,23 @@ namespace FenreTix.ViewModel
 {
     public class StoreViewModel
     {
+        public StoreViewModel() { }
+
+        /// <summary>
+        /// Copies a store contract; the member and device lists are new lists (null becomes empty).
+        /// </summary>
+        public StoreViewModel(StoreContract Store)
+        {
+            StoreId = Store.StoreId;
+            StoreName = Store.StoreName;
+            StoreImgUrl = Store.StoreImageUrl;
+            Plan = Store.Plan;
+            Members = Store.Members?.ToList() ?? new List<MemberContract>();
+            Devices = Store.Devices?.ToList() ?? new List<DeviceContract>();
+            IsOwner = Store.IsOwner;
+            NickName = Store.NickName;
+        }
+
         public string StoreId { get; set; } = default!;
         public string StoreName { get; set; } = default!;
         public string StoreImgUrl { get; set; } = default!;
@@ -18,5 +35,9 @@ namespace FenreTix.ViewModel
         /// </summary>
         public bool IsOwner { get; set; }
         public string NickName { get; set; } = default!;
+        /// <summary>
+        /// Marks the store chosen in the store list.
+        /// </summary>
+        public bool IsSelected { get; set; }
     }
 }

@@ -3,6 +3,7 @@ namespace FenreTix.ViewModel
     public class TodoViewModel
     {
         public int Id { get; set; }
+        public string StoreId { get; set; } = default!;
         /// <summary>
         /// Sets where the task appears among the others.
         /// </summary>
@@ -11,5 +12,10 @@ namespace FenreTix.ViewModel
         public string Group { get; set; } = default!;
         public string StaffName { get; set; } = default!;
         public bool IsCompleted { get; set; }
+        /// <summary>
+        /// Creation time in UTC, as sent by the server.
+        /// </summary>
+        public DateTime CreateDateUtc { get; set; }
+        public bool IsRemove { get; set; }
     }
 }
