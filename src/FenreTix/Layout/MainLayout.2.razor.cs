@@ -21,6 +21,25 @@ namespace FenreTix.Layout
             Requests = UIService.Requests;
             StoreSelected = UIService.StoreSelected;
         }
+
+        /// <summary>
+        /// Re-renders after the store state changed. An open setup view is shown again with the
+        /// same sender id, which resets the other dialogs, as LeanLayout does.
+        /// </summary>
+        private void StoreStateChanged()
+        {
+            if (IsShowSetupStore) ShowSetup(SenderId);
+
+            StateHasChanged();
+        }
+
+        /// <summary>
+        /// Nothing to release: the layout subscribes to no events, and its UIService callbacks
+        /// cannot be removed through IUIService; the next layout's registrations replace them.
+        /// </summary>
+        public void Dispose()
+        {
+        }
         #endregion
 
         #region Actions

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components.Web;
 using PriviTec;
 using System.Net.Http;
 using System.Text.Json;
-using FenreTix.Model;
 using FenreTix.Service;
 using FenreTix.ViewModel;
 using Microsoft.AspNetCore.Components.Forms;

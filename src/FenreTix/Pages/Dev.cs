@@ -26,6 +26,15 @@ public partial class Dev : ComponentBase
     private bool IsShowLogoutWarning;
 
     /// <summary>
+    /// Hides the logout confirm and the in-client warning.
+    /// </summary>
+    private void Close()
+    {
+        IsShowLogoutConfirm = false;
+        IsShowLogoutWarning = false;
+    }
+
+    /// <summary>
     /// Passes the current URI so login returns to this page.
     /// </summary>
     private async void HandleLogin()

@@ -27,6 +27,15 @@ public partial class Home : ComponentBase
     private bool IsShowLogoutWarning;
 
     /// <summary>
+    /// Hides the logout confirm and the in-client warning.
+    /// </summary>
+    private void Close()
+    {
+        IsShowLogoutConfirm = false;
+        IsShowLogoutWarning = false;
+    }
+
+    /// <summary>
     /// Current URI is the return address after login.
     /// </summary>
     private async void HandleLogin()

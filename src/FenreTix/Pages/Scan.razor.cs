@@ -276,6 +276,26 @@ namespace FenreTix.Pages
             }
         }
 
+        /// <summary>
+        /// Both no-store entries (welcome card and button) open the layout's create-store dialog
+        /// with a close button, since there is no store list to go back to.
+        /// </summary>
+        void StartCreateStore() => UIService.UIShowCreate(true);
+        void CreateStore() => UIService.UIShowCreate(true);
+
+        /// <summary>
+        /// Runs after Ranges is rebuilt. A shift still open has no check-out yet (the log carries
+        /// a default time, not after check-in); its EndTime becomes null so the shared text and
+        /// today's card leave the end time off.
+        /// </summary>
+        void UpdateShared()
+        {
+            foreach (var range in Ranges.Where(r => r.EndTime <= r.StartTime))
+            {
+                range.EndTime = null;
+            }
+        }
+
         async Task NoQr()
         {
             IsShowNoQR = true;

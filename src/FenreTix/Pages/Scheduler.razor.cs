@@ -61,6 +61,63 @@ namespace FenreTix.Pages
         [Inject] private IJSRuntime JSRuntime { get; set; }
         private string? TargetStoreId;
 
+        private RenderFragment PageTitleContent => builder => builder.AddContent(2, "Scheduler");
+
+        /// <summary>
+        /// Body of the create-shift EditForm (sequences 299-334): start and end time inputs bound
+        /// to ModelCreate with their validation messages, then errorMessage. The form's
+        /// OnValidSubmit and the footer's ตกลง both run SubmitCreate.
+        /// </summary>
+        private RenderFragment CreateFormContent(EditContext context) => builder =>
+        {
+            builder.OpenComponent<DataAnnotationsValidator>(299);
+            builder.CloseComponent();
+            builder.OpenElement(300, "div");
+            builder.AddAttribute(301, "class", "bd-title");
+            builder.AddContent(302, $"เพิ่มกะทำงาน {TemplatesSelected?.DisplayName}");
+            builder.CloseElement();
+
+            builder.OpenElement(303, "div");
+            builder.AddAttribute(304, "class", "div-block-121");
+            builder.AddMarkupContent(305, "<div class=\"cv-label\">เวลาเริ่ม<span class=\"lbl-red\">*</span></div>");
+            builder.OpenComponent<InputDate<DateTime>>(306);
+            builder.AddComponentParameter(307, "Type", InputDateType.Time);
+            builder.AddComponentParameter(308, "ParsingErrorMessage", "กรุณาระบุเวลาเริ่ม");
+            builder.AddComponentParameter(309, "class", "cv-input w-input");
+            builder.AddComponentParameter(310, "Value", ModelCreate.StartTime);
+            builder.AddComponentParameter(311, "ValueChanged", EventCallback.Factory.Create<DateTime>(this, value => ModelCreate.StartTime = value));
+            builder.AddComponentParameter(312, "ValueExpression", (Expression<Func<DateTime>>)(() => ModelCreate.StartTime));
+            builder.CloseComponent();
+            builder.OpenComponent<ValidationMessage<DateTime>>(313);
+            builder.AddComponentParameter(314, "For", (Expression<Func<DateTime>>)(() => ModelCreate.StartTime));
+            builder.CloseComponent();
+            builder.CloseElement();
+
+            builder.OpenElement(315, "div");
+            builder.AddAttribute(316, "class", "div-block-121");
+            builder.AddMarkupContent(317, "<div class=\"cv-label\">เวลาสิ้นสุด<span class=\"lbl-red\">*</span></div>");
+            builder.OpenComponent<InputDate<DateTime>>(318);
+            builder.AddComponentParameter(319, "Type", InputDateType.Time);
+            builder.AddComponentParameter(320, "ParsingErrorMessage", "กรุณาระบุเวลาสิ้นสุด");
+            builder.AddComponentParameter(321, "class", "cv-input w-input");
+            builder.AddComponentParameter(322, "Value", ModelCreate.EndTime);
+            builder.AddComponentParameter(323, "ValueChanged", EventCallback.Factory.Create<DateTime>(this, value => ModelCreate.EndTime = value));
+            builder.AddComponentParameter(324, "ValueExpression", (Expression<Func<DateTime>>)(() => ModelCreate.EndTime));
+            builder.CloseComponent();
+            builder.OpenComponent<ValidationMessage<DateTime>>(325);
+            builder.AddComponentParameter(326, "For", (Expression<Func<DateTime>>)(() => ModelCreate.EndTime));
+            builder.CloseComponent();
+            builder.CloseElement();
+
+            if (!string.IsNullOrEmpty(errorMessage))
+            {
+                builder.OpenElement(327, "div");
+                builder.AddAttribute(328, "class", "validation-message");
+                builder.AddContent(329, errorMessage);
+                builder.CloseElement();
+            }
+        };
+
         /// <summary>
         /// Sequence numbers passed to the builder must stay constant for each source position so
         /// the diff can match elements between renders. Items inside a loop reuse the same numbers
@@ -1006,6 +1063,9 @@ namespace FenreTix.Pages
         }
         public void AddNewSchedule()
         {
+            // A fresh EditContext per opening, so earlier validation messages do not carry over.
+            this.editContext = new EditContext(ModelCreate);
+            this.errorMessage = "";
             this.IsShowCreate = true;
             this.StateHasChanged();
         }

@@ -16,8 +16,6 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Configuration;
 using System.Drawing;
 using System.Net.Http.Headers;
-using FenreTix.Shared;
-using FenreTix.Service.Browser;
 using System.IO;
 
 namespace FenreTix.Pages
@@ -234,6 +232,31 @@ namespace FenreTix.Pages
         string errorMessage;
 
         Random random = new Random();
+
+        /// <summary>
+        /// Random letters and digits, used to make an image URL new so the browser fetches it again.
+        /// </summary>
+        string GenerateRandomString(int length)
+        {
+            const string chars = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789";
+            return new string(Enumerable.Range(0, length).Select(_ => chars[random.Next(chars.Length)]).ToArray());
+        }
+
+        /// <summary>
+        /// A byte count as a short size text, e.g. "350 KB" or "4.2 MB".
+        /// </summary>
+        static string PrettySize(long bytes)
+        {
+            string[] units = { "bytes", "KB", "MB", "GB" };
+            double size = bytes;
+            int unit = 0;
+            while (size >= 1024 && unit < units.Length - 1)
+            {
+                size /= 1024;
+                unit++;
+            }
+            return unit == 0 ? $"{bytes} bytes" : $"{size:0.#} {units[unit]}";
+        }
 
         private async Task SubmitCreate()
         {

@@ -293,6 +293,15 @@ namespace FenreTix.Pages
             public bool IsRemove { get; set; } = false;
             public bool IsNewGroup { get; set; } = false;
             public List<ThisObjViewModel> Todos { get; set; } = new();
+
+            /// <summary>
+            /// Adds a blank new row to the group in edit mode; the save step creates it once it
+            /// has a name.
+            /// </summary>
+            public void AddTodo()
+            {
+                Todos.Add(new ThisObjViewModel { Value = new TodoViewModel(), IsNewTodo = true });
+            }
         }
         public class ThisObjViewModel
         {
@@ -377,6 +386,21 @@ namespace FenreTix.Pages
             }
         }
         private string errorMessage = "";
+        /// <summary>
+        /// Hides every popup: staff picker (and its staff-list editor), confirm, create, edit and
+        /// delete. Edit mode (IsShowEdit) stays as it is, since a tick or an assignment closes the
+        /// picker through here. Callers re-render.
+        /// </summary>
+        void Close()
+        {
+            this.IsShowBackDropSelect = false;
+            this.IsShowBackDropConfirm = false;
+            this.IsShowCreateTodo = false;
+            this.IsShowEditTodo = false;
+            this.IsShowDeleteTodo = false;
+            this.IsSetting = false;
+            this.errorMessage = "";
+        }
         async void Login()
         {
             await LIFFv2Extension.LIFF_LoginAsync(this.JSRuntime, this.NavigationManager.Uri);
