@@ -34,6 +34,16 @@ namespace FenreTix.Pages
         private string TargetStoreId = ""; 
         protected override async Task OnInitializedAsync()
         {
+            // One tab per day of the week ending today (Thai date at 00:00), today selected, so the
+            // first load already asks for today.
+            var todayTH = DateTime.UtcNow.AddHours(7).Date;
+            for (int i = 6; i >= 0; i--)
+            {
+                var day = todayTH.AddDays(-i);
+                this.Tabs.Add(new TodoTab { DisplayDay = i == 0 ? "วันนี้" : day.ToString("ddd", this.CultureInfo), DateUTC = day, DateUTC_TH = day.AddHours(7) });
+            }
+            this.TabSelected = this.Tabs.Last();
+            this.TabSelected.IsSelected = true;
             if (this.StoreState == StateStore.LoadCompleted || this.StoreState == StateStore.LoadCompleted_Authorized) // store component
             {
                 if (this.UIService.StoreSelected != null || this.StoreId != null)
@@ -133,6 +143,7 @@ namespace FenreTix.Pages
                 else
                 {
                     this.Todos = new List<TodoViewModel>();
+                    this.SuperGroups = new Dictionary<string, TodoObjViewModel>();
                 }
                 this.StateHasChanged();
             }
@@ -529,6 +540,7 @@ namespace FenreTix.Pages
         }
         private void ClickSetting()
         {
+            this.EditStaffs = this.Staffs.Where(c => c.KeyName != "-").Select(c => new StaffViewModel { KeyName = c.KeyName }).ToList();
             IsSetting = true;
         }
         private async void ClickSettingSubmit()
@@ -559,7 +571,7 @@ namespace FenreTix.Pages
             }
             else
             {
-                this.EditStaffs.Add(new StaffViewModel());
+                this.EditStaffs.Add(new StaffViewModel { KeyName = "" });
             }
             StateHasChanged();
         }
