@@ -3,7 +3,7 @@ using Microsoft.JSInterop;
 
 namespace FenreTix.Components
 {
-    public class Menu : ComponentBase
+    public partial class Menu : ComponentBase
     {
         [CascadingParameter]
         public string StoreId { get; set; } = default!;
