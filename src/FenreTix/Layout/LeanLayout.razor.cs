@@ -73,6 +73,24 @@ namespace FenreTix.Layout
         [Inject] IConfiguration Configuration { get; set; }
         [Inject] IJSRuntime JSRuntime { get; set; }
 
+        /// <summary>
+        /// Registers the layout with UIService before any page's first render calls LayoutInit, and
+        /// SetStores before the first load. Each dialog handler re-renders the layout, since a click
+        /// in a page re-renders only the page.
+        /// </summary>
+        protected override void OnInitialized()
+        {
+            UIService.InitializationLayoutInit(InitializationLayout);
+            UIService.InitializationStoreSelectChanged(SetStores);
+            UIService.InitializationUIShowStore(() => { ShowStore(); StateHasChanged(); });
+            UIService.InitializationUIShowCreate(backClose => { ShowCreateStore(backClose); StateHasChanged(); });
+            UIService.InitializationUIShowNotFound(() => { ShowNotFound(); StateHasChanged(); });
+            UIService.InitializationUISetupStore(senderId => { ShowSetup(senderId); StateHasChanged(); });
+            UIService.InitializationUIUnauthorize(() => { ShowUnauthorize(); StateHasChanged(); });
+            UIService.InitializationUIUnauthorizeStore(store => { ShowUnauthorize(store); StateHasChanged(); });
+            UIService.InitializationUIUnauthorizeStorePending(store => { ShowUnauthorizePending(store); StateHasChanged(); });
+        }
+
         private async void Initialization()
         {
             Close();
@@ -120,9 +138,6 @@ namespace FenreTix.Layout
                 if (UIService.LIFF != null && UIService.LIFF.IsLogin)
                 {
                     await LoadStoreProfileRequestAsync();
-                    // Registers SetStores as the callback, so later store-selection changes in the
-                    // UI service are copied into this layout.
-                    UIService.InitializationStoreSelectChanged(SetStores);
                 }
 
                 StoreState = StateStore.LoadCompleted;
@@ -170,9 +185,9 @@ namespace FenreTix.Layout
                 }
                 else
                 {
-                    // Without a route store id, the no-store state is set only when the store list
-                    // is empty; it relies on Stores having been filled before this point.
-                    if (Stores.Count == 0)
+                    // Without a route store id, the no-store state is set when the store list is
+                    // empty, or was never loaded because the user is signed out.
+                    if (Stores == null || Stores.Count == 0)
                     {
                         StoreState = StateStore.LoadCompleted_NoStore;
                         StoreStateChanged();
@@ -202,8 +217,8 @@ namespace FenreTix.Layout
             List<StoreViewModel> stores = new List<StoreViewModel>();
             StoreViewModel store = null;
 
-            bool isLogin = (UIService.LIFF != null ? UIService.LIFF.IsLogin : false);
-            Profile = await UserService.GetProfileAsync(UIService.AccessToken, isLogin);
+            bool isInClient = (UIService.LIFF != null ? UIService.LIFF.IsInClient : false);
+            Profile = await UserService.GetProfileAsync(UIService.AccessToken, isInClient);
 
             if (Profile.Success && Profile.Data.Stores.Count > 0)
             {
@@ -801,6 +816,29 @@ namespace FenreTix.Layout
             IsStoreRequestPending = false;
         }
 
+        /// <summary>
+        /// No store to ask for (E01): the unauthorized view shows "store not found".
+        /// </summary>
+        void ShowUnauthorize()
+        {
+            ShowUnauthorize(null);
+        }
+
+        void ShowUnauthorizePending(StoreContract store)
+        {
+            ShowUnauthorize(store);
+            IsStoreRequestPending = true;
+        }
+
+        /// <summary>
+        /// Keeps the sender id for CloseAndStart's start message.
+        /// </summary>
+        void ShowSetup(string senderId)
+        {
+            SenderId = senderId;
+            ShowSetupStore();
+        }
+
         void ShowNotFound()
         {
             IsShowStore = false;
@@ -828,6 +866,15 @@ namespace FenreTix.Layout
             IsShowEditMember = false;
 
             createContext = new EditContext(ModelCreate);
+        }
+
+        /// <summary>
+        /// With backClose the create dialog closes instead of going back to the store list.
+        /// </summary>
+        void ShowCreateStore(bool backClose)
+        {
+            CreateBackClose = backClose;
+            ShowCreateStore();
         }
 
         /// <summary>

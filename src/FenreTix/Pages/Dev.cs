@@ -26,6 +26,15 @@ public partial class Dev : ComponentBase
     private bool IsShowLogoutWarning;
 
     /// <summary>
+    /// Starts the layout (LIFF, profile, stores) on the first render, as Stock does.
+    /// </summary>
+    protected override void OnAfterRender(bool firstRender)
+    {
+        if (firstRender)
+            UIService.LayoutInit(StoreId ?? "");
+    }
+
+    /// <summary>
     /// Hides the logout confirm and the in-client warning.
     /// </summary>
     private void Close()

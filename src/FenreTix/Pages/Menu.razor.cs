@@ -51,6 +51,7 @@ public partial class Menu : ComponentBase {
     /// <inheritdoc />
     protected override async void OnAfterRender(bool firstRender) {
         if (firstRender) {
+            UIService.LayoutInit(StoreId ?? "");
             IsPassFirstRender = true;
         }
 

@@ -321,6 +321,15 @@ namespace FenreTix.Pages
         bool IsBusy;
         bool IsHaveStore;
 
+        /// <summary>
+        /// Starts the layout (LIFF, profile, stores) on the first render, as Stock does.
+        /// </summary>
+        protected override void OnAfterRender(bool firstRender)
+        {
+            if (firstRender)
+                UIService.LayoutInit(StoreId ?? "");
+        }
+
         protected override async Task OnParametersSetAsync()
         {
             if (LiffState == StateLiff.LoadCompleted && (UIService.StoreSelected != null || StoreId != null))

@@ -787,13 +787,20 @@ namespace FenreTix.Pages
             builder.AddMarkupContent(393, "<style>\r\n    .bgg {\r\n        background-color: #f1f9f6;\r\n    }\r\n\r\n    .unselect {\r\n        background-color: #efefef;\r\n    }\r\n\r\n    .w100 {\r\n        width: 100%;\r\n    }\r\n</style>");
         }
 
+        StateStore LoadedStoreState;
+
         /// <summary>
         /// Order matters here. TargetStoreId must be resolved before LoadTemplateAsync, because
         /// that method and LoadStaffAsync both return without loading when it is null or empty. A
         /// route StoreId takes priority over the store chosen in UIService.
         /// </summary>
-        protected override async Task OnInitializedAsync()
+        protected override async Task OnParametersSetAsync()
         {
+            // Loads when the layout's store state arrives or changes, not on every cascade.
+            if (StoreState == LoadedStoreState)
+                return;
+            LoadedStoreState = StoreState;
+
             if (this.StoreState == StateStore.LoadCompleted || this.StoreState == StateStore.LoadCompleted_Authorized)
             {
                 if (UIService.StoreSelected != null || StoreId != null)
@@ -834,6 +841,8 @@ namespace FenreTix.Pages
         /// </summary>
         protected override async void OnAfterRender(bool firstRender)
         {
+            if (firstRender)
+                UIService.LayoutInit(StoreId ?? "");
             if (IsPassFirstRender)
             {
                 if (LiffState >= StateLiff.LoadCompleted && !IsInitWebflow)

@@ -32,8 +32,23 @@ namespace FenreTix.Pages
         public List<StaffViewModel> Staffs = new(); 
         private TodoTab TabSelected = new(); 
         private string TargetStoreId = ""; 
-        protected override async Task OnInitializedAsync()
+        private StateStore LoadedStoreState;
+        /// <summary>
+        /// Starts the layout (LIFF, profile, stores) on the first render, as Stock does.
+        /// </summary>
+        protected override void OnAfterRender(bool firstRender)
         {
+            if (firstRender)
+                this.UIService.LayoutInit(this.StoreId ?? "");
+        }
+        /// <summary>
+        /// Loads when the layout's store state arrives or changes, not on every cascade.
+        /// </summary>
+        protected override async Task OnParametersSetAsync()
+        {
+            if (this.StoreState == this.LoadedStoreState)
+                return;
+            this.LoadedStoreState = this.StoreState;
             if (this.StoreState == StateStore.LoadCompleted || this.StoreState == StateStore.LoadCompleted_Authorized) // store component
             {
                 if (this.UIService.StoreSelected != null || this.StoreId != null)
