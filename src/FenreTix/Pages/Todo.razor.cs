@@ -32,7 +32,8 @@ namespace FenreTix.Pages
         public List<StaffViewModel> Staffs = new(); 
         private TodoTab TabSelected = new(); 
         private string TargetStoreId = ""; 
-        protected override async Task OnInitializedAsync()
+        private StateStore LoadedStoreState;
+        protected override void OnInitialized()
         {
             // One tab per day of the week ending today (Thai date at 00:00), today selected, so the
             // first load already asks for today.
@@ -44,6 +45,23 @@ namespace FenreTix.Pages
             }
             this.TabSelected = this.Tabs.Last();
             this.TabSelected.IsSelected = true;
+        }
+        /// <summary>
+        /// Starts the layout (LIFF, profile, stores) on the first render, as Stock does.
+        /// </summary>
+        protected override void OnAfterRender(bool firstRender)
+        {
+            if (firstRender)
+                this.UIService.LayoutInit(this.StoreId ?? "");
+        }
+        /// <summary>
+        /// Loads when the layout's store state arrives or changes, not on every cascade.
+        /// </summary>
+        protected override async Task OnParametersSetAsync()
+        {
+            if (this.StoreState == this.LoadedStoreState)
+                return;
+            this.LoadedStoreState = this.StoreState;
             if (this.StoreState == StateStore.LoadCompleted || this.StoreState == StateStore.LoadCompleted_Authorized) // store component
             {
                 if (this.UIService.StoreSelected != null || this.StoreId != null)
