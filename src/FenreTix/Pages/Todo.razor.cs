@@ -85,8 +85,8 @@ namespace FenreTix.Pages
             }
             // Both loads run in parallel. They read TargetStoreId, so it must be set before they
             // start.
-            var task1 = Task.Run(async () => await this.LoadTodoAsync());
-            var task2 = Task.Run(async () => await this.LoadStaffAsync());
+            var task1 = this.LoadTodoAsync();
+            var task2 = this.LoadStaffAsync();
             await Task.WhenAll(task1, task2);
         }
 
