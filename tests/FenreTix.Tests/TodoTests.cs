@@ -109,6 +109,9 @@ public class TodoTests : IDisposable
         Type(".text-field-5", 0, "ก่อนเปิดร้าน");   // rename a group
         Type(".text-field-4", 0, "กวาดพื้น");       // rename a task
         Click(".row-right100 a", 1);               // remove a task
+        Click("a.row-edit", 0);                    // a row added, then removed before saving
+        Type(".text-field-4", 1, "ทดสอบ");
+        Click(".row-right100 a", 1);
         Click(".rh3 a", 1);                        // remove a group
         ClickText("เพิ่มหมวดหมู่");
         Type(".text-field-5", 1, "หลังปิดร้าน");

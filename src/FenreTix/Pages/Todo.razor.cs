@@ -227,7 +227,7 @@ namespace FenreTix.Pages
                 {
                     foreach (var item2 in item.Value.Todos)
                     {
-                        if (item2.IsNewTodo && item2.EditName != "")
+                        if (item2.IsNewTodo && !item2.IsRemove && item2.EditName != "")
                         {
                             await this.TodoService.AddTodoAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId,
                             new CreateOrUpdateTodoContract { Name = item2.EditName, GroupName = item.Value.EditGroupName, });
