@@ -139,6 +139,12 @@ namespace FenreTix.Pages
             });
         }
 
+        protected override async Task OnInitializedAsync()
+        {
+            // Once, before the first load: initHubConnection empties the lists.
+            await initHubConnection();
+        }
+
         /// <summary>
         /// First Load
         /// <summary
@@ -166,6 +172,7 @@ namespace FenreTix.Pages
         }
 
         string TargetStoreId;
+        string LoadedStoreId;
 
         async void InitIfNot()
         {
@@ -198,9 +205,13 @@ namespace FenreTix.Pages
                         TargetStoreId = UIService.StoreSelected.StoreId;
                     }
 
-                    // Not awaited, so parameter handling completes while the load runs and renders
-                    // on its own.
-                    LoadDatabaseStock();
+                    // Loaded once per store, since every cascade change sets the parameters again; not
+                    // awaited, so parameter handling completes while the load runs and renders on its own.
+                    if (TargetStoreId != LoadedStoreId)
+                    {
+                        LoadedStoreId = TargetStoreId;
+                        LoadDatabaseStock();
+                    }
                 }
             }
 
@@ -284,9 +295,8 @@ namespace FenreTix.Pages
                     ImageSrc = "",
                 };
 
-                // Items created with no image keep an empty source; a null content type would pass
-                // this test and build a data URL from it.
-                if(newitem.ImageContentType != "")
+                // Items created with no image keep an empty source.
+                if(!string.IsNullOrEmpty(newitem.ImageContentType))
                 {
                     newitem.ImageSrc = $"data:{ModelCreate.ImageContentType};base64,{Convert.ToBase64String(ModelCreate.ImageBytesBase64)}";
                 }
@@ -361,9 +371,10 @@ namespace FenreTix.Pages
 
         private async Task HandleFileSelected(InputFileChangeEventArgs e)
         {
+            // ModelEdit is null in the create dialog, which uses ModelCreate below.
             // Marked as an image update before any checks, so even a rejected file leaves the
             // stored image flagged for replacement with the emptied fields below.
-            ModelEdit.IsUpdateImage = true;
+            ModelEdit?.IsUpdateImage = true;
 
             _selectedFile = null;
             imagePreviewUrl = "";
@@ -371,9 +382,9 @@ namespace FenreTix.Pages
             CompressionSize = "";
             FileReduced = "";
             Information = "";
-            ModelEdit.ImageSrc = "";
-            ModelEdit.ImageBytesBase64 = new List<byte>().ToArray();
-            ModelEdit.ImageContentType = "";
+            ModelEdit?.ImageSrc = "";
+            ModelEdit?.ImageBytesBase64 = new List<byte>().ToArray();
+            ModelEdit?.ImageContentType = "";
 
             _selectedFile = e.File;
 
@@ -400,8 +411,8 @@ namespace FenreTix.Pages
 
             imagePreviewUrl = $"data:{_selectedFile.ContentType};base64,{Convert.ToBase64String(resizedImageBytes)}";
 
-            ModelEdit.ImageBytesBase64 = resizedImageBytes;
-            ModelEdit.ImageContentType = _selectedFile.ContentType;
+            ModelEdit?.ImageBytesBase64 = resizedImageBytes;
+            ModelEdit?.ImageContentType = _selectedFile.ContentType;
             // The resized image is also copied into the create form when one exists, because the
             // same file handler serves both dialogs.
             if(ModelCreate != null)
@@ -606,14 +617,13 @@ namespace FenreTix.Pages
                 GroupNames = DataStocks.GroupBy(x => x.GroupName).Select(x => x.Key).ToList();
                 GroupNames = GroupNames.OrderBy(x => x).ToList();
 
-                // Group names are sorted, so an empty or null name comes first; when it does, the
-                // first named group is picked instead. With only one group nothing is selected and
-                // the previous selection stays.
+                // Group names are sorted, so an empty or null name comes first; when it does and a
+                // named group exists, the first named group is picked instead.
                 if (GroupNames.Count > 0 && string.IsNullOrEmpty(GroupNames[0]) && GroupNames.Count > 1)
                 {
                     GroupNameSelected = GroupNames[1];
                 }
-                else if (GroupNames.Count > 0 && !string.IsNullOrEmpty(GroupNames[0]) && GroupNames.Count > 1)
+                else if (GroupNames.Count > 0 && !string.IsNullOrEmpty(GroupNames[0]))
                 {
                     GroupNameSelected = GroupNames[0];
                 }
@@ -887,6 +897,7 @@ namespace FenreTix.Pages
                 _maxFileSize = maxFileSize;
             }
 
+            [JSInvokable]
             public async Task<byte[]> ReadByteD()
             {
                 using var memoryStream = new MemoryStream();
