@@ -78,7 +78,7 @@ public class StockTests
             cut.WaitForAssertion(() => Assert.Contains(name, Names(cut)), Wait);
         }
 
-        cut.WaitForAssertion(() => Assert.Equal(["images/logo-t-256.png", "/api/images/shop1/2?code=test"],
+        cut.WaitForAssertion(() => Assert.Equal(["images/logo-t-256.png", "/api/images/shop1/2?code=test&rnd="],
             cut.FindAll(".items img").Select(x => x.GetAttribute("src").Replace(app.Server.ClientOptions.BaseAddress.ToString().TrimEnd('/'), ""))), Wait);
         Assert.Equal(scaled, await app.Server.CreateClient().GetByteArrayAsync("/api/images/shop1/2?code=test"));
     }

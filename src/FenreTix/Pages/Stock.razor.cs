@@ -243,6 +243,7 @@ namespace FenreTix.Pages
         string errorMessage;
 
         Random random = new Random();
+        string ImageRnd = "";
 
         /// <summary>
         /// Random letters and digits, used to make an image URL new so the browser fetches it again.
@@ -509,8 +510,9 @@ namespace FenreTix.Pages
                     StateHasChanged();
 
                     // A random query value is appended so the browser fetches the image again
-                    // rather than reusing the cached one under the same URL.
-                    item.ImageSrc = $"{Configuration["function_url"]}/api/images/{UIService.StoreSelected.StoreId}/{item.Id}?code={Configuration["function_code"]}&rnd={GenerateRandomString(5)}";
+                    // rather than reusing the cached one under the same URL; loads keep it too.
+                    ImageRnd = GenerateRandomString(5);
+                    item.ImageSrc = $"{Configuration["function_url"]}/api/images/{UIService.StoreSelected.StoreId}/{item.Id}?code={Configuration["function_code"]}&rnd={ImageRnd}";
                     // An empty content type means the image was cleared, so the bundled
                     // placeholder is shown instead of the server URL.
                     if (string.IsNullOrEmpty(item.ImageContentType))
@@ -599,7 +601,7 @@ namespace FenreTix.Pages
                             StockIncremental = item.Incremental,
                             IsCheckComplete = item.IsCheck,
                             IsRemove = item.IsRemove,
-                            ImageSrc = $"{Configuration["function_url"]}/api/images/{TargetStoreId}/{item.Id}?code={Configuration["function_code"]}",
+                            ImageSrc = $"{Configuration["function_url"]}/api/images/{TargetStoreId}/{item.Id}?code={Configuration["function_code"]}&rnd={ImageRnd}",
                         };
                         // Items with no stored image content type show the bundled placeholder
                         // instead of the server image URL.
