@@ -176,9 +176,9 @@ namespace FenreTix.Layout
                     }
                     else
                     {
-                        List<StoreViewModel> stores = new List<StoreViewModel>();
+                        // Only the selection changes; the user's store list stays as loaded.
                         var store = new StoreViewModel(storeResult.Data);
-                        UIService.SetStores(stores, store);
+                        UIService.SetStores(store);
                         StoreState = StateStore.LoadCompleted_Authorized;
                         StoreStateChanged();
                     }
@@ -422,7 +422,7 @@ namespace FenreTix.Layout
 
         async void SubmitMemberEdit()
         {
-            if (editContext.Validate() == true)
+            if (editMemberContext.Validate() == true)
             {
                 errorMessage = "";
 
@@ -487,12 +487,8 @@ namespace FenreTix.Layout
                 var result = await UserService.RemoveMemberFromStoreAsync(UIService.AccessToken, StoreEditSelected.StoreId, SelectMember.UserId);
                 if (result.Success)
                 {
+                    // The reload refreshes the store being edited (SetStores), without the member.
                     await LoadStoreProfileRequestAsync();
-
-                    // The member is also removed from the local copy so the edit view updates
-                    // without fetching that store again.
-                    var member = StoreEditSelected.Members.Where(m => m.UserId == SelectMember.UserId).First();
-                    StoreEditSelected.Members.Remove(member);
 
                     BackToEdit();
                 }
@@ -519,9 +515,9 @@ namespace FenreTix.Layout
                     var result = await UserService.AddOrUpdateDeviceAsync(UIService.AccessToken, ModelEdit.StoreId, ModelDeviceCreate);
                     if (result.Success)
                     {
-                        // The submitted device is added to the local device list on success so it
-                        // appears without a reload.
-                        StoreEditSelected.Devices.Add(ModelDeviceCreate);
+                        // The reload brings the device with the id the server gave it into the
+                        // store being edited (SetStores).
+                        await LoadStoreProfileRequestAsync();
 
                         errorMessage = "";
 
@@ -563,6 +559,8 @@ namespace FenreTix.Layout
                     var result = await UserService.AddOrUpdateDeviceAsync(UIService.AccessToken, ModelEdit.StoreId, ModelDeviceEdit);
                     if (result.Success)
                     {
+                        // The reload shows the new name in the store being edited (SetStores).
+                        await LoadStoreProfileRequestAsync();
                         errorMessage = "";
 
                         BackToEdit();
@@ -591,7 +589,8 @@ namespace FenreTix.Layout
 
         async void SubmitDeviceRemove()
         {
-            if (editDeviceContext.Validate() == true)
+            // A confirm has no form to validate: only a picked device is needed.
+            if (SelectDevice != null)
             {
                 errorMessage = "";
 
@@ -937,15 +936,16 @@ namespace FenreTix.Layout
             IsShowAddDevice = true;
             IsShowCreateStore = false;
 
-            // The scanned token is set on the shared create model; other fields keep values from
-            // any earlier add.
-            ModelDeviceCreate.AccessToken = accessToken;
+            // Each add starts a new model with the scanned token, so an earlier added device is
+            // not edited again.
+            ModelDeviceCreate = new DeviceContract { AccessToken = accessToken };
 
             createDeviceContext = new EditContext(ModelDeviceCreate);
         }
 
         void ShowRemoveDevice(DeviceContract device)
         {
+            SelectDevice = device;
             IsShowEditMember = false;
             IsShowEditDevice = false;
 
@@ -967,6 +967,7 @@ namespace FenreTix.Layout
 
         void ShowRemoveMember(MemberContract member)
         {
+            SelectMember = member;
             IsShowRemoveMember = true;
 
             IsShowEditMember = false;
@@ -1027,7 +1028,8 @@ namespace FenreTix.Layout
         {
             Stores = UIService.Stores;
             StoreSelected = UIService.StoreSelected;
-            StoreEditSelected = UIService.StoreSelected;
+            // The store being edited stays the same store, refreshed from the new list.
+            StoreEditSelected = Stores?.FirstOrDefault(s => s.StoreId == StoreEditSelected?.StoreId) ?? UIService.StoreSelected;
 
             StateHasChanged();
         }

@@ -26,10 +26,10 @@ namespace FenreTix.Layout
                     {
                         if (UIService.LIFF.IsLogin)
                         {
-                            await LoadStoreProfileRequestAsync();
-                            // Registered after the first load, so later store-selection changes in
-                            // UIService reread the lists through SetStores.
+                            // Registered before the first load, so the first and later store changes
+                            // in UIService reread the lists through SetStores.
                             UIService.InitializationStoreSelectChanged(SetStores);
+                            await LoadStoreProfileRequestAsync();
                         }
                     }
 

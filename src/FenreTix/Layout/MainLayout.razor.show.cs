@@ -10,8 +10,13 @@ namespace FenreTix.Layout
         {
             IsShowStore = true;
         }
+        /// <summary>
+        /// Each open starts a new model with its EditContext, which the create form needs.
+        /// </summary>
         private void ShowCreate()
         {
+            ModelCreate = new StoreContract();
+            createContext = new Microsoft.AspNetCore.Components.Forms.EditContext(ModelCreate);
             IsShowCreateStore = true;
         }
         /// <summary>

@@ -330,6 +330,20 @@ namespace FenreTix.Pages
                 UIService.LayoutInit(StoreId ?? "");
         }
 
+        bool IsBackgroundDone;
+
+        /// <summary>
+        /// Runs ExeBackground (the setup path) once, when the layout has loaded the stores.
+        /// </summary>
+        protected override async Task OnAfterRenderAsync(bool firstRender)
+        {
+            if (!IsBackgroundDone && StoreState >= StateStore.LoadCompleted)
+            {
+                IsBackgroundDone = true;
+                await ExeBackground();
+            }
+        }
+
         protected override async Task OnParametersSetAsync()
         {
             if (LiffState == StateLiff.LoadCompleted && (UIService.StoreSelected != null || StoreId != null))
