@@ -68,7 +68,7 @@ namespace FenreTix.Pages
                         && UIService.LIFF.IsLogin == false
                         && UIService.LIFF.IsInClient == false)
                     {
-                        await LIFFv2Extension.LIFF_LoginAsync(JSRuntime, $"https://app.example/Scan/Setup/{SenderId}");
+                        await LIFFv2Extension.LIFF_LoginAsync(JSRuntime, $"{NavigationManager.BaseUri}Scan/Setup/{SenderId}");
                     }
                 }
             }
