@@ -238,9 +238,9 @@ public class StoreTests
         See(carol.RenderPage<Scan>(("StoreId", "shop1")), "สถานะการขอสิทธิ์ร้าน \"ร้าน shop1\"");
 
         // The route store is not among bob's stores, nor anywhere: not found, and bob keeps his list.
-        var dave = app.As("bob");
-        See(dave.RenderPage<Scan>(("StoreId", "nope")), "ไม่พบร้านที่ระบุ");
-        Assert.Equal("bobs", Assert.Single(dave.Services.GetRequiredService<IUIService>().Stores).StoreId);
+        var bobAgain = app.As("bob");
+        See(bobAgain.RenderPage<Scan>(("StoreId", "nope")), "ไม่พบร้านที่ระบุ");
+        Assert.Equal("bobs", Assert.Single(bobAgain.Services.GetRequiredService<IUIService>().Stores).StoreId);
     }
 
     [Fact]
