@@ -137,7 +137,8 @@ namespace FenreTix.Pages
                             Ranges = response.Data.Select(s => new ScheduleRangeViewModel
                             {
                                 StartTime = s.Logs[0].CheckInTime,
-                                EndTime = s.Logs[0].CheckOutTime,
+                                // A shift still open carries a default check-out time (not after check-in): no end time.
+                                EndTime = s.Logs[0].CheckOutTime > s.Logs[0].CheckInTime ? s.Logs[0].CheckOutTime : null,
                                 LINE_UserId = s.Logs[0].UserId
                             }).ToList();
                         }
@@ -284,17 +285,9 @@ namespace FenreTix.Pages
         void CreateStore() => UIService.UIShowCreate(true);
 
         /// <summary>
-        /// Runs after Ranges is rebuilt. A shift still open has no check-out yet (the log carries
-        /// a default time, not after check-in); its EndTime becomes null so the shared text and
-        /// today's card leave the end time off.
+        /// Runs after Ranges is rebuilt: redraws today's card and its share button.
         /// </summary>
-        void UpdateShared()
-        {
-            foreach (var range in Ranges.Where(r => r.EndTime <= r.StartTime))
-            {
-                range.EndTime = null;
-            }
-        }
+        void UpdateShared() => StateHasChanged();
 
         async Task NoQr()
         {
@@ -359,7 +352,7 @@ namespace FenreTix.Pages
                             Ranges.Add(new ScheduleRangeViewModel
                             {
                                 StartTime = item.Logs[0].CheckInTime,
-                                EndTime = item.Logs[0].CheckOutTime,
+                                EndTime = item.Logs[0].CheckOutTime > item.Logs[0].CheckInTime ? item.Logs[0].CheckOutTime : null,
                                 LINE_UserId = item.Logs[0].UserId
                             });
                         }
