@@ -150,7 +150,8 @@ namespace FenreTix.Pages
                         }
                         // This compares UTC dates, while the page shows times shifted by +7 hours.
                         IsHaveToday = Ranges.Count > 0 && Ranges[0].StartTime.Value.Date == DateTime.UtcNow.Date;
-
+                        // The half-month total on the page counts the shift just scanned.
+                        await CalculateReportAsync();
                     }
                     // UpdateShared and the true result run even when check-in reports failure.
                     // Only the earlier format checks return false.
