@@ -1255,7 +1255,7 @@ namespace FenreTix.Pages
         {
             if (EditStaffs == null)
             {
-                AddEditStaff();
+                EditStaffs = Staffs.Where(x => x.KeyName != "-").Select(x => new StaffViewModel { KeyName = x.KeyName }).ToList();
             }
 
             this.IsSetting = true;
