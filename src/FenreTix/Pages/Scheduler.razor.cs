@@ -820,8 +820,8 @@ namespace FenreTix.Pages
             // then fetched at the same time.
             await LoadTemplateAsync();
 
-            var loadStaffTask = Task.Run(LoadStaffAsync);
-            var loadScheduleTask = Task.Run(LoadStoresAsync);
+            var loadStaffTask = LoadStaffAsync();
+            var loadScheduleTask = LoadStoresAsync();
 
             await Task.WhenAll(new List<Task>() { loadStaffTask, loadScheduleTask });
 
