@@ -61,8 +61,8 @@ public class SchedulerTests
         cut.Find(".btn-bm").Click();
 
         cut.FindAll(".lb2l-add2")[0].Click();
-        cut.FindAll("input[type=time]")[0].Change("10:30:00");
-        cut.FindAll("input[type=time]")[1].Change("14:00:00");
+        cut.FindAll("input[type=time]")[0].Change("10:30");
+        cut.FindAll("input[type=time]")[1].Change("14:00");
         cut.Find(".backdrop2 .circlebtn").Click();
         cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".backdrop2")), Wait);
         await cut.InvokeAsync(() => { });
