@@ -68,7 +68,7 @@ namespace FenreTix.Pages
                         && UIService.LIFF.IsLogin == false
                         && UIService.LIFF.IsInClient == false)
                     {
-                        await LIFFv2Extension.LIFF_LoginAsync(JSRuntime, $"https://app.example/Scan/Setup/{SenderId}");
+                        await LIFFv2Extension.LIFF_LoginAsync(JSRuntime, $"{NavigationManager.BaseUri}Scan/Setup/{SenderId}");
                     }
                 }
             }
@@ -137,7 +137,8 @@ namespace FenreTix.Pages
                             Ranges = response.Data.Select(s => new ScheduleRangeViewModel
                             {
                                 StartTime = s.Logs[0].CheckInTime,
-                                EndTime = s.Logs[0].CheckOutTime,
+                                // A shift still open carries a default check-out time (not after check-in): no end time.
+                                EndTime = s.Logs[0].CheckOutTime > s.Logs[0].CheckInTime ? s.Logs[0].CheckOutTime : null,
                                 LINE_UserId = s.Logs[0].UserId
                             }).ToList();
                         }
@@ -149,7 +150,8 @@ namespace FenreTix.Pages
                         }
                         // This compares UTC dates, while the page shows times shifted by +7 hours.
                         IsHaveToday = Ranges.Count > 0 && Ranges[0].StartTime.Value.Date == DateTime.UtcNow.Date;
-
+                        // The half-month total on the page counts the shift just scanned.
+                        await CalculateReportAsync();
                     }
                     // UpdateShared and the true result run even when check-in reports failure.
                     // Only the earlier format checks return false.
@@ -284,17 +286,9 @@ namespace FenreTix.Pages
         void CreateStore() => UIService.UIShowCreate(true);
 
         /// <summary>
-        /// Runs after Ranges is rebuilt. A shift still open has no check-out yet (the log carries
-        /// a default time, not after check-in); its EndTime becomes null so the shared text and
-        /// today's card leave the end time off.
+        /// Runs after Ranges is rebuilt: redraws today's card and its share button.
         /// </summary>
-        void UpdateShared()
-        {
-            foreach (var range in Ranges.Where(r => r.EndTime <= r.StartTime))
-            {
-                range.EndTime = null;
-            }
-        }
+        void UpdateShared() => StateHasChanged();
 
         async Task NoQr()
         {
@@ -330,6 +324,20 @@ namespace FenreTix.Pages
                 UIService.LayoutInit(StoreId ?? "");
         }
 
+        bool IsBackgroundDone;
+
+        /// <summary>
+        /// Runs ExeBackground (the setup path) once, when the layout has loaded the stores.
+        /// </summary>
+        protected override async Task OnAfterRenderAsync(bool firstRender)
+        {
+            if (!IsBackgroundDone && StoreState >= StateStore.LoadCompleted)
+            {
+                IsBackgroundDone = true;
+                await ExeBackground();
+            }
+        }
+
         protected override async Task OnParametersSetAsync()
         {
             if (LiffState == StateLiff.LoadCompleted && (UIService.StoreSelected != null || StoreId != null))
@@ -359,7 +367,7 @@ namespace FenreTix.Pages
                             Ranges.Add(new ScheduleRangeViewModel
                             {
                                 StartTime = item.Logs[0].CheckInTime,
-                                EndTime = item.Logs[0].CheckOutTime,
+                                EndTime = item.Logs[0].CheckOutTime > item.Logs[0].CheckInTime ? item.Logs[0].CheckOutTime : null,
                                 LINE_UserId = item.Logs[0].UserId
                             });
                         }

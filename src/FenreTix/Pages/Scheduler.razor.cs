@@ -820,8 +820,8 @@ namespace FenreTix.Pages
             // then fetched at the same time.
             await LoadTemplateAsync();
 
-            var loadStaffTask = Task.Run(LoadStaffAsync);
-            var loadScheduleTask = Task.Run(LoadStoresAsync);
+            var loadStaffTask = LoadStaffAsync();
+            var loadScheduleTask = LoadStoresAsync();
 
             await Task.WhenAll(new List<Task>() { loadStaffTask, loadScheduleTask });
 
@@ -1264,7 +1264,7 @@ namespace FenreTix.Pages
         {
             if (EditStaffs == null)
             {
-                AddEditStaff();
+                EditStaffs = Staffs.Where(x => x.KeyName != "-").Select(x => new StaffViewModel { KeyName = x.KeyName }).ToList();
             }
 
             this.IsSetting = true;
