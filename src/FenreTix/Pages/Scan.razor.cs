@@ -418,9 +418,10 @@ namespace FenreTix.Pages
             // check-in falls on that day is counted.
             for (var Loop = DateStart; Loop <= DateEnd; Loop = Loop.AddDays(1))
             {
-                if (rawReportDates.Success && rawReportDates.Data.Any(t => t.CheckInTime.Date == Loop.Date))
+                // A day's row takes the check-in of that UTC+7 day, as the rows show times at +7 hours.
+                if (rawReportDates.Success && rawReportDates.Data.Any(t => t.CheckInTime.AddHours(7).Date == Loop.Date))
                 {
-                    var temp = rawReportDates.Data.Where(t => t.CheckInTime.Date == Loop.Date).First();
+                    var temp = rawReportDates.Data.Where(t => t.CheckInTime.AddHours(7).Date == Loop.Date).First();
                     ReportDates.Add(new DateHourViewModel
                     {
                         Date = Loop,
@@ -463,9 +464,10 @@ namespace FenreTix.Pages
 
             for (var Loop = DateStart; Loop <= DateEnd; Loop = Loop.AddDays(1))
             {
-                if (rawReportDates.Success && rawReportDates.Data.Any(t => t.CheckInTime.Date == Loop.Date))
+                // A day's row takes the check-in of that UTC+7 day, as the rows show times at +7 hours.
+                if (rawReportDates.Success && rawReportDates.Data.Any(t => t.CheckInTime.AddHours(7).Date == Loop.Date))
                 {
-                    var temp = rawReportDates.Data.Where(t => t.CheckInTime.Date == Loop.Date).First();
+                    var temp = rawReportDates.Data.Where(t => t.CheckInTime.AddHours(7).Date == Loop.Date).First();
                     ReportDates.Add(new DateHourViewModel
                     {
                         Date = Loop,
@@ -512,9 +514,10 @@ namespace FenreTix.Pages
 
             for (var Loop = DateStart; Loop <= DateEnd; Loop = Loop.AddDays(1))
             {
-                if (rawReportDates.Success && rawReportDates.Data.Any(t => t.CheckInTime.Date == Loop.Date))
+                // A day's row takes the check-in of that UTC+7 day, as the rows show times at +7 hours.
+                if (rawReportDates.Success && rawReportDates.Data.Any(t => t.CheckInTime.AddHours(7).Date == Loop.Date))
                 {
-                    var temp = rawReportDates.Data.Where(t => t.CheckInTime.Date == Loop.Date).First();
+                    var temp = rawReportDates.Data.Where(t => t.CheckInTime.AddHours(7).Date == Loop.Date).First();
                     ReportDates.Add(new DateHourViewModel
                     {
                         Date = Loop,
