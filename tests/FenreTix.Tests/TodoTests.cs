@@ -36,6 +36,12 @@ public class TodoTests : IDisposable
     /// <summary>The stand-in's to-dos for the day (call it outside WaitForAssertion: it blocks).</summary>
     List<TodoContract> Day(DateTime day) => todos.GetTodosAsync(Token, "shop1", day).Result.Data;
 
+    /// <summary>The page ticks and names the staff before it saves: waits until the stand-in holds it.</summary>
+    void Saved(Func<List<TodoContract>, bool> done)
+    {
+        for (var start = DateTime.UtcNow; !done(Day(Today)) && DateTime.UtcNow - start < Wait;) Thread.Sleep(50);
+    }
+
     /// <summary>Clicks the i-th match once it is there, on the renderer's thread (the page re-renders as loads finish).</summary>
     void Click(string selector, int i = 0)
     {
@@ -77,10 +83,12 @@ public class TodoTests : IDisposable
 
         Click(".row-right a");
         cut.WaitForAssertion(() => Assert.Contains("opa100", TickClass()), Wait);
+        Saved(d => d[0].IsCompleted);
         Assert.True(Day(Today)[0].IsCompleted);
 
         Click(".row-right a");
         cut.WaitForAssertion(() => Assert.Contains("opa00", TickClass()), Wait);
+        Saved(d => !d[0].IsCompleted);
         Assert.False(Day(Today)[0].IsCompleted);
     }
 
@@ -93,6 +101,7 @@ public class TodoTests : IDisposable
         ClickText("แอน");
 
         cut.WaitForAssertion(() => Assert.Equal("แอน", cut.Find(".lb222").TextContent.Trim()), Wait);
+        Saved(d => d[0].StaffName == "แอน");
         Assert.Equal("แอน", Day(Today)[0].StaffName);
         Assert.Equal("-", Day(Today.AddDays(-1))[0].StaffName);
     }
