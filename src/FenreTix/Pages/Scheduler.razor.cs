@@ -64,7 +64,7 @@ namespace FenreTix.Pages
         private RenderFragment PageTitleContent => builder => builder.AddContent(2, "Scheduler");
 
         /// <summary>
-        /// Body of the create-shift EditForm (sequences 299-334): start and end time inputs bound
+        /// Body of the create-shift EditForm (sequences 299-329): start and end time inputs bound
         /// to ModelCreate with their validation messages, then errorMessage. The form's
         /// OnValidSubmit and the footer's ตกลง both run SubmitCreate.
         /// </summary>
@@ -77,37 +77,8 @@ namespace FenreTix.Pages
             builder.AddContent(302, $"เพิ่มกะทำงาน {TemplatesSelected?.DisplayName}");
             builder.CloseElement();
 
-            builder.OpenElement(303, "div");
-            builder.AddAttribute(304, "class", "div-block-121");
-            builder.AddMarkupContent(305, "<div class=\"cv-label\">เวลาเริ่ม<span class=\"lbl-red\">*</span></div>");
-            builder.OpenComponent<InputDate<DateTime>>(306);
-            builder.AddComponentParameter(307, "Type", InputDateType.Time);
-            builder.AddComponentParameter(308, "ParsingErrorMessage", "กรุณาระบุเวลาเริ่ม");
-            builder.AddComponentParameter(309, "class", "cv-input w-input");
-            builder.AddComponentParameter(310, "Value", ModelCreate.StartTime);
-            builder.AddComponentParameter(311, "ValueChanged", EventCallback.Factory.Create<DateTime>(this, value => ModelCreate.StartTime = value));
-            builder.AddComponentParameter(312, "ValueExpression", (Expression<Func<DateTime>>)(() => ModelCreate.StartTime));
-            builder.CloseComponent();
-            builder.OpenComponent<ValidationMessage<DateTime>>(313);
-            builder.AddComponentParameter(314, "For", (Expression<Func<DateTime>>)(() => ModelCreate.StartTime));
-            builder.CloseComponent();
-            builder.CloseElement();
-
-            builder.OpenElement(315, "div");
-            builder.AddAttribute(316, "class", "div-block-121");
-            builder.AddMarkupContent(317, "<div class=\"cv-label\">เวลาสิ้นสุด<span class=\"lbl-red\">*</span></div>");
-            builder.OpenComponent<InputDate<DateTime>>(318);
-            builder.AddComponentParameter(319, "Type", InputDateType.Time);
-            builder.AddComponentParameter(320, "ParsingErrorMessage", "กรุณาระบุเวลาสิ้นสุด");
-            builder.AddComponentParameter(321, "class", "cv-input w-input");
-            builder.AddComponentParameter(322, "Value", ModelCreate.EndTime);
-            builder.AddComponentParameter(323, "ValueChanged", EventCallback.Factory.Create<DateTime>(this, value => ModelCreate.EndTime = value));
-            builder.AddComponentParameter(324, "ValueExpression", (Expression<Func<DateTime>>)(() => ModelCreate.EndTime));
-            builder.CloseComponent();
-            builder.OpenComponent<ValidationMessage<DateTime>>(325);
-            builder.AddComponentParameter(326, "For", (Expression<Func<DateTime>>)(() => ModelCreate.EndTime));
-            builder.CloseComponent();
-            builder.CloseElement();
+            TimeInputContent(builder, "เวลาเริ่ม", "กรุณาระบุเวลาเริ่ม", ModelCreate.StartTime, value => ModelCreate.StartTime = value, () => ModelCreate.StartTime);
+            TimeInputContent(builder, "เวลาสิ้นสุด", "กรุณาระบุเวลาสิ้นสุด", ModelCreate.EndTime, value => ModelCreate.EndTime = value, () => ModelCreate.EndTime);
 
             if (!string.IsNullOrEmpty(errorMessage))
             {
@@ -117,6 +88,29 @@ namespace FenreTix.Pages
                 builder.CloseElement();
             }
         };
+
+        /// <summary>
+        /// One labelled time input of the create-shift form with its validation message; the start
+        /// and end times each render one, so both reuse these sequence numbers as a loop would.
+        /// </summary>
+        private void TimeInputContent(RenderTreeBuilder builder, string Label, string ParsingErrorMessage, DateTime Value, Action<DateTime> ValueChanged, Expression<Func<DateTime>> ValueExpression)
+        {
+            builder.OpenElement(303, "div");
+            builder.AddAttribute(304, "class", "div-block-121");
+            builder.AddMarkupContent(305, $"<div class=\"cv-label\">{Label}<span class=\"lbl-red\">*</span></div>");
+            builder.OpenComponent<InputDate<DateTime>>(306);
+            builder.AddComponentParameter(307, "Type", InputDateType.Time);
+            builder.AddComponentParameter(308, "ParsingErrorMessage", ParsingErrorMessage);
+            builder.AddComponentParameter(309, "class", "cv-input w-input");
+            builder.AddComponentParameter(310, "Value", Value);
+            builder.AddComponentParameter(311, "ValueChanged", EventCallback.Factory.Create(this, ValueChanged));
+            builder.AddComponentParameter(312, "ValueExpression", ValueExpression);
+            builder.CloseComponent();
+            builder.OpenComponent<ValidationMessage<DateTime>>(313);
+            builder.AddComponentParameter(314, "For", ValueExpression);
+            builder.CloseComponent();
+            builder.CloseElement();
+        }
 
         /// <summary>
         /// Sequence numbers passed to the builder must stay constant for each source position so
