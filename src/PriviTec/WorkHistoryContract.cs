@@ -8,7 +8,7 @@ namespace PriviTec
     public class WorkHistoryContract
     {
         private string? _dateDisplay = null;
-        private DateTime _dateUTC = DateTime.Now;
+        private DateTime _dateUTC = DateTime.UtcNow;
         private DateTime _dateUTC_TH = DateTime.UtcNow;
         private List<WorkHistoryLogContract> _logs = [];
 

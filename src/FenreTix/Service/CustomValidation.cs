@@ -17,15 +17,13 @@ namespace FenreTix.Service
         {
             if (CurrentEditContext is not null)
             {
+                messageStore ??= new ValidationMessageStore(CurrentEditContext);
                 foreach (var err in errors)
                 {
-                    // The store is never assigned in this component, so the null-conditional call
-                    // skips every add while it stays null.
-                    messageStore?.Add(CurrentEditContext.Field(err.Key), err.Value);
+                    messageStore.Add(CurrentEditContext.Field(err.Key), err.Value);
                 }
 
-                // Raised even when nothing was added, so the form re-renders its validation
-                // messages.
+                // Raised so the form re-renders its validation messages.
                 CurrentEditContext.NotifyValidationStateChanged();
             }
         }
