@@ -71,6 +71,20 @@ public class ScanTests
     }
 
     [Fact]
+    public async Task ACheckInTheServerRefusesShowsItsMessage()
+    {
+        using var app = new TestApp();
+        var (ctx, cut, scanner) = await ShopWithDevice(app);
+        // The device is removed on another phone while this page still lists it.
+        await app.As("alice").Services.GetRequiredService<IUserService>().RemoveDeviceAsync(TestApp.Token("alice"), "shop1", new DeviceContract { DeviceId = "dev1" });
+
+        ScanCode(cut, scanner, Qr("dev1", DateTime.UtcNow));
+
+        cut.WaitForAssertion(() => Assert.Equal("Error: Invalid or expired QR code", Assert.Single(ctx.JSInterop.Invocations["alert"]).Arguments[0]), Wait);
+        Assert.Empty((await ctx.Services.GetRequiredService<IUserService>().GetWorkHistoriesAsync(TestApp.Token("alice"), "shop1")).Data);
+    }
+
+    [Fact]
     public async Task SharingTodayInTheChatSendsTheShiftAndClosesTheWindow()
     {
         using var app = new TestApp();

@@ -114,9 +114,9 @@ namespace FenreTix.Pages
                     DateTime timestampDateTime = new DateTime(Convert.ToInt64(stringTimestamp));
                     TimeSpan timeSpan = DateTime.UtcNow - timestampDateTime;
 
-                    // A code older than 10 minutes is rejected. A timestamp later than now gives a
-                    // negative span, so it passes this check.
-                    if (timeSpan.Ticks > 10 * TimeSpan.TicksPerMinute)
+                    // A code more than 10 minutes older or newer than now is rejected, so a code dated
+                    // ahead (a device clock running fast) does not stay valid beyond those minutes.
+                    if (timeSpan.Duration().Ticks > 10 * TimeSpan.TicksPerMinute)
                     {
                         return false;
                     }
@@ -148,13 +148,17 @@ namespace FenreTix.Pages
                             // IsHaveToday and the share message both rely on that.
                             Ranges = Ranges.OrderByDescending(t => t.StartTime).ToList();
                         }
-                        // This compares UTC dates, while the page shows times shifted by +7 hours.
-                        IsHaveToday = Ranges.Count > 0 && Ranges[0].StartTime.Value.Date == DateTime.UtcNow.Date;
+                        // Today is the UTC+7 day, as the page shows times shifted by +7 hours.
+                        IsHaveToday = Ranges.Count > 0 && Ranges[0].StartTime.Value.AddHours(7).Date == DateTime.UtcNow.AddHours(7).Date;
                         // The half-month total on the page counts the shift just scanned.
                         await CalculateReportAsync();
                     }
-                    // UpdateShared and the true result run even when check-in reports failure.
-                    // Only the earlier format checks return false.
+                    else
+                    {
+                        // A refused check-in is no success: the caller shows its message.
+                        CheckInError = $"Error: {response.ErrorMessage}";
+                        return false;
+                    }
                     UpdateShared();
                     return true;
                 }
@@ -162,12 +166,14 @@ namespace FenreTix.Pages
             return false;
         }
         List<ScheduleRangeViewModel> Ranges;
+        string CheckInError;
 
         private async Task ExecuteScanQR()
         {
+            CheckInError = null;
             if (!await ScanQR())
             {
-                await JSRuntime.InvokeVoidAsync("alert", "QR Code ไม่ถูกต้อง กรุณาทดลองใหม่");
+                await JSRuntime.InvokeVoidAsync("alert", CheckInError ?? "QR Code ไม่ถูกต้อง กรุณาทดลองใหม่");
             }
             StateHasChanged();
         }
@@ -377,7 +383,7 @@ namespace FenreTix.Pages
                         }
                         // This is reached only when history has at least one entry, so Ranges[0]
                         // exists here.
-                        IsHaveToday = Ranges[0].StartTime.Value.Date == DateTime.UtcNow.Date;
+                        IsHaveToday = Ranges[0].StartTime.Value.AddHours(7).Date == DateTime.UtcNow.AddHours(7).Date;
                         UpdateShared();
                         StateHasChanged();
                     }
