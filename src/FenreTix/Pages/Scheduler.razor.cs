@@ -1019,8 +1019,8 @@ namespace FenreTix.Pages
             }
         }
         /// <summary>
-        /// Fills Staffs for the picker. Any exception leaves Staffs as it was, and null hides the
-        /// staff list in the picker.
+        /// Fills Staffs for the picker. Any exception is shown in an alert and leaves Staffs as it
+        /// was, and null hides the staff list in the picker.
         /// </summary>
         private async Task LoadStaffAsync()
         {
@@ -1052,7 +1052,7 @@ namespace FenreTix.Pages
             }
             catch (Exception ex)
             {
-
+                await JSRuntime.InvokeVoidAsync("alert", "Error: " + ex.Message);
             }
         }
 
