@@ -1,6 +1,7 @@
 using Bunit;
 using FenreTix.Layout;
 using FenreTix.Pages;
+using FenreTix.Service;
 using Microsoft.Extensions.DependencyInjection;
 using PriviTec;
 
@@ -163,5 +164,29 @@ public class TodoTests : IDisposable
         var text = Assert.Single(ctx.SentMessages());
         Assert.Contains("✅ ถูพื้น (-)", text);
         Assert.DoesNotContain("เปิดไฟ", text);
+    }
+
+    [Fact]
+    public void OnARouteStoreWhileTheLayoutSelectsAnotherStoreATickGoesToTheShownStore()
+    {
+        ctx = app.As("alice");
+        todos = ctx.Services.GetRequiredService<ITodoService>();
+        users = ctx.Services.GetRequiredService<IUserService>();
+        foreach (var id in new[] { "shop1", "shop2" })
+            users.CreateStoreAsync(Token, id, new StoreContract { StoreId = id, StoreName = "Shop " + id }).Wait();
+        todos.AddTodoAsync(Token, "shop1", new CreateOrUpdateTodoContract { GroupName = "เปิดร้าน", Name = "ถูพื้น" }).Wait();
+        cut = ctx.RenderPage<Todo>(("StoreId", "shop1"));
+        cut.WaitForAssertion(() => Assert.Single(cut.FindAll(".row-cl")), Wait);
+
+        // The store list (as the scan page opens it) switches the selection to shop2; the page still shows shop1.
+        var ui = ctx.Services.GetRequiredService<IUIService>();
+        cut.InvokeAsync(ui.UIShowStore).Wait();
+        cut.InvokeAsync(() => cut.FindAll(".btr-tt").First(a => a.TextContent.Contains("shop2")).Click()).Wait();
+        cut.WaitForAssertion(() => Assert.Equal("shop2", ui.StoreSelected.StoreId), Wait);
+        Assert.Contains("ถูพื้น", cut.Find(".row-cl").TextContent);
+
+        Click(".row-right a");
+        Saved(d => d[0].IsCompleted);
+        Assert.True(Day(Today)[0].IsCompleted);
     }
 }

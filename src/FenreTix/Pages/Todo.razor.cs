@@ -229,16 +229,16 @@ namespace FenreTix.Pages
                     {
                         if (item2.IsNewTodo && !item2.IsRemove && item2.EditName != "")
                         {
-                            await this.TodoService.AddTodoAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId,
+                            await this.TodoService.AddTodoAsync(this.UIService.AccessToken, this.TargetStoreId,
                             new CreateOrUpdateTodoContract { Name = item2.EditName, GroupName = item.Value.EditGroupName, });
                         }
                         else if (item2.IsRemove && !item.Value.IsNewGroup)
                         {
-                            await this.TodoService.RemoveTodoAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId, item2.Value.Id);
+                            await this.TodoService.RemoveTodoAsync(this.UIService.AccessToken, this.TargetStoreId, item2.Value.Id);
                         }
                         else if (!item2.IsNewTodo && !item2.IsRemove && item2.EditName != item2.Value.Name)
                         {
-                            await this.TodoService.EditTodoAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId,
+                            await this.TodoService.EditTodoAsync(this.UIService.AccessToken, this.TargetStoreId,
                                 item2.Value.Id, new CreateOrUpdateTodoContract
                                 {
                                     Id = item2.Value.Id,
@@ -248,7 +248,7 @@ namespace FenreTix.Pages
                         }
                         else if (item.Value.EditGroupName != item.Key)
                         {
-                            await this.TodoService.EditTodoAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId,
+                            await this.TodoService.EditTodoAsync(this.UIService.AccessToken, this.TargetStoreId,
                                 item2.Value.Id, new CreateOrUpdateTodoContract
                                 {
                                     Id = item2.Value.Id,
@@ -264,7 +264,7 @@ namespace FenreTix.Pages
                     {
                         if (!item2.IsNewTodo)
                         {
-                            await this.TodoService.RemoveTodoAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId, item2.Value.Id);
+                            await this.TodoService.RemoveTodoAsync(this.UIService.AccessToken, this.TargetStoreId, item2.Value.Id);
                         }
                     }
                 }
@@ -350,7 +350,7 @@ namespace FenreTix.Pages
                 this.StateHasChanged();
                 try
                 {
-                    var result = await this.TodoService.AddTodoAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId,
+                    var result = await this.TodoService.AddTodoAsync(this.UIService.AccessToken, this.TargetStoreId,
                         new CreateOrUpdateTodoContract() { GroupName = this.ModelCreate.GroupName, Name = this.ModelCreate.Name});
                     if (result.Success)
                     {
@@ -387,7 +387,7 @@ namespace FenreTix.Pages
                 this.StateHasChanged();
                 try
                 {
-                    var result = await this.TodoService.EditTodoAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId, this.ModelEdit.Id,
+                    var result = await this.TodoService.EditTodoAsync(this.UIService.AccessToken, this.TargetStoreId, this.ModelEdit.Id,
                         new CreateOrUpdateTodoContract()
                         {
                             Id = this.ModelEdit.Id,
@@ -475,7 +475,7 @@ namespace FenreTix.Pages
             this.errorMessage = "";
             this.IsBusy = true;
             this.StateHasChanged();
-            var result = await this.TodoService.RemoveTodoAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId, this.TodoSelect.Id);
+            var result = await this.TodoService.RemoveTodoAsync(this.UIService.AccessToken, this.TargetStoreId, this.TodoSelect.Id);
             if (result.Success)
             {
                 await this.LoadTodoAsync(); // refresh data
@@ -496,7 +496,7 @@ namespace FenreTix.Pages
             item.IsCompleted = true;
             this.IsBusy = true;
             this.StateHasChanged();
-            var result = await this.TodoService.SetCheckTodoAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId, item.Id, true, this.TabSelected.DateUTC);
+            var result = await this.TodoService.SetCheckTodoAsync(this.UIService.AccessToken, this.TargetStoreId, item.Id, true, this.TabSelected.DateUTC);
             if (result.Success)
             {
                 await this.LoadTodoAsync();
@@ -512,7 +512,7 @@ namespace FenreTix.Pages
             item.IsCompleted = false;
             this.IsBusy = true;
             this.StateHasChanged();
-            var result = await this.TodoService.SetCheckTodoAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId, item.Id, false, this.TabSelected.DateUTC);
+            var result = await this.TodoService.SetCheckTodoAsync(this.UIService.AccessToken, this.TargetStoreId, item.Id, false, this.TabSelected.DateUTC);
             if (result.Success)
             {
                 await this.LoadTodoAsync();
@@ -528,7 +528,7 @@ namespace FenreTix.Pages
             Item.StaffName = Staff.KeyName;
             this.IsBusy = true;
             this.StateHasChanged();
-            var result = await this.TodoService.SetStaffTodoAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId, Item.Id, Staff.KeyName, this.TabSelected.DateUTC);
+            var result = await this.TodoService.SetStaffTodoAsync(this.UIService.AccessToken, this.TargetStoreId, Item.Id, Staff.KeyName, this.TabSelected.DateUTC);
             if (result.Success)
             {
                 await this.LoadTodoAsync();
@@ -573,7 +573,7 @@ namespace FenreTix.Pages
             // "-" at the end of the saved list, whatever the user typed or deleted.
             this.EditStaffs.Add(new StaffViewModel { KeyName = "-" });
             this.Staffs = this.EditStaffs.ToList();
-            await this.UserService.SetStaffsAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId, this.Staffs.Select(c => c.KeyName).ToList());
+            await this.UserService.SetStaffsAsync(this.UIService.AccessToken, this.TargetStoreId, this.Staffs.Select(c => c.KeyName).ToList());
             this.IsSetting = false;
             this.IsBusy = false;
             this.StateHasChanged();
