@@ -399,12 +399,15 @@ namespace FenreTix.Pages
                         await this.LoadTodoAsync(); // refresh data
                         this.Close();
                     }
+                    else
+                    {
+                        this.errorMessage = $"Error: {result.ErrorMessage}";
+                    }
                 }
                 catch (Exception ex)
                 {
                     this.errorMessage = ex.Message;
                 }
-                this.errorMessage = "";
                 this.IsBusy = false;
                 this.StateHasChanged();
             }
