@@ -180,12 +180,13 @@ namespace FenreTix.Pages
                 var removeTodos = new List<ThisObjViewModel>();
                 foreach (var item2 in item.Value.Todos)
                 {
-                    // A row is dropped if it is new or its name was cleared. It would have no
-                    // saved counterpart to restore.
-                    if (item2.EditName == "" || item2.IsNewTodo) // ยกเลิกใหม่ ลบทิ้ง
+                    // A new row is dropped: it has no saved counterpart to restore. A saved row
+                    // gets its saved name back, even when it was cleared.
+                    if (item2.IsNewTodo) // ยกเลิกใหม่ ลบทิ้ง
                     {
                         removeTodos.Add(item2);
                     }
+                    item2.EditName = item2.Value.Name;
                     if (item2.IsRemove)
                     {
                         item2.IsRemove = false;
