@@ -93,23 +93,24 @@ namespace FenreTix.Pages
         public Dictionary<string, TodoObjViewModel> SuperGroups = new();
         private async Task LoadStaffAsync()
         {
+            var defaultStaffs = new List<StaffViewModel> {
+                new StaffViewModel { KeyName = "Mali" },
+                new StaffViewModel { KeyName = "Wanda" },
+                new StaffViewModel { KeyName = "Chandra" },
+                new StaffViewModel { KeyName = "Umi" },
+                new StaffViewModel { KeyName = "Mist" },
+                new StaffViewModel { KeyName = "Terminator" },
+                new StaffViewModel { KeyName = "Crescent" },
+                new StaffViewModel { KeyName = "Umbrel" },
+                new StaffViewModel { KeyName = "-" },
+            };
             try
             {
                 if (!string.IsNullOrEmpty(this.TargetStoreId))
                 {
                     var resultStaffGet = await this.UserService.GetStaffsAsync(this.UIService.AccessToken, this.TargetStoreId);
-                    var defaultStaffs = new List<StaffViewModel> {
-                        new StaffViewModel { KeyName = "Mali" },
-                        new StaffViewModel { KeyName = "Wanda" },
-                        new StaffViewModel { KeyName = "Chandra" },
-                        new StaffViewModel { KeyName = "Umi" },
-                        new StaffViewModel { KeyName = "Mist" },
-                        new StaffViewModel { KeyName = "Terminator" },
-                        new StaffViewModel { KeyName = "Crescent" },
-                        new StaffViewModel { KeyName = "Umbrel" },
-                        new StaffViewModel { KeyName = "-" },
-                    };
-                    // A failed call or an empty staff list both fall back to the default names.
+                    // A failed call, a thrown one (null data too) or an empty staff list all fall
+                    // back to the default names.
                     // The fallback list ends with "-", the placeholder for a task with no staff
                     // assigned.
                     this.Staffs = resultStaffGet.Success ? (resultStaffGet.Data.Count == 0 ? defaultStaffs : resultStaffGet.Data.Select(c => new StaffViewModel { KeyName = c }).ToList()) : defaultStaffs;
@@ -117,6 +118,7 @@ namespace FenreTix.Pages
             }
             catch (Exception)
             {
+                this.Staffs = defaultStaffs;
             }
         }
         private async Task LoadTodoAsync()
