@@ -93,23 +93,24 @@ namespace FenreTix.Pages
         public Dictionary<string, TodoObjViewModel> SuperGroups = new();
         private async Task LoadStaffAsync()
         {
+            var defaultStaffs = new List<StaffViewModel> {
+                new StaffViewModel { KeyName = "Mali" },
+                new StaffViewModel { KeyName = "Wanda" },
+                new StaffViewModel { KeyName = "Chandra" },
+                new StaffViewModel { KeyName = "Umi" },
+                new StaffViewModel { KeyName = "Mist" },
+                new StaffViewModel { KeyName = "Terminator" },
+                new StaffViewModel { KeyName = "Crescent" },
+                new StaffViewModel { KeyName = "Umbrel" },
+                new StaffViewModel { KeyName = "-" },
+            };
             try
             {
                 if (!string.IsNullOrEmpty(this.TargetStoreId))
                 {
                     var resultStaffGet = await this.UserService.GetStaffsAsync(this.UIService.AccessToken, this.TargetStoreId);
-                    var defaultStaffs = new List<StaffViewModel> {
-                        new StaffViewModel { KeyName = "Mali" },
-                        new StaffViewModel { KeyName = "Wanda" },
-                        new StaffViewModel { KeyName = "Chandra" },
-                        new StaffViewModel { KeyName = "Umi" },
-                        new StaffViewModel { KeyName = "Mist" },
-                        new StaffViewModel { KeyName = "Terminator" },
-                        new StaffViewModel { KeyName = "Crescent" },
-                        new StaffViewModel { KeyName = "Umbrel" },
-                        new StaffViewModel { KeyName = "-" },
-                    };
-                    // A failed call or an empty staff list both fall back to the default names.
+                    // A failed call, a thrown one (null data too) or an empty staff list all fall
+                    // back to the default names.
                     // The fallback list ends with "-", the placeholder for a task with no staff
                     // assigned.
                     this.Staffs = resultStaffGet.Success ? (resultStaffGet.Data.Count == 0 ? defaultStaffs : resultStaffGet.Data.Select(c => new StaffViewModel { KeyName = c }).ToList()) : defaultStaffs;
@@ -117,6 +118,7 @@ namespace FenreTix.Pages
             }
             catch (Exception)
             {
+                this.Staffs = defaultStaffs;
             }
         }
         private async Task LoadTodoAsync()
@@ -180,12 +182,13 @@ namespace FenreTix.Pages
                 var removeTodos = new List<ThisObjViewModel>();
                 foreach (var item2 in item.Value.Todos)
                 {
-                    // A row is dropped if it is new or its name was cleared. It would have no
-                    // saved counterpart to restore.
-                    if (item2.EditName == "" || item2.IsNewTodo) // ยกเลิกใหม่ ลบทิ้ง
+                    // A new row is dropped: it has no saved counterpart to restore. A saved row
+                    // gets its saved name back, even when it was cleared.
+                    if (item2.IsNewTodo) // ยกเลิกใหม่ ลบทิ้ง
                     {
                         removeTodos.Add(item2);
                     }
+                    item2.EditName = item2.Value.Name;
                     if (item2.IsRemove)
                     {
                         item2.IsRemove = false;
@@ -229,16 +232,16 @@ namespace FenreTix.Pages
                     {
                         if (item2.IsNewTodo && !item2.IsRemove && item2.EditName != "")
                         {
-                            await this.TodoService.AddTodoAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId,
+                            await this.TodoService.AddTodoAsync(this.UIService.AccessToken, this.TargetStoreId,
                             new CreateOrUpdateTodoContract { Name = item2.EditName, GroupName = item.Value.EditGroupName, });
                         }
                         else if (item2.IsRemove && !item.Value.IsNewGroup)
                         {
-                            await this.TodoService.RemoveTodoAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId, item2.Value.Id);
+                            await this.TodoService.RemoveTodoAsync(this.UIService.AccessToken, this.TargetStoreId, item2.Value.Id);
                         }
                         else if (!item2.IsNewTodo && !item2.IsRemove && item2.EditName != item2.Value.Name)
                         {
-                            await this.TodoService.EditTodoAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId,
+                            await this.TodoService.EditTodoAsync(this.UIService.AccessToken, this.TargetStoreId,
                                 item2.Value.Id, new CreateOrUpdateTodoContract
                                 {
                                     Id = item2.Value.Id,
@@ -248,7 +251,7 @@ namespace FenreTix.Pages
                         }
                         else if (item.Value.EditGroupName != item.Key)
                         {
-                            await this.TodoService.EditTodoAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId,
+                            await this.TodoService.EditTodoAsync(this.UIService.AccessToken, this.TargetStoreId,
                                 item2.Value.Id, new CreateOrUpdateTodoContract
                                 {
                                     Id = item2.Value.Id,
@@ -264,7 +267,7 @@ namespace FenreTix.Pages
                     {
                         if (!item2.IsNewTodo)
                         {
-                            await this.TodoService.RemoveTodoAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId, item2.Value.Id);
+                            await this.TodoService.RemoveTodoAsync(this.UIService.AccessToken, this.TargetStoreId, item2.Value.Id);
                         }
                     }
                 }
@@ -350,7 +353,7 @@ namespace FenreTix.Pages
                 this.StateHasChanged();
                 try
                 {
-                    var result = await this.TodoService.AddTodoAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId,
+                    var result = await this.TodoService.AddTodoAsync(this.UIService.AccessToken, this.TargetStoreId,
                         new CreateOrUpdateTodoContract() { GroupName = this.ModelCreate.GroupName, Name = this.ModelCreate.Name});
                     if (result.Success)
                     {
@@ -387,7 +390,7 @@ namespace FenreTix.Pages
                 this.StateHasChanged();
                 try
                 {
-                    var result = await this.TodoService.EditTodoAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId, this.ModelEdit.Id,
+                    var result = await this.TodoService.EditTodoAsync(this.UIService.AccessToken, this.TargetStoreId, this.ModelEdit.Id,
                         new CreateOrUpdateTodoContract()
                         {
                             Id = this.ModelEdit.Id,
@@ -399,12 +402,15 @@ namespace FenreTix.Pages
                         await this.LoadTodoAsync(); // refresh data
                         this.Close();
                     }
+                    else
+                    {
+                        this.errorMessage = $"Error: {result.ErrorMessage}";
+                    }
                 }
                 catch (Exception ex)
                 {
                     this.errorMessage = ex.Message;
                 }
-                this.errorMessage = "";
                 this.IsBusy = false;
                 this.StateHasChanged();
             }
@@ -475,7 +481,7 @@ namespace FenreTix.Pages
             this.errorMessage = "";
             this.IsBusy = true;
             this.StateHasChanged();
-            var result = await this.TodoService.RemoveTodoAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId, this.TodoSelect.Id);
+            var result = await this.TodoService.RemoveTodoAsync(this.UIService.AccessToken, this.TargetStoreId, this.TodoSelect.Id);
             if (result.Success)
             {
                 await this.LoadTodoAsync(); // refresh data
@@ -496,7 +502,7 @@ namespace FenreTix.Pages
             item.IsCompleted = true;
             this.IsBusy = true;
             this.StateHasChanged();
-            var result = await this.TodoService.SetCheckTodoAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId, item.Id, true, this.TabSelected.DateUTC);
+            var result = await this.TodoService.SetCheckTodoAsync(this.UIService.AccessToken, this.TargetStoreId, item.Id, true, this.TabSelected.DateUTC);
             if (result.Success)
             {
                 await this.LoadTodoAsync();
@@ -512,7 +518,7 @@ namespace FenreTix.Pages
             item.IsCompleted = false;
             this.IsBusy = true;
             this.StateHasChanged();
-            var result = await this.TodoService.SetCheckTodoAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId, item.Id, false, this.TabSelected.DateUTC);
+            var result = await this.TodoService.SetCheckTodoAsync(this.UIService.AccessToken, this.TargetStoreId, item.Id, false, this.TabSelected.DateUTC);
             if (result.Success)
             {
                 await this.LoadTodoAsync();
@@ -528,7 +534,7 @@ namespace FenreTix.Pages
             Item.StaffName = Staff.KeyName;
             this.IsBusy = true;
             this.StateHasChanged();
-            var result = await this.TodoService.SetStaffTodoAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId, Item.Id, Staff.KeyName, this.TabSelected.DateUTC);
+            var result = await this.TodoService.SetStaffTodoAsync(this.UIService.AccessToken, this.TargetStoreId, Item.Id, Staff.KeyName, this.TabSelected.DateUTC);
             if (result.Success)
             {
                 await this.LoadTodoAsync();
@@ -573,7 +579,7 @@ namespace FenreTix.Pages
             // "-" at the end of the saved list, whatever the user typed or deleted.
             this.EditStaffs.Add(new StaffViewModel { KeyName = "-" });
             this.Staffs = this.EditStaffs.ToList();
-            await this.UserService.SetStaffsAsync(this.UIService.AccessToken, this.UIService.StoreSelected.StoreId, this.Staffs.Select(c => c.KeyName).ToList());
+            await this.UserService.SetStaffsAsync(this.UIService.AccessToken, this.TargetStoreId, this.Staffs.Select(c => c.KeyName).ToList());
             this.IsSetting = false;
             this.IsBusy = false;
             this.StateHasChanged();
