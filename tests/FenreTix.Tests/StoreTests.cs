@@ -7,6 +7,7 @@ using FunctionApp;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using PriviTec;
+using System.Reflection;
 
 namespace FenreTix.Tests;
 
@@ -72,6 +73,20 @@ public class StoreTests
         See(cut, "เลือกร้าน");
     }
 
+    /// <summary>MainLayout alone, as the router shows it on a page it does not know.</summary>
+    static IRenderedComponent<MainLayout> RenderMainLayout(BunitContext ctx) =>
+        ctx.Render<MainLayout>(p => p.Add(x => x.Body, "<p>page</p>"));
+
+    /// <summary>Collects the exceptions that escape the components' async void handlers, which the app would show
+    /// as its error bar; the renderer's dispatcher reports them only through an internal event.</summary>
+    static List<Exception> Crashes(BunitContext ctx)
+    {
+        var crashes = new List<Exception>();
+        typeof(Dispatcher).GetEvent("UnhandledException", BindingFlags.Instance | BindingFlags.NonPublic)
+            .AddMethod.Invoke(ctx.Renderer.Dispatcher, [new UnhandledExceptionEventHandler((_, e) => crashes.Add((Exception)e.ExceptionObject))]);
+        return crashes;
+    }
+
     [Fact]
     public async Task OwnerConfirmsOneAccessRequestAndDeniesAnother()
     {
@@ -114,6 +129,24 @@ public class StoreTests
 
         Assert.EndsWith("/shop2/scan", await moved.Task.WaitAsync(Wait));
         Assert.Equal("shop2", (await users.GetProfileAsync(TestApp.Token("alice"))).Data.DefaultStoreId);
+    }
+
+    [Fact]
+    public async Task SwitchingStoreAfterANotFoundRouteIdSelectsTheStore()
+    {
+        using var app = new TestApp();
+        var bob = app.As("bob");
+        var users = await Owns(bob, "bob", "bobs");
+        var crashes = Crashes(bob);
+        var cut = bob.RenderPage<Scan>(("StoreId", "nope"));
+        See(cut, "ไม่พบร้านที่ระบุ");
+
+        await cut.InvokeAsync(bob.Services.GetRequiredService<IUIService>().UIShowStore);
+        Click(cut, ".btr22", "ร้าน bobs", "a.btr-tt");
+
+        cut.WaitForAssertion(() => Assert.Equal("bobs", bob.Services.GetRequiredService<IUIService>().StoreSelected?.StoreId), Wait);
+        Assert.Equal("bobs", (await users.GetProfileAsync(TestApp.Token("bob"))).Data.DefaultStoreId);
+        Assert.Empty(crashes);
     }
 
     [Fact]
@@ -249,6 +282,8 @@ public class StoreTests
         using var app = new TestApp();
         var alice = app.As("alice", inClient: true);
         await Owns(alice, "alice", "shop1", "shop2");
+        // Closing the window ends the page: the call never returns.
+        alice.JSInterop.SetupVoid("liff.closeWindow");
         var cut = alice.RenderPage<Scan>(("Parameter", "setup"), ("SenderId", "Usender"));
         See(cut, "เลือกร้านของคุณ");
 
@@ -274,5 +309,26 @@ public class StoreTests
 
         Click(cut, ".btr22", "ร้าน shop1", "a.btn-cf");
         cut.WaitForAssertion(() => Assert.Contains(cut.FindAll(".backdrop2 input"), i => i.GetAttribute("value") == "ร้าน shop1"), Wait);
+    }
+
+    [Fact]
+    public async Task MainLayoutSetupPushesTheStartMessageBeforeTheWindowCloses()
+    {
+        using var app = new TestApp();
+        var alice = app.As("alice", inClient: true);
+        await Owns(alice, "alice", "shop1", "shop2");
+        // Closing the window ends the page: the call never returns.
+        alice.JSInterop.SetupVoid("liff.closeWindow");
+        var cut = RenderMainLayout(alice);
+        See(cut, "ร้าน shop2");
+
+        await cut.InvokeAsync(() => alice.Services.GetRequiredService<IUIService>().UISetupStore("Usender"));
+        cut.Render();
+        See(cut, "เลือกร้านของคุณ");
+        Click(cut, ".btr22", "ร้าน shop2", "a.btr-tt");
+        Click(cut, ".bd-fc a");
+
+        for (var until = DateTime.Now + Wait; app.Pushes().Count == 0 && DateTime.Now < until;) await Task.Delay(50);
+        Assert.Equal(("Usender", "shop2"), (Assert.Single(app.Pushes()).TargetId, app.Pushes()[0].StoreId));
     }
 }

@@ -96,18 +96,19 @@ namespace FenreTix.Layout
             Close();
 
             bool isLoggedIn = await LIFFv2Extension.LIFF_IsLoggedInAsync(JSRuntime);
+            // The start message is pushed only when a sender id and a selected store exist; with
+            // an empty sender id nothing is sent. It goes before the window closes, since a closed
+            // window sends nothing.
+            if (isLoggedIn && SenderId != "" && StoreSelected!=null)
+            {
+                await UserService.PushMessageStartAsync(UIService.AccessToken, SenderId, StoreSelected.StoreId);
+            }
+
             // Both checks are awaited; the window is closed only when the user is logged in and
             // the page runs inside the messaging app's client.
             if (isLoggedIn & await LIFFv2Extension.LIFF_IsInClientAsync(JSRuntime))
             {
                 await LIFFv2Extension.LIFF_CloseWindowAsync(JSRuntime);
-            }
-
-            // The start message is pushed only when a sender id and a selected store exist; with
-            // an empty sender id nothing is sent.
-            if (isLoggedIn && SenderId != "" && StoreSelected!=null)
-            {
-                await UserService.PushMessageStartAsync(UIService.AccessToken, SenderId, StoreSelected.StoreId);
             }
         }
 
@@ -748,15 +749,16 @@ namespace FenreTix.Layout
                 string Origin = NavigationManager.BaseUri;
                 string path = url.Replace(Origin, "");
 
-                // The path is only rewritten when it begins with the previous store id, so pages
-                // that do not carry a store id in their path stay where they are.
-                if (path.ToLower().IndexOf(storeSelectedOld.StoreId.ToLower()) == 0)
+                // The path is only rewritten when there was a previous selection and the path
+                // begins with its store id, so pages that do not carry a store id in their path
+                // stay where they are.
+                if (storeSelectedOld != null && path.ToLower().IndexOf(storeSelectedOld.StoreId.ToLower()) == 0)
                 {
                     // The old store id is matched case-insensitively at the start of the relative
-                    // path and replaced with the new one, so a path that starts with "abc/orders"
-                    // becomes "xyz/orders" after switching from "abc" to "xyz"; the whole path is
-                    // lowercased as part of this.
-                    NavigationManager.NavigateTo(path.ToLower().Replace(storeSelectedOld.StoreId.ToLower(), StoreSelected.StoreId.ToLower()), false, false);
+                    // path and only that leading id is replaced with the new one, so a path that
+                    // starts with "abc/orders" becomes "xyz/orders" after switching from "abc" to
+                    // "xyz"; the whole path is lowercased as part of this.
+                    NavigationManager.NavigateTo(StoreSelected.StoreId.ToLower() + path.ToLower().Substring(storeSelectedOld.StoreId.Length), false, false);
                 }
             }
         }
@@ -978,8 +980,8 @@ namespace FenreTix.Layout
         }
 
         /// <summary>
-        /// Initialization is not awaited, so the store view is shown while the window-close and
-        /// start-message calls are still running.
+        /// Initialization is not awaited, so the store view is shown while the start-message and
+        /// window-close calls are still running.
         /// </summary>
         void CloseAndStart()
         {

@@ -51,22 +51,22 @@ namespace FenreTix.Layout
         private bool IsStoreRequestPending = false;
         private MemberContract SelectMember;
         /// <summary>
-        /// Closes every dialog first, then closes the LIFF window only when logged in and running
-        /// inside the chat client. The start message is pushed only when a sender id was set by
-        /// ShowSetup and a store is selected.
+        /// Closes every dialog first. The start message is pushed only when a sender id was set by
+        /// ShowSetup and a store is selected, and before the LIFF window is closed (only when
+        /// logged in and running inside the chat client), since a closed window sends nothing.
         /// </summary>
         private async void CloseAndStart()
         {
             Close();
             bool IsLoggedIn = await LIFFv2Extension.LIFF_IsLoggedInAsync(JSRuntime);
             bool IsInClient = await LIFFv2Extension.LIFF_IsInClientAsync(JSRuntime);
-            if (IsLoggedIn && IsInClient)
-            {
-                await LIFFv2Extension.LIFF_CloseWindowAsync(JSRuntime);
-            }
             if (IsLoggedIn && SenderId != "" && StoreSelected != null)
             {
                 await UserService.PushMessageStartAsync(UIService.AccessToken, SenderId, StoreSelected.StoreId);
+            }
+            if (IsLoggedIn && IsInClient)
+            {
+                await LIFFv2Extension.LIFF_CloseWindowAsync(JSRuntime);
             }
         }
 
