@@ -73,6 +73,22 @@ public class StoreTests
         See(cut, "เลือกร้าน");
     }
 
+    /// <summary>The network between the context's services and the stand-in: up until Down is set, then every
+    /// call fails as a lost connection does.</summary>
+    sealed class Network(HttpMessageHandler standIn) : DelegatingHandler(standIn)
+    {
+        public bool Down;
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken token) =>
+            Down ? Task.FromException<HttpResponseMessage>(new HttpRequestException("network is down")) : base.SendAsync(request, token);
+    }
+
+    static Network Wire(TestApp app, BunitContext ctx)
+    {
+        var network = new Network(app.Server.Server.CreateHandler());
+        ctx.Services.AddScoped(_ => new HttpClient(network));
+        return network;
+    }
+
     /// <summary>MainLayout alone, as the router shows it on a page it does not know.</summary>
     static IRenderedComponent<MainLayout> RenderMainLayout(BunitContext ctx) =>
         ctx.Render<MainLayout>(p => p.Add(x => x.Body, "<p>page</p>"));
@@ -309,6 +325,83 @@ public class StoreTests
 
         Click(cut, ".btr22", "ร้าน shop1", "a.btn-cf");
         cut.WaitForAssertion(() => Assert.Contains(cut.FindAll(".backdrop2 input"), i => i.GetAttribute("value") == "ร้าน shop1"), Wait);
+    }
+
+    [Fact]
+    public async Task MainLayoutOpensItsDialogsAndIsNotBusyWhenTheProfileFailsToLoad()
+    {
+        using var app = new TestApp();
+        var alice = app.As("alice");
+        var network = Wire(app, alice);
+        network.Down = true;
+        var cut = RenderMainLayout(alice);
+        cut.WaitForAssertion(() => Assert.NotEmpty(alice.JSInterop.Invocations["console.log"]), Wait);
+
+        await cut.InvokeAsync(() => alice.Services.GetRequiredService<IUIService>().UIShowCreate());
+        cut.Render();
+
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindAll(".backdrop2 a"), a => a.TextContent.Contains("ตกลง")), Wait);
+    }
+
+    [Fact]
+    public async Task MainLayoutDeletingAStoreReturnsToTheListAndKeepsTheSelectedStore()
+    {
+        using var app = new TestApp();
+        var alice = app.As("alice");
+        var users = await Owns(alice, "alice", "shop1", "shop2", "shop3");
+        await users.SetDefaultStoreAsync(TestApp.Token("alice"), "shop2");
+        var cut = RenderMainLayout(alice);
+
+        Click(cut, ".btr22", "ร้าน shop3", "a.btn-cf");
+        Click(cut, "a.del-btn");
+        Click(cut, "a.bd-ch", "ใช่");
+
+        cut.WaitForAssertion(() => Assert.DoesNotContain(cut.FindAll(".btr22"), e => e.TextContent.Contains("ร้าน shop3")), Wait);
+        Assert.DoesNotContain("ยืนยันการลบ", cut.Markup);
+        Assert.Equal("shop2", alice.Services.GetRequiredService<IUIService>().StoreSelected.StoreId);
+    }
+
+    [Fact]
+    public async Task MainLayoutDeleteOnALostNetworkEndsBusy()
+    {
+        using var app = new TestApp();
+        var alice = app.As("alice");
+        var network = Wire(app, alice);
+        var crashes = Crashes(alice);
+        await Owns(alice, "alice", "shop1");
+        var cut = RenderMainLayout(alice);
+
+        Click(cut, ".btr22", "ร้าน shop1", "a.btn-cf");
+        Click(cut, "a.del-btn");
+        network.Down = true;
+        Click(cut, "a.bd-ch", "ใช่");
+
+        cut.WaitForAssertion(() => Assert.Contains("blazor:onclick", Last(cut, "a.bd-ch", "ใช่").OuterHtml), Wait);
+        Assert.Empty(crashes);
+    }
+
+    [Fact]
+    public async Task MainLayoutRemoveMemberOnALostNetworkEndsBusy()
+    {
+        using var app = new TestApp();
+        var alice = app.As("alice");
+        var network = Wire(app, alice);
+        var crashes = Crashes(alice);
+        var users = await Owns(alice, "alice", "shop1");
+        await Joins(app, "bob", users, "alice", "shop1");
+        var cut = RenderMainLayout(alice);
+
+        Click(cut, ".btr22", "ร้าน shop1", "a.btn-cf");
+        Click(cut, ".btr-tt2", "bob", ".div-block-56 a");
+        See(cut, "ยืนยันการลบสมาชิก \"bob\"");
+        network.Down = true;
+        Click(cut, "a.bd-ch", "ใช่");
+
+        // Back in the edit dialog, not busy (its delete button shows), and bob is still listed.
+        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll("a.del-btn")), Wait);
+        Assert.DoesNotContain("ยืนยันการลบสมาชิก", cut.Markup);
+        Assert.Contains(cut.FindAll(".btr-tt2"), e => e.TextContent.Contains("bob"));
+        Assert.Empty(crashes);
     }
 
     [Fact]

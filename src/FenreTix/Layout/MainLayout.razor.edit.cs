@@ -64,43 +64,49 @@ namespace FenreTix.Layout
         }
 
         /// <summary>
-        /// After deleting, the first store is selected only when none of the reloaded stores is
-        /// marked selected. With no stores left, the lists are emptied and the selection is
-        /// cleared. The delete result is not checked, so the list is always reloaded.
+        /// After deleting, the selected store stays selected, taken from the reloaded list; the
+        /// first store is selected only when the selected store is no longer in it. With no stores
+        /// left, the lists are emptied and the selection is cleared. The delete result is not
+        /// checked, so the list is always reloaded and the confirm gives way to the store list. A
+        /// failed call leaves the lists and the confirm as they were and clears the busy state.
         /// </summary>
         private async void DeleteEditStore()
         {
             IsBusy = true;
             StateHasChanged();
 
-            await UserService.DeleteStoreAsync(UIService.AccessToken, StoreEditSelected.StoreId);
-            var Profile = await UserService.GetProfileAsync(UIService.AccessToken);
-            if (Profile.Data.Stores.Count > 0)
+            try
             {
-                Stores = Profile.Data.Stores.Select(m => new StoreViewModel(m)).ToList();
-
-                // The IsSelected flag comes from the reloaded view models, not from StoreSelected.
-                if (!Stores.Any(m => m.IsSelected))
+                await UserService.DeleteStoreAsync(UIService.AccessToken, StoreEditSelected.StoreId);
+                var Profile = await UserService.GetProfileAsync(UIService.AccessToken);
+                if (Profile.Data.Stores.Count > 0)
                 {
-                    StoreSelected = Stores.First();
+                    Stores = Profile.Data.Stores.Select(m => new StoreViewModel(m)).ToList();
+
+                    StoreSelected = Stores.FirstOrDefault(m => m.StoreId == StoreSelected?.StoreId) ?? Stores.First();
                 }
+                else
+                {
+                    Stores = new List<StoreViewModel>();
+                    StoreSelected = null;
+                }
+
+                UIService.SetStores(Stores, StoreSelected);
+                SetStores();
+                BackToShow();
             }
-            else
+            catch (Exception ex)
             {
-                Stores = new List<StoreViewModel>();
-                StoreSelected = null;
+                errorMessage = $"Exception: {ex.Message}";
             }
 
-            UIService.SetStores(Stores, StoreSelected);
-            SetStores();
-            ShowStore();
             IsBusy = false;
             StoreStateChanged();
         }
 
         /// <summary>
-        /// Does nothing when no member is picked. SelectMember is cleared in every case once the
-        /// call finishes.
+        /// Does nothing when no member is picked. The view returns to the edit dialog, and the busy
+        /// state and SelectMember are cleared, in every case once the call finishes, also when it fails.
         /// </summary>
         private async void RemoveSelectMember()
         {
@@ -109,18 +115,26 @@ namespace FenreTix.Layout
                 IsBusy = true;
                 StateHasChanged();
 
-                var Result = await UserService.RemoveMemberFromStoreAsync(UIService.AccessToken, StoreEditSelected.StoreId, SelectMember.UserId);
-                if (Result.Success)
+                try
                 {
-                    await LoadStoreProfileRequestAsync();
+                    var Result = await UserService.RemoveMemberFromStoreAsync(UIService.AccessToken, StoreEditSelected.StoreId, SelectMember.UserId);
+                    if (Result.Success)
+                    {
+                        await LoadStoreProfileRequestAsync();
 
-                    // The member is also removed from the locally held StoreEditSelected, so the
-                    // edit dialog updates without reopening it.
-                    var Old = StoreEditSelected.Members.Where(m => m.UserId == SelectMember.UserId).First();
-                    StoreEditSelected.Members.Remove(Old);
-                    BackToEdit();
+                        // The member is also removed from the locally held StoreEditSelected, so the
+                        // edit dialog updates without reopening it.
+                        var Old = StoreEditSelected.Members.Where(m => m.UserId == SelectMember.UserId).First();
+                        StoreEditSelected.Members.Remove(Old);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    errorMessage = $"Exception: {ex.Message}";
                 }
 
+                // The confirm names SelectMember, so it closes in every case before SelectMember is cleared.
+                BackToEdit();
                 IsBusy = false;
                 StateHasChanged();
 

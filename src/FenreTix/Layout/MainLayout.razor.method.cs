@@ -7,14 +7,22 @@ namespace FenreTix.Layout
     {
         /// <summary>
         /// Runs only after the first render, since LIFF setup needs JS interop. Stores are loaded
-        /// only for logged-in LIFF users. The UI callbacks are registered either way so UIService
-        /// can open the dialogs. Failures are logged to the browser console and a render still
-        /// follows.
+        /// only for logged-in LIFF users. The UI callbacks are registered first, either way, so
+        /// UIService can open the dialogs even when the load fails. Failures clear the busy state,
+        /// are logged to the browser console and a render still follows.
         /// </summary>
         protected override async Task OnAfterRenderAsync(bool firstRender)
         {
             if (firstRender)
             {
+                UIService.InitializationUISetupStore(ShowSetup);
+                UIService.InitializationUIShowStore(ShowStore);
+                UIService.InitializationUIShowCreate(ShowCreate);
+                UIService.InitializationUIShowNotFound(ShowNotFound);
+                UIService.InitializationUIUnauthorize(ShowUnauthorize);
+                UIService.InitializationUIUnauthorizeStore(ShowUnauthorize);
+                UIService.InitializationUIUnauthorizeStorePending(ShowUnauthorizePending);
+
                 try
                 {
                     await UIService.InitializationAsync();
@@ -33,15 +41,6 @@ namespace FenreTix.Layout
                         }
                     }
 
-                    UIService.InitializationUISetupStore(ShowSetup);
-                    UIService.InitializationUIShowStore(ShowStore);
-                    UIService.InitializationUIShowCreate(ShowCreate);
-                    UIService.InitializationUIShowNotFound(ShowNotFound);
-                    UIService.InitializationUIUnauthorize(ShowUnauthorize);
-                    UIService.InitializationUIUnauthorizeStore(ShowUnauthorize);
-                    UIService.InitializationUIUnauthorizeStorePending(ShowUnauthorizePending);
-
-
                     StoreState = StateStore.LoadCompleted;
                     StoreStateChanged();
                     IsBusy = false;
@@ -49,6 +48,7 @@ namespace FenreTix.Layout
                 }
                 catch (Exception ex)
                 {
+                    IsBusy = false;
                     await JSRuntime.InvokeVoidAsync("console.log", ex.Message);
                 }
 
