@@ -40,6 +40,13 @@ public class StockTests
 
     static string[] Names(IRenderedComponent<LeanLayout> cut) => cut.FindAll(".items .name").Select(x => x.TextContent).ToArray();
 
+    /// <summary>The router's in-app navigation to /{id}/stock for each id in turn, in one step: the layout and page stay, the page's StoreId changes.</summary>
+    static Task Route(IRenderedComponent<LeanLayout> cut, params string[] storeIds) => cut.InvokeAsync(() =>
+    {
+        foreach (var id in storeIds)
+            cut.Render(p => p.Add(x => x.Body, b => { b.OpenComponent<Stock>(0); b.AddAttribute(1, "StoreId", id); b.CloseComponent(); }));
+    });
+
     [Fact]
     public async Task ItemsShowByGroupTabAndBySearch()
     {
@@ -121,6 +128,24 @@ public class StockTests
         Assert.True(await Saved(stocks, x => x.NumberStock == 5));
         await On(cut, ".items .count", x => x.Change("8"));
         Assert.True(await Saved(stocks, x => x.NumberStock == 8));
+    }
+
+    [Fact]
+    public async Task ItemIsCreatedInTheStoreThePageShows()
+    {
+        using var app = new TestApp();
+        var ctx = app.As("alice");
+        var stocks = await Shop(ctx);
+        await ctx.Services.GetRequiredService<IUserService>().CreateStoreAsync(Alice, "shop2", new StoreContract { StoreId = "shop2", StoreName = "Shop Two" });
+        var cut = ctx.RenderPage<Stock>(("StoreId", "shop2"));
+
+        cut.WaitForElement(".add", Wait);
+        await Route(cut, "shop1");
+        await On(cut, ".add", x => x.Click());
+        await On(cut, ".create .name", x => x.Change("เกลือ"));
+        await On(cut, ".create form", x => x.Submit());
+        Assert.True(await Saved(stocks, x => x?.Name == "เกลือ"));
+        Assert.Empty((await stocks.GetStocksAsync(Alice, "shop2")).Data);
     }
 
     [Fact]

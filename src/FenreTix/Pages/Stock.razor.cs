@@ -275,9 +275,9 @@ namespace FenreTix.Pages
             IsBusy = true;
             await InvokeAsync(StateHasChanged);
 
-            // The store id is taken from the UI selection here, not from TargetStoreId used when
-            // loading.
-            var result = await StockService.AddStockAsync(UIService.AccessToken, UIService.StoreSelected.StoreId, ModelCreate);
+            // Written to the store the page loaded (TargetStoreId), which a route StoreId sets, not
+            // to the store selected in the UI.
+            var result = await StockService.AddStockAsync(UIService.AccessToken, TargetStoreId, ModelCreate);
             if (result.Success)
             {
                 var newitem = new StockViewModel() { 
@@ -476,7 +476,7 @@ namespace FenreTix.Pages
 
             var result = await StockService.EditStockAsync(
                 UIService.AccessToken, 
-                UIService.StoreSelected.StoreId, 
+                TargetStoreId, 
                 Convert.ToInt32(ModelEdit.Id),
                 ModelEdit);
             
@@ -512,7 +512,7 @@ namespace FenreTix.Pages
                     // A random query value is appended so the browser fetches the image again
                     // rather than reusing the cached one under the same URL; loads keep it too.
                     ImageRnd = GenerateRandomString(5);
-                    item.ImageSrc = $"{Configuration["function_url"]}/api/images/{UIService.StoreSelected.StoreId}/{item.Id}?code={Configuration["function_code"]}&rnd={ImageRnd}";
+                    item.ImageSrc = $"{Configuration["function_url"]}/api/images/{TargetStoreId}/{item.Id}?code={Configuration["function_code"]}&rnd={ImageRnd}";
                     // An empty content type means the image was cleared, so the bundled
                     // placeholder is shown instead of the server URL.
                     if (string.IsNullOrEmpty(item.ImageContentType))
@@ -540,7 +540,7 @@ namespace FenreTix.Pages
             await InvokeAsync(StateHasChanged);
 
             var result = new ResultContract();
-            result = await StockService.RemoveStockAsync(UIService.AccessToken, UIService.StoreSelected.StoreId, Convert.ToInt32(ShowItem.Id));
+            result = await StockService.RemoveStockAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(ShowItem.Id));
             if (result.Success)
             {
                 var delete = DataStocks
@@ -772,7 +772,7 @@ namespace FenreTix.Pages
         {
 
             var number = Convert.ToDouble(e.Value);
-            var result = await StockService.SetStockNumberAsync(UIService.AccessToken, UIService.StoreSelected.StoreId, Convert.ToInt32(item.Id), number);
+            var result = await StockService.SetStockNumberAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), number);
 
         }
 
@@ -783,7 +783,7 @@ namespace FenreTix.Pages
             MessagePublic = $"รายการซื้อของ " + DataStocks.Count(x => x.IsNeedMore == true).ToString();
             StateHasChanged();
 
-            var result = await StockService.SetStockNumberAsync(UIService.AccessToken, UIService.StoreSelected.StoreId, Convert.ToInt32(item.Id), item.StockNumber);
+            var result = await StockService.SetStockNumberAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), item.StockNumber);
             // The changed item is posted to the hub function, which pushes it to other clients
             // through the UpdateStock handler.
             var response = await HttpClient.PostAsJsonAsync($"{Configuration["function_url"]}/api/StockHub_UpdateStock?code={Configuration["function_code"]}", item);
@@ -795,7 +795,7 @@ namespace FenreTix.Pages
             MessagePublic = $"รายการซื้อของ " + DataStocks.Count(x => x.IsNeedMore == true).ToString();
             StateHasChanged();
 
-            var result = await StockService.SetCheckStockAsync(UIService.AccessToken, UIService.StoreSelected.StoreId, Convert.ToInt32(item.Id), item.IsCheckComplete);
+            var result = await StockService.SetCheckStockAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), item.IsCheckComplete);
         }
 
         async Task SharedStock()
@@ -845,8 +845,8 @@ namespace FenreTix.Pages
                     double r = Math.Round(item.StockMiminum - item.StockNumber, MidpointRounding.ToPositiveInfinity);
                     item.StockNumber = item.StockNumber + r;
 
-                    var result = await StockService.SetStockNumberAsync(UIService.AccessToken, UIService.StoreSelected.StoreId, Convert.ToInt32(item.Id), item.StockNumber);
-                    var result2 = await StockService.SetCheckStockAsync(UIService.AccessToken, UIService.StoreSelected.StoreId, Convert.ToInt32(item.Id), false);
+                    var result = await StockService.SetStockNumberAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), item.StockNumber);
+                    var result2 = await StockService.SetCheckStockAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), false);
                 }
 
                 StateHasChanged();
