@@ -131,6 +131,26 @@ public class StockTests
     }
 
     [Fact]
+    public async Task ItemCreatedInsideTheChatClientCanBeEdited()
+    {
+        using var app = new TestApp();
+        var ctx = app.As("alice", inClient: true);
+        var stocks = await Shop(ctx);
+        var cut = ctx.RenderPage<Stock>();
+
+        cut.WaitForElement(".add", Wait);
+        await On(cut, ".add", x => x.Click());
+        await On(cut, ".create .name", x => x.Change("เกลือ"));
+        await On(cut, ".create form", x => x.Submit());
+        // The item as loaded from the stand-in: with no photo it shows the placeholder.
+        cut.WaitForAssertion(() => Assert.Equal("images/logo-t-256.png", cut.Find(".items img").GetAttribute("src")), Wait);
+        await On(cut, ".items img", x => x.Click());
+        await On(cut, ".edit .name", x => x.Change("เกลือป่น"));
+        await On(cut, ".edit form", x => x.Submit());
+        Assert.True(await Saved(stocks, x => x.Name == "เกลือป่น"));
+    }
+
+    [Fact]
     public async Task ItemIsCreatedInTheStoreThePageShows()
     {
         using var app = new TestApp();

@@ -303,10 +303,15 @@ namespace FenreTix.Pages
                 }
 
                 // The new item is added locally without an Id, and the Id-based lookups elsewhere
-                // depend on the list being reloaded first.
+                // depend on the list being reloaded first: Close reloads it outside the chat-app
+                // client, and it is reloaded here otherwise.
                 DataStocks.Add(newitem);
 
                 Close();
+                if (UIService.LIFF == null || UIService.LIFF.IsInClient)
+                {
+                    await LoadDatabaseStock();
+                }
             }
 
             IsBusy = false;
