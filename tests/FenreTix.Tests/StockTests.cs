@@ -169,6 +169,23 @@ public class StockTests
     }
 
     [Fact]
+    public async Task OverlappingLoadsShowEachItemOnce()
+    {
+        using var app = new TestApp();
+        var ctx = app.As("alice");
+        var stocks = await Shop(ctx, Item("ข้าวสาร", "ของแห้ง", 5));
+        await ctx.Services.GetRequiredService<IUserService>().CreateStoreAsync(Alice, "shop2", new StoreContract { StoreId = "shop2", StoreName = "Shop Two" });
+        await stocks.AddStockAsync(Alice, "shop2", Item("นม", "ของแห้ง", 2));
+        var cut = ctx.RenderPage<Stock>(("StoreId", "shop1"));
+
+        cut.WaitForAssertion(() => Assert.Equal(["ข้าวสาร"], Names(cut)), Wait);
+        await Route(cut, "shop2", "shop1");
+        cut.WaitForAssertion(() => Assert.Contains("ข้าวสาร", Names(cut)), Wait);
+        await Task.Delay(1000);
+        Assert.Equal(["ข้าวสาร"], Names(cut));
+    }
+
+    [Fact]
     public async Task BuyListIsTickedSharedAndReceived()
     {
         using var app = new TestApp();

@@ -579,10 +579,12 @@ namespace FenreTix.Pages
             if (!string.IsNullOrEmpty(TargetStoreId))
             {
                 // The lists are reset before the request, so a failed load leaves the page empty
-                // rather than showing the previous store.
+                // rather than showing the previous store. Each load fills only the list it set, so
+                // an overlapping earlier load fills a list no longer shown.
                 GroupNames = new List<string>();
 
-                DataStocks = new List<StockViewModel>();
+                var dataStocks = new List<StockViewModel>();
+                DataStocks = dataStocks;
 
                 IsBusy = true;
                 await InvokeAsync(StateHasChanged);
@@ -615,7 +617,7 @@ namespace FenreTix.Pages
                             newitem.ImageSrc = $"images/logo-t-256.png";
                         }
 
-                        DataStocks.Add(newitem);
+                        dataStocks.Add(newitem);
                     }
                 }
 
