@@ -73,11 +73,11 @@ namespace FenreTix.ViewModel
         [JsonIgnore]
         public bool IsNeedMore { get => StockMiminum > StockNumber; }
         /// <summary>
-        /// When stock is short this returns the shortfall, otherwise the current count; minimum 10
-        /// with count 4 gives 6, but minimum 3 with count 5 gives 5.
+        /// When stock is short this returns the shortfall, otherwise zero; minimum 10 with count 4
+        /// gives 6, and minimum 3 with count 5 gives 0.
         /// </summary>
         [JsonIgnore]
-        public double StockNeed { get => (IsNeedMore ? StockMiminum - StockNumber : StockNumber); }
+        public double StockNeed { get => (IsNeedMore ? StockMiminum - StockNumber : 0); }
         /// <summary>
         /// Builds a data URL from the content type and image bytes; a null byte array makes
         /// Convert.ToBase64String throw.
