@@ -128,6 +128,8 @@ public class StockTests
         Assert.True(await Saved(stocks, x => x.NumberStock == 5));
         await On(cut, ".items .count", x => x.Change("8"));
         Assert.True(await Saved(stocks, x => x.NumberStock == 8));
+        await On(cut, ".items .plus", x => x.Click());
+        Assert.True(await Saved(stocks, x => x.NumberStock == 10));
     }
 
     [Fact]

@@ -779,6 +779,8 @@ namespace FenreTix.Pages
         {
 
             var number = Convert.ToDouble(e.Value);
+            // Kept on the item too, so the buy list and the next step start from the typed count.
+            item.StockNumber = number;
             var result = await StockService.SetStockNumberAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), number);
 
         }
