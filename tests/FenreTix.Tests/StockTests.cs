@@ -206,6 +206,25 @@ public class StockTests
     }
 
     [Fact]
+    public async Task ReceivingLeavesATickedItemNoLongerShortAsItIs()
+    {
+        using var app = new TestApp();
+        var ctx = app.As("alice");
+        var stocks = await Shop(ctx, Item("ไข่", "ของสด", 1, minimum: 5));
+        var cut = ctx.RenderPage<Stock>();
+
+        cut.WaitForElement(".buy input", Wait);
+        await On(cut, ".buy input", x => x.Change(true));
+        Assert.True(await Saved(stocks, x => x.IsCheck));
+        for (var i = 0; i < 3; i++)
+            await On(cut, ".items .plus", x => x.Click());
+        Assert.True(await Saved(stocks, x => x.NumberStock == 7));
+        await On(cut, ".receive", x => x.Click());
+        Assert.True(await Saved(stocks, x => !x.IsCheck));
+        Assert.Equal(7, (await stocks.GetStocksAsync(Alice, "shop1")).Data.Single().NumberStock);
+    }
+
+    [Fact]
     public async Task CountChangedOnOnePageShowsOnAnother()
     {
         using var app = new TestApp();

@@ -850,8 +850,8 @@ namespace FenreTix.Pages
                     item.IsCheckComplete = false;
                     // The shortfall is rounded with midpoint values going up before it is added,
                     // so an item at 2.5 with a minimum of 5 gets 2.5 → 3 added and ends at 5.5; an
-                    // item already at or above its minimum gets a zero or negative amount added.
-                    double r = Math.Round(item.StockMiminum - item.StockNumber, MidpointRounding.ToPositiveInfinity);
+                    // item already at or above its minimum gets nothing added.
+                    double r = Math.Max(0, Math.Round(item.StockMiminum - item.StockNumber, MidpointRounding.ToPositiveInfinity));
                     item.StockNumber = item.StockNumber + r;
 
                     var result = await StockService.SetStockNumberAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), item.StockNumber);
