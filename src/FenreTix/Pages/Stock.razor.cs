@@ -346,7 +346,9 @@ namespace FenreTix.Pages
                 IsUpdateImage = false
             };
 
-            // A preview is built only when both a content type and some bytes exist.
+            // A preview is built only when both a content type and some bytes exist; otherwise the
+            // previous item's preview is cleared.
+            imagePreviewUrl = "";
             if (!string.IsNullOrEmpty(ModelEdit.ImageContentType) && ModelEdit.ImageBytesBase64.Any())
             {
                 imagePreviewUrl = $"data:{ModelEdit.ImageContentType};base64,{Convert.ToBase64String(ModelEdit.ImageBytesBase64)}";
@@ -914,9 +916,8 @@ namespace FenreTix.Pages
                 using var memoryStream = new MemoryStream();
 
                 // OpenReadStream throws if the file is larger than the cap given here.
-                await _file
-                    .OpenReadStream(_maxFileSize)
-                    .CopyToAsync(memoryStream);
+                await using var stream = _file.OpenReadStream(_maxFileSize);
+                await stream.CopyToAsync(memoryStream);
 
                 return memoryStream.ToArray();
             }
