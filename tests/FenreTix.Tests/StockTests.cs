@@ -40,6 +40,13 @@ public class StockTests
 
     static string[] Names(IRenderedComponent<LeanLayout> cut) => cut.FindAll(".items .name").Select(x => x.TextContent).ToArray();
 
+    /// <summary>The router's in-app navigation to /{id}/stock for each id in turn, in one step: the layout and page stay, the page's StoreId changes.</summary>
+    static Task Route(IRenderedComponent<LeanLayout> cut, params string[] storeIds) => cut.InvokeAsync(() =>
+    {
+        foreach (var id in storeIds)
+            cut.Render(p => p.Add(x => x.Body, b => { b.OpenComponent<Stock>(0); b.AddAttribute(1, "StoreId", id); b.CloseComponent(); }));
+    });
+
     [Fact]
     public async Task ItemsShowByGroupTabAndBySearch()
     {
@@ -121,6 +128,63 @@ public class StockTests
         Assert.True(await Saved(stocks, x => x.NumberStock == 5));
         await On(cut, ".items .count", x => x.Change("8"));
         Assert.True(await Saved(stocks, x => x.NumberStock == 8));
+        await On(cut, ".items .plus", x => x.Click());
+        Assert.True(await Saved(stocks, x => x.NumberStock == 10));
+    }
+
+    [Fact]
+    public async Task ItemCreatedInsideTheChatClientCanBeEdited()
+    {
+        using var app = new TestApp();
+        var ctx = app.As("alice", inClient: true);
+        var stocks = await Shop(ctx);
+        var cut = ctx.RenderPage<Stock>();
+
+        cut.WaitForElement(".add", Wait);
+        await On(cut, ".add", x => x.Click());
+        await On(cut, ".create .name", x => x.Change("เกลือ"));
+        await On(cut, ".create form", x => x.Submit());
+        // The item as loaded from the stand-in: with no photo it shows the placeholder.
+        cut.WaitForAssertion(() => Assert.Equal("images/logo-t-256.png", cut.Find(".items img").GetAttribute("src")), Wait);
+        await On(cut, ".items img", x => x.Click());
+        await On(cut, ".edit .name", x => x.Change("เกลือป่น"));
+        await On(cut, ".edit form", x => x.Submit());
+        Assert.True(await Saved(stocks, x => x.Name == "เกลือป่น"));
+    }
+
+    [Fact]
+    public async Task ItemIsCreatedInTheStoreThePageShows()
+    {
+        using var app = new TestApp();
+        var ctx = app.As("alice");
+        var stocks = await Shop(ctx);
+        await ctx.Services.GetRequiredService<IUserService>().CreateStoreAsync(Alice, "shop2", new StoreContract { StoreId = "shop2", StoreName = "Shop Two" });
+        var cut = ctx.RenderPage<Stock>(("StoreId", "shop2"));
+
+        cut.WaitForElement(".add", Wait);
+        await Route(cut, "shop1");
+        await On(cut, ".add", x => x.Click());
+        await On(cut, ".create .name", x => x.Change("เกลือ"));
+        await On(cut, ".create form", x => x.Submit());
+        Assert.True(await Saved(stocks, x => x?.Name == "เกลือ"));
+        Assert.Empty((await stocks.GetStocksAsync(Alice, "shop2")).Data);
+    }
+
+    [Fact]
+    public async Task OverlappingLoadsShowEachItemOnce()
+    {
+        using var app = new TestApp();
+        var ctx = app.As("alice");
+        var stocks = await Shop(ctx, Item("ข้าวสาร", "ของแห้ง", 5));
+        await ctx.Services.GetRequiredService<IUserService>().CreateStoreAsync(Alice, "shop2", new StoreContract { StoreId = "shop2", StoreName = "Shop Two" });
+        await stocks.AddStockAsync(Alice, "shop2", Item("นม", "ของแห้ง", 2));
+        var cut = ctx.RenderPage<Stock>(("StoreId", "shop1"));
+
+        cut.WaitForAssertion(() => Assert.Equal(["ข้าวสาร"], Names(cut)), Wait);
+        await Route(cut, "shop2", "shop1");
+        cut.WaitForAssertion(() => Assert.Contains("ข้าวสาร", Names(cut)), Wait);
+        await Task.Delay(1000);
+        Assert.Equal(["ข้าวสาร"], Names(cut));
     }
 
     [Fact]
@@ -139,6 +203,25 @@ public class StockTests
         await On(cut, ".receive", x => x.Click());
         Assert.True(await Saved(stocks, x => x.NumberStock == 5 && !x.IsCheck));
         cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".buy")), Wait);
+    }
+
+    [Fact]
+    public async Task ReceivingLeavesATickedItemNoLongerShortAsItIs()
+    {
+        using var app = new TestApp();
+        var ctx = app.As("alice");
+        var stocks = await Shop(ctx, Item("ไข่", "ของสด", 1, minimum: 5));
+        var cut = ctx.RenderPage<Stock>();
+
+        cut.WaitForElement(".buy input", Wait);
+        await On(cut, ".buy input", x => x.Change(true));
+        Assert.True(await Saved(stocks, x => x.IsCheck));
+        for (var i = 0; i < 3; i++)
+            await On(cut, ".items .plus", x => x.Click());
+        Assert.True(await Saved(stocks, x => x.NumberStock == 7));
+        await On(cut, ".receive", x => x.Click());
+        Assert.True(await Saved(stocks, x => !x.IsCheck));
+        Assert.Equal(7, (await stocks.GetStocksAsync(Alice, "shop1")).Data.Single().NumberStock);
     }
 
     [Fact]

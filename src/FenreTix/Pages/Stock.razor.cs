@@ -275,9 +275,9 @@ namespace FenreTix.Pages
             IsBusy = true;
             await InvokeAsync(StateHasChanged);
 
-            // The store id is taken from the UI selection here, not from TargetStoreId used when
-            // loading.
-            var result = await StockService.AddStockAsync(UIService.AccessToken, UIService.StoreSelected.StoreId, ModelCreate);
+            // Written to the store the page loaded (TargetStoreId), which a route StoreId sets, not
+            // to the store selected in the UI.
+            var result = await StockService.AddStockAsync(UIService.AccessToken, TargetStoreId, ModelCreate);
             if (result.Success)
             {
                 var newitem = new StockViewModel() { 
@@ -303,10 +303,15 @@ namespace FenreTix.Pages
                 }
 
                 // The new item is added locally without an Id, and the Id-based lookups elsewhere
-                // depend on the list being reloaded first.
+                // depend on the list being reloaded first: Close reloads it outside the chat-app
+                // client, and it is reloaded here otherwise.
                 DataStocks.Add(newitem);
 
                 Close();
+                if (UIService.LIFF == null || UIService.LIFF.IsInClient)
+                {
+                    await LoadDatabaseStock();
+                }
             }
 
             IsBusy = false;
@@ -341,7 +346,9 @@ namespace FenreTix.Pages
                 IsUpdateImage = false
             };
 
-            // A preview is built only when both a content type and some bytes exist.
+            // A preview is built only when both a content type and some bytes exist; otherwise the
+            // previous item's preview is cleared.
+            imagePreviewUrl = "";
             if (!string.IsNullOrEmpty(ModelEdit.ImageContentType) && ModelEdit.ImageBytesBase64.Any())
             {
                 imagePreviewUrl = $"data:{ModelEdit.ImageContentType};base64,{Convert.ToBase64String(ModelEdit.ImageBytesBase64)}";
@@ -476,7 +483,7 @@ namespace FenreTix.Pages
 
             var result = await StockService.EditStockAsync(
                 UIService.AccessToken, 
-                UIService.StoreSelected.StoreId, 
+                TargetStoreId, 
                 Convert.ToInt32(ModelEdit.Id),
                 ModelEdit);
             
@@ -512,7 +519,7 @@ namespace FenreTix.Pages
                     // A random query value is appended so the browser fetches the image again
                     // rather than reusing the cached one under the same URL; loads keep it too.
                     ImageRnd = GenerateRandomString(5);
-                    item.ImageSrc = $"{Configuration["function_url"]}/api/images/{UIService.StoreSelected.StoreId}/{item.Id}?code={Configuration["function_code"]}&rnd={ImageRnd}";
+                    item.ImageSrc = $"{Configuration["function_url"]}/api/images/{TargetStoreId}/{item.Id}?code={Configuration["function_code"]}&rnd={ImageRnd}";
                     // An empty content type means the image was cleared, so the bundled
                     // placeholder is shown instead of the server URL.
                     if (string.IsNullOrEmpty(item.ImageContentType))
@@ -540,7 +547,7 @@ namespace FenreTix.Pages
             await InvokeAsync(StateHasChanged);
 
             var result = new ResultContract();
-            result = await StockService.RemoveStockAsync(UIService.AccessToken, UIService.StoreSelected.StoreId, Convert.ToInt32(ShowItem.Id));
+            result = await StockService.RemoveStockAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(ShowItem.Id));
             if (result.Success)
             {
                 var delete = DataStocks
@@ -574,10 +581,12 @@ namespace FenreTix.Pages
             if (!string.IsNullOrEmpty(TargetStoreId))
             {
                 // The lists are reset before the request, so a failed load leaves the page empty
-                // rather than showing the previous store.
+                // rather than showing the previous store. Each load fills only the list it set, so
+                // an overlapping earlier load fills a list no longer shown.
                 GroupNames = new List<string>();
 
-                DataStocks = new List<StockViewModel>();
+                var dataStocks = new List<StockViewModel>();
+                DataStocks = dataStocks;
 
                 IsBusy = true;
                 await InvokeAsync(StateHasChanged);
@@ -610,7 +619,7 @@ namespace FenreTix.Pages
                             newitem.ImageSrc = $"images/logo-t-256.png";
                         }
 
-                        DataStocks.Add(newitem);
+                        dataStocks.Add(newitem);
                     }
                 }
 
@@ -772,7 +781,9 @@ namespace FenreTix.Pages
         {
 
             var number = Convert.ToDouble(e.Value);
-            var result = await StockService.SetStockNumberAsync(UIService.AccessToken, UIService.StoreSelected.StoreId, Convert.ToInt32(item.Id), number);
+            // Kept on the item too, so the buy list and the next step start from the typed count.
+            item.StockNumber = number;
+            var result = await StockService.SetStockNumberAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), number);
 
         }
 
@@ -783,7 +794,7 @@ namespace FenreTix.Pages
             MessagePublic = $"รายการซื้อของ " + DataStocks.Count(x => x.IsNeedMore == true).ToString();
             StateHasChanged();
 
-            var result = await StockService.SetStockNumberAsync(UIService.AccessToken, UIService.StoreSelected.StoreId, Convert.ToInt32(item.Id), item.StockNumber);
+            var result = await StockService.SetStockNumberAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), item.StockNumber);
             // The changed item is posted to the hub function, which pushes it to other clients
             // through the UpdateStock handler.
             var response = await HttpClient.PostAsJsonAsync($"{Configuration["function_url"]}/api/StockHub_UpdateStock?code={Configuration["function_code"]}", item);
@@ -795,7 +806,7 @@ namespace FenreTix.Pages
             MessagePublic = $"รายการซื้อของ " + DataStocks.Count(x => x.IsNeedMore == true).ToString();
             StateHasChanged();
 
-            var result = await StockService.SetCheckStockAsync(UIService.AccessToken, UIService.StoreSelected.StoreId, Convert.ToInt32(item.Id), item.IsCheckComplete);
+            var result = await StockService.SetCheckStockAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), item.IsCheckComplete);
         }
 
         async Task SharedStock()
@@ -841,12 +852,12 @@ namespace FenreTix.Pages
                     item.IsCheckComplete = false;
                     // The shortfall is rounded with midpoint values going up before it is added,
                     // so an item at 2.5 with a minimum of 5 gets 2.5 → 3 added and ends at 5.5; an
-                    // item already at or above its minimum gets a zero or negative amount added.
-                    double r = Math.Round(item.StockMiminum - item.StockNumber, MidpointRounding.ToPositiveInfinity);
+                    // item already at or above its minimum gets nothing added.
+                    double r = Math.Max(0, Math.Round(item.StockMiminum - item.StockNumber, MidpointRounding.ToPositiveInfinity));
                     item.StockNumber = item.StockNumber + r;
 
-                    var result = await StockService.SetStockNumberAsync(UIService.AccessToken, UIService.StoreSelected.StoreId, Convert.ToInt32(item.Id), item.StockNumber);
-                    var result2 = await StockService.SetCheckStockAsync(UIService.AccessToken, UIService.StoreSelected.StoreId, Convert.ToInt32(item.Id), false);
+                    var result = await StockService.SetStockNumberAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), item.StockNumber);
+                    var result2 = await StockService.SetCheckStockAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), false);
                 }
 
                 StateHasChanged();
@@ -905,9 +916,8 @@ namespace FenreTix.Pages
                 using var memoryStream = new MemoryStream();
 
                 // OpenReadStream throws if the file is larger than the cap given here.
-                await _file
-                    .OpenReadStream(_maxFileSize)
-                    .CopyToAsync(memoryStream);
+                await using var stream = _file.OpenReadStream(_maxFileSize);
+                await stream.CopyToAsync(memoryStream);
 
                 return memoryStream.ToArray();
             }
