@@ -216,9 +216,11 @@ public class StockTests
         cut.WaitForElement(".buy input", Wait);
         await On(cut, ".buy input", x => x.Change(true));
         Assert.True(await Saved(stocks, x => x.IsCheck));
-        for (var i = 0; i < 3; i++)
+        for (var count = 3; count <= 7; count += 2)
+        {
             await On(cut, ".items .plus", x => x.Click());
-        Assert.True(await Saved(stocks, x => x.NumberStock == 7));
+            Assert.True(await Saved(stocks, x => x.NumberStock == count));
+        }
         await On(cut, ".receive", x => x.Click());
         Assert.True(await Saved(stocks, x => !x.IsCheck));
         Assert.Equal(7, (await stocks.GetStocksAsync(Alice, "shop1")).Data.Single().NumberStock);

@@ -259,7 +259,7 @@ public class StoreTests
         Click(cut, ".btr22", "หน้าร้าน", "a.btr-tt2");
         Type(cut, "ประตู");
         Click(cut, "a", "ตกลง");
-        See(cut, "ประตู");
+        cut.WaitForAssertion(() => Last(cut, ".btr22", "ประตู"), Wait);
 
         Click(cut, ".btr22", "หลังร้าน", "a.remove-device");
         See(cut, "ยืนยันการลบอุปกรณ์ \"หลังร้าน\"");
@@ -356,8 +356,12 @@ public class StoreTests
         Click(cut, "a.del-btn");
         Click(cut, "a.bd-ch", "ใช่");
 
-        cut.WaitForAssertion(() => Assert.DoesNotContain(cut.FindAll(".btr22"), e => e.TextContent.Contains("ร้าน shop3")), Wait);
-        Assert.DoesNotContain("ยืนยันการลบ", cut.Markup);
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains(cut.FindAll(".btr22"), e => e.TextContent.Contains("ร้าน shop1"));
+            Assert.DoesNotContain(cut.FindAll(".btr22"), e => e.TextContent.Contains("ร้าน shop3"));
+            Assert.DoesNotContain("ยืนยันการลบ", cut.Markup);
+        }, Wait);
         Assert.Equal("shop2", alice.Services.GetRequiredService<IUIService>().StoreSelected.StoreId);
     }
 

@@ -177,9 +177,11 @@ public class TodoTests : IDisposable
         todos.AddTodoAsync(Token, "shop1", new CreateOrUpdateTodoContract { GroupName = "เปิดร้าน", Name = "ถูพื้น" }).Wait();
         cut = ctx.RenderPage<Todo>(("StoreId", "shop1"));
         cut.WaitForAssertion(() => Assert.Single(cut.FindAll(".row-cl")), Wait);
+        // The layout has fetched the route's store.
+        cut.WaitForAssertion(() => Assert.Equal(StateStore.LoadCompleted_Authorized, cut.FindComponent<Todo>().Instance.StoreState), Wait);
+        var ui = ctx.Services.GetRequiredService<IUIService>();
 
         // The store list (as the scan page opens it) switches the selection to shop2; the page still shows shop1.
-        var ui = ctx.Services.GetRequiredService<IUIService>();
         cut.InvokeAsync(ui.UIShowStore).Wait();
         cut.InvokeAsync(() => cut.FindAll(".btr-tt").First(a => a.TextContent.Contains("shop2")).Click()).Wait();
         cut.WaitForAssertion(() => Assert.Equal("shop2", ui.StoreSelected.StoreId), Wait);
