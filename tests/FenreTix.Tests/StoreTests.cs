@@ -237,6 +237,34 @@ public class StoreTests
     }
 
     [Fact]
+    public async Task RemovingAMemberOrDeletingTheStoreOnALostNetworkEndsBusy()
+    {
+        using var app = new TestApp();
+        var alice = app.As("alice");
+        var network = Wire(app, alice);
+        var crashes = Crashes(alice);
+        var users = await Owns(alice, "alice", "shop1");
+        await Joins(app, "bob", users, "alice", "shop1");
+        var cut = alice.RenderPage<Scan>();
+        OpenStoreList(cut);
+        Click(cut, ".btr22", "ร้าน shop1", "a.btn-cf");
+
+        Click(cut, ".btr22", "bob", "a.remove-member");
+        See(cut, "ยืนยันการลบสมาชิก \"bob\"");
+        network.Down = true;
+        Click(cut, "a", "ใช่");
+        // Back in the edit dialog, not busy (its delete button shows), and bob is still listed.
+        cut.WaitForAssertion(() => { Assert.DoesNotContain("ยืนยันการลบสมาชิก", cut.Markup); Assert.Contains("ลบ `shop1`", cut.Markup); }, Wait);
+        Assert.Contains(cut.FindAll(".btr22"), e => e.TextContent.Contains("bob"));
+
+        Click(cut, "a", "ลบ `shop1`");
+        See(cut, "ยืนยันการลบ ร้าน shop1");
+        Click(cut, "a", "ใช่");
+        cut.WaitForAssertion(() => Assert.Contains("blazor:onclick", Last(cut, "a.bd-ch", "ใช่").OuterHtml), Wait);
+        Assert.Empty(crashes);
+    }
+
+    [Fact]
     public async Task OwnerAddsTwoDevicesByQrRenamesOneAndRemovesTheOther()
     {
         using var app = new TestApp();

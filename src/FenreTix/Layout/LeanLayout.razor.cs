@@ -200,6 +200,7 @@ namespace FenreTix.Layout
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 await JSRuntime.InvokeVoidAsync("console.log", ex.Message);
             }
 
@@ -485,15 +486,22 @@ namespace FenreTix.Layout
                 IsBusy = true;
                 StateHasChanged();
 
-                var result = await UserService.RemoveMemberFromStoreAsync(UIService.AccessToken, StoreEditSelected.StoreId, SelectMember.UserId);
-                if (result.Success)
+                try
                 {
-                    // The reload refreshes the store being edited (SetStores), without the member.
-                    await LoadStoreProfileRequestAsync();
-
-                    BackToEdit();
+                    var result = await UserService.RemoveMemberFromStoreAsync(UIService.AccessToken, StoreEditSelected.StoreId, SelectMember.UserId);
+                    if (result.Success)
+                    {
+                        // The reload refreshes the store being edited (SetStores), without the member.
+                        await LoadStoreProfileRequestAsync();
+                    }
+                }
+                catch (Exception ex)
+                {
+                    errorMessage = $"Exception: {ex.Message}";
                 }
 
+                // The confirm names SelectMember, so it closes in every case before SelectMember is cleared.
+                BackToEdit();
                 IsBusy = false;
                 StateHasChanged();
                 // The selected member is cleared after the attempt whether it succeeded or not, so
@@ -638,32 +646,40 @@ namespace FenreTix.Layout
         {
             IsBusy = true;
             StateHasChanged();
-            
-            var result = await UserService.DeleteStoreAsync(UIService.AccessToken, StoreEditSelected.StoreId);
 
-            // The profile is reloaded whatever the delete result, and the selection moves to the
-            // first store when the current route store is no longer in the list.
-            var resultProfile = await UserService.GetProfileAsync(UIService.AccessToken);
-
-            if (resultProfile.Data.Stores.Count > 0)
+            try
             {
-                Stores = resultProfile.Data.Stores.Select(s => new StoreViewModel(s)).ToList();
+                var result = await UserService.DeleteStoreAsync(UIService.AccessToken, StoreEditSelected.StoreId);
 
-                if (!Stores.Any(s => s.StoreId == StoreId))
-                    StoreSelected = Stores.First();
+                // The profile is reloaded whatever the delete result, and the selection moves to the
+                // first store when the current route store is no longer in the list.
+                var resultProfile = await UserService.GetProfileAsync(UIService.AccessToken);
+
+                if (resultProfile.Data.Stores.Count > 0)
+                {
+                    Stores = resultProfile.Data.Stores.Select(s => new StoreViewModel(s)).ToList();
+
+                    if (!Stores.Any(s => s.StoreId == StoreId))
+                        StoreSelected = Stores.First();
+                }
+                else
+                {
+                    // With no stores left, both the list and the selection are cleared so nothing
+                    // points at the deleted store.
+                    Stores = new List<StoreViewModel>();
+                    StoreSelected = null;
+                }
+
+                UIService.SetStores(Stores, StoreSelected);
+
+                SetStores();
+                ShowStore();
             }
-            else
+            catch (Exception ex)
             {
-                // With no stores left, both the list and the selection are cleared so nothing
-                // points at the deleted store.
-                Stores = new List<StoreViewModel>();
-                StoreSelected = null;
+                // A failed call leaves the lists and the confirm as they were and clears the busy state.
+                errorMessage = $"Exception: {ex.Message}";
             }
-
-            UIService.SetStores(Stores, StoreSelected);
-
-            SetStores();
-            ShowStore();
 
             IsBusy = false;
             StoreStateChanged();
