@@ -394,26 +394,7 @@ public class StoreTests
     }
 
     [Fact]
-    public async Task MainLayoutDeleteOnALostNetworkEndsBusy()
-    {
-        using var app = new TestApp();
-        var alice = app.As("alice");
-        var network = Wire(app, alice);
-        var crashes = Crashes(alice);
-        await Owns(alice, "alice", "shop1");
-        var cut = RenderMainLayout(alice);
-
-        Click(cut, ".btr22", "ร้าน shop1", "a.btn-cf");
-        Click(cut, "a.del-btn");
-        network.Down = true;
-        Click(cut, "a.bd-ch", "ใช่");
-
-        cut.WaitForAssertion(() => Assert.Contains("blazor:onclick", Last(cut, "a.bd-ch", "ใช่").OuterHtml), Wait);
-        Assert.Empty(crashes);
-    }
-
-    [Fact]
-    public async Task MainLayoutRemoveMemberOnALostNetworkEndsBusy()
+    public async Task MainLayoutRemovingAMemberOrDeletingTheStoreOnALostNetworkEndsBusy()
     {
         using var app = new TestApp();
         var alice = app.As("alice");
@@ -433,6 +414,10 @@ public class StoreTests
         cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll("a.del-btn")), Wait);
         Assert.DoesNotContain("ยืนยันการลบสมาชิก", cut.Markup);
         Assert.Contains(cut.FindAll(".btr-tt2"), e => e.TextContent.Contains("bob"));
+
+        Click(cut, "a.del-btn");
+        Click(cut, "a.bd-ch", "ใช่");
+        cut.WaitForAssertion(() => Assert.Contains("blazor:onclick", Last(cut, "a.bd-ch", "ใช่").OuterHtml), Wait);
         Assert.Empty(crashes);
     }
 
