@@ -17,13 +17,13 @@ namespace PriviTec
         /// </summary>
         Task<ResultContract<List<WorkHistoryContract>>> GetWorkHistoriesAsync(string AccessToken,string StoreId, int Number = 7);
         Task<ResultContract<List<WorkHistoryContract>>> GetWorkStoreHistoriesAsync(string AccessToken, string StoreId, int Number = 7);
-        Task<ResultContract<List<WorkHistoryContract>>> GetWorkHistorieRangesAsync(string AccessToken, string StoreId, DateTime StartTime, DateTime EndTime);
+        Task<ResultContract<List<WorkHistoryContract>>> GetWorkHistoryRangesAsync(string AccessToken, string StoreId, DateTime StartTime, DateTime EndTime);
         Task<ResultContract> SetDefaultStoreAsync(string AccessToken, string StoreId);
         /// <summary>
         /// Overload that also passes the context user id and whether the call runs in the LINE
         /// client.
         /// </summary>
-        Task<ResultContract> SetDefaultStoreAsync(string AccessToken, string StoreIdn, string ContextUserId,bool IsInClient);
+        Task<ResultContract> SetDefaultStoreAsync(string AccessToken, string StoreId, string ContextUserId,bool IsInClient);
         Task<ResultContract<List<string>>> GetStaffsAsync(string AccessToken, string StoreId);
         Task<ResultContract> SetStaffsAsync(string AccessToken, string StoreId, List<string> Staffs);
         /// <summary>

@@ -704,8 +704,8 @@ namespace FenreTix.Layout
                     {
                         // Split takes the second segment only, so any text after a later
                         // underscore is dropped.
-                        string toeken = url.Split('_')[1];
-                        ShowAddDevice(toeken);
+                        string token = url.Split('_')[1];
+                        ShowAddDevice(token);
                         StateHasChanged();
                     }
                     else

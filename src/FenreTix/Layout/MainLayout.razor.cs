@@ -152,13 +152,13 @@ namespace FenreTix.Layout
         /// </summary>
         private async void JoinStoreAsync(FenreTix.ViewModel.StoreViewModel store)
         {
-            var centext = UIService.Context;
+            var context = UIService.Context;
             bool IsInClient = UIService.LIFF.IsInClient;
             bool IsLogin = UIService.LIFF.IsLogin;
 
             StoreSelected = store;
 
-            await UserService.SetDefaultStoreAsync(UIService.AccessToken, StoreSelected.StoreId, centext.UserId, IsInClient);
+            await UserService.SetDefaultStoreAsync(UIService.AccessToken, StoreSelected.StoreId, context.UserId, IsInClient);
 
             UIService.SetStores(StoreSelected);
         }

@@ -51,14 +51,14 @@ namespace FenreTix.Layout
         private void SelectStoreEditHandler(StoreViewModel store)
         {
             StoreEditSelected = store;
-            var Mem = store.Members.Where(m => m.Role == "Owner").FirstOrDefault();
+            var Owner = store.Members.Where(m => m.Role == "Owner").FirstOrDefault();
 
             ModelEdit = new StoreContract
             {
                 StoreId = store.StoreId,
                 StoreName = store.StoreName,
-                OwnerUserId = Mem == null ? "" : Mem.UserId,
-                OwnerDisplayName = Mem == null ? "รายการข้อมูล" : Mem.DisplayName
+                OwnerUserId = Owner == null ? "" : Owner.UserId,
+                OwnerDisplayName = Owner == null ? "รายการข้อมูล" : Owner.DisplayName
             };
             editContext = new Microsoft.AspNetCore.Components.Forms.EditContext(ModelEdit);
             ShowEdit(store);

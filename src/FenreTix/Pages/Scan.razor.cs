@@ -239,7 +239,7 @@ namespace FenreTix.Pages
             public DateTime CheckOutTime { get; set; }
             public DateTime CheckInTime { get; set; }
         }
-        int OffsetSetp = 0;
+        int OffsetStep = 0;
         List<DateHourViewModel> ReportDates;
 
         async Task ShowReport()
@@ -415,7 +415,7 @@ namespace FenreTix.Pages
                 // - 15 days = 31 Mar.
                 DateEnd = DateStart.Date.AddMonths(1).Date.AddDays(-DateStart.Date.AddMonths(1).Date.Day);
             }
-            var rawReportDates = await UserService.GetWorkHistorieRangesAsync(UIService.AccessToken, StoreSelected.StoreId, DateStart, DateEnd);
+            var rawReportDates = await UserService.GetWorkHistoryRangesAsync(UIService.AccessToken, StoreSelected.StoreId, DateStart, DateEnd);
 
             ReportDates = new List<DateHourViewModel>();
 
@@ -464,7 +464,7 @@ namespace FenreTix.Pages
                 DateStart = DateEnd.Date.AddDays(15 - DateEnd.Date.Day);
                 DateEnd = DateStart.Date.AddMonths(1).Date.AddDays(-DateStart.Date.AddMonths(1).Date.Day);
             }
-            var rawReportDates = await UserService.GetWorkHistorieRangesAsync(UIService.AccessToken, StoreSelected.StoreId, DateStart, DateEnd);
+            var rawReportDates = await UserService.GetWorkHistoryRangesAsync(UIService.AccessToken, StoreSelected.StoreId, DateStart, DateEnd);
 
             ReportDates = new List<DateHourViewModel>();
 
@@ -514,7 +514,7 @@ namespace FenreTix.Pages
             }
             // Every report request needs StoreSelected. The callers in this file only reach this
             // when a store is selected.
-            var rawReportDates = await UserService.GetWorkHistorieRangesAsync(UIService.AccessToken, StoreSelected.StoreId, DateStart, DateEnd);
+            var rawReportDates = await UserService.GetWorkHistoryRangesAsync(UIService.AccessToken, StoreSelected.StoreId, DateStart, DateEnd);
 
             ReportDates = new List<DateHourViewModel>();
 

@@ -296,7 +296,7 @@ namespace FenreTix.Pages
                         builder.OpenElement(103, "div");
                         builder.AddAttribute(104, "class", "div-block-69-copy");
                         builder.OpenElement(105, "a");
-                        builder.AddAttribute(106, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, CancleEdit));
+                        builder.AddAttribute(106, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, CancelEdit));
                         builder.AddAttribute(107, "href", "#");
                         builder.AddAttribute(108, "class", "btn-bm w-inline-block");
                         builder.AddMarkupContent(109, "<div class=\"tt-btm-bt\">เรียบร้อย</div>\r\n                                                            <img loading=\"lazy\" src=\"https://cdn.prod.website-files.com/64bbfe2c0b3b039b77beea50/667f689965848048a8bd97c9_system-regular-161-trending-flat.svg\" alt class=\"ic-btm\">");
@@ -462,7 +462,7 @@ namespace FenreTix.Pages
                     else
                     {
                         builder.OpenElement(181, "a");
-                        builder.AddAttribute(182, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, ClickCancle));
+                        builder.AddAttribute(182, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, ClickCancel));
                         builder.AddAttribute(183, "href", "#");
                         builder.AddAttribute(184, "class", "btnedsm w-button");
                         builder.AddMarkupContent(185, "ยกเลิก");
@@ -1031,7 +1031,7 @@ namespace FenreTix.Pages
 
                 var result = await UserService.GetStaffsAsync(UIService.AccessToken, TargetStoreId);
 
-                var mosk = new List<StaffViewModel>()
+                var defaultStaffs = new List<StaffViewModel>()
                 {
                     new StaffViewModel { KeyName = "Alpha" },
                     new StaffViewModel { KeyName = "Bravo" },
@@ -1047,7 +1047,7 @@ namespace FenreTix.Pages
                 // A successful non-empty result is used as is. A failed or empty result falls back
                 // to the built-in list. Both lists are rebuilt, so nothing from an earlier load
                 // remains.
-                Staffs = result.Success ? result.Data.Count == 0 ? mosk : result.Data.Select(x => new StaffViewModel { KeyName = x }).ToList() : mosk;
+                Staffs = result.Success ? result.Data.Count == 0 ? defaultStaffs : result.Data.Select(x => new StaffViewModel { KeyName = x }).ToList() : defaultStaffs;
 
             }
             catch (Exception ex)
@@ -1211,13 +1211,13 @@ namespace FenreTix.Pages
         /// <summary>
         /// Ignored while in edit mode, so tapping a shift there never opens the staff picker.
         /// </summary>
-        public void ShowSelectBackDrop(ScheduleTemplateViewModel Template, ScheduleRangeViewModel Rang)
+        public void ShowSelectBackDrop(ScheduleTemplateViewModel Template, ScheduleRangeViewModel Range)
         {
             if (IsShowEdit)
                 return;
 
             TemplatesSelected = Template;
-            RangeSelected = Rang;
+            RangeSelected = Range;
             IsShowBackDropSelect = true;
             this.StateHasChanged();
         }
@@ -1234,16 +1234,16 @@ namespace FenreTix.Pages
            
             this.StateHasChanged();
         }
-        public void CancleEdit()
+        public void CancelEdit()
         {
             this.IsShowEdit = false;
 
             this.StateHasChanged();
         }
-        public Task<ValueTask> ShowDelete(ScheduleTemplateViewModel Template, ScheduleRangeViewModel Rang)
+        public Task<ValueTask> ShowDelete(ScheduleTemplateViewModel Template, ScheduleRangeViewModel Range)
         {
             TemplatesSelected = Template;
-            RangeSelected = Rang;
+            RangeSelected = Range;
             IsShowDelete = true;
 
             this.StateHasChanged();
@@ -1264,7 +1264,7 @@ namespace FenreTix.Pages
             this.IsSetting = true;
             this.StateHasChanged();
         }
-        public void ClickCancle()
+        public void ClickCancel()
         {
             this.IsSetting = false;
             this.StateHasChanged();

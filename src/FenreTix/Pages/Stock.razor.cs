@@ -284,7 +284,7 @@ namespace FenreTix.Pages
                     
                     Name = ModelCreate.Name,
                     Store = ModelCreate.Store,
-                    StockMiminum = ModelCreate.MinimumStock,  
+                    StockMinimum = ModelCreate.MinimumStock,  
                     StockNumber = ModelCreate.NumberStock,
                     StockIncremental = ModelCreate.IncrementalStock,
                     Unit = ModelCreate.Unit,
@@ -333,7 +333,7 @@ namespace FenreTix.Pages
                 Id = ShowItem.Id,
                 Name = ShowItem.Name,
                 Store = ShowItem.Store,
-                MinimumStock = ShowItem.StockMiminum,
+                MinimumStock = ShowItem.StockMinimum,
                 NumberStock = ShowItem.StockNumber,
                 IncrementalStock = ShowItem.StockIncremental,
                 Unit = ShowItem.Unit,
@@ -497,7 +497,7 @@ namespace FenreTix.Pages
 
                 item.Name = ModelEdit.Name;
                 item.Store = ModelEdit.Store;
-                item.StockMiminum = ModelEdit.MinimumStock;
+                item.StockMinimum = ModelEdit.MinimumStock;
                 item.StockNumber = ModelEdit.NumberStock;
                 item.StockIncremental = ModelEdit.IncrementalStock;
                 item.Unit = ModelEdit.Unit;
@@ -605,7 +605,7 @@ namespace FenreTix.Pages
                             Description = "",
                             Store = item.DealerName,
                             Unit = item.Unit,
-                            StockMiminum = item.MinimumBoundary,
+                            StockMinimum = item.MinimumBoundary,
                             StockNumber = item.NumberStock,
                             StockIncremental = item.Incremental,
                             IsCheckComplete = item.IsCheck,
@@ -823,10 +823,10 @@ namespace FenreTix.Pages
                 }
 
 
-                var isSended = await JSRuntime.LIFF_SendMessagesAsync(message);
+                var isSent = await JSRuntime.LIFF_SendMessagesAsync(message);
                 // On a failed send an alert is shown and the window stays open; after a successful
                 // send the window is closed.
-                if (!isSended)
+                if (!isSent)
                 {
                     await JSRuntime.InvokeVoidAsync("alert", "ส่งข้อความไม่สำเร็จ");
 
@@ -853,7 +853,7 @@ namespace FenreTix.Pages
                     // The shortfall is rounded with midpoint values going up before it is added,
                     // so an item at 2.5 with a minimum of 5 gets 2.5 → 3 added and ends at 5.5; an
                     // item already at or above its minimum gets nothing added.
-                    double r = Math.Max(0, Math.Round(item.StockMiminum - item.StockNumber, MidpointRounding.ToPositiveInfinity));
+                    double r = Math.Max(0, Math.Round(item.StockMinimum - item.StockNumber, MidpointRounding.ToPositiveInfinity));
                     item.StockNumber = item.StockNumber + r;
 
                     var result = await StockService.SetStockNumberAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), item.StockNumber);

@@ -173,7 +173,7 @@ namespace FenreTix.Pages
             IsShowEdit = true;
             _ = this.LoadTodoAsync();
         }
-        public void TodoGroupNameCancle()
+        public void TodoGroupNameCancel()
         {
             foreach (var item in SuperGroups)
             {
@@ -558,7 +558,7 @@ namespace FenreTix.Pages
             this.TabSelected.IsSelected = true;
             await this.LoadTodoAsync();
         }
-        private void ClickCancle()
+        private void ClickCancel()
         {
             IsSetting = false;
         }

@@ -29,18 +29,18 @@ public class FunctionUserService : IUserService
         // if a key is missing, the indexer yields null and the string concatenation drops it
         // without any error.
         string url = Configuration["function_url"] + "/api/UserService/AddOrUpdateDevice?code=" + Configuration["function_code"];
-        var respone = await HttpClient.PostAsJsonAsync(url, new ManageDeviceContract()
+        var response = await HttpClient.PostAsJsonAsync(url, new ManageDeviceContract()
         {
             AccessToken = AccessToken,
             StoreId = StoreId,
             Device = Device
         });
 
-        if (respone.IsSuccessStatusCode)
+        if (response.IsSuccessStatusCode)
         {
             // Deserialize can return null if the body is the JSON literal null, so callers get a
             // null result, not a failure result.
-            return JsonSerializer.Deserialize<ResultContract>(await respone.Content.ReadAsStringAsync());
+            return JsonSerializer.Deserialize<ResultContract>(await response.Content.ReadAsStringAsync());
         }
         else
         {
@@ -62,7 +62,7 @@ public class FunctionUserService : IUserService
         {
             QRCode = "Emtry";
         }
-        var respone = await HttpClient.PostAsJsonAsync(url, new CheckInContract()
+        var response = await HttpClient.PostAsJsonAsync(url, new CheckInContract()
         {
             AccessToken = AccessToken,
             StoreId = StoreId,
@@ -70,9 +70,9 @@ public class FunctionUserService : IUserService
             NumberHistories = NumberHistories
         });
 
-        if (respone.IsSuccessStatusCode)
+        if (response.IsSuccessStatusCode)
         {
-            return JsonSerializer.Deserialize<ResultContract<List<WorkHistoryContract>>>(await respone.Content.ReadAsStringAsync());
+            return JsonSerializer.Deserialize<ResultContract<List<WorkHistoryContract>>>(await response.Content.ReadAsStringAsync());
         }
         else
         {
@@ -83,16 +83,16 @@ public class FunctionUserService : IUserService
     public async Task<ResultContract> CreateStoreAsync(string AccessToken, string StoreId, StoreContract Store)
     {
         string url = Configuration["function_url"] + "/api/UserService/createstore?code=" + Configuration["function_code"];
-        var respone = await HttpClient.PostAsJsonAsync(url, new CreateOrUpdateStoreContract()
+        var response = await HttpClient.PostAsJsonAsync(url, new CreateOrUpdateStoreContract()
         {
             AccessToken = AccessToken,
             StoreId = StoreId,
             Store = Store
         });
 
-        if (respone.IsSuccessStatusCode)
+        if (response.IsSuccessStatusCode)
         {
-            return JsonSerializer.Deserialize<ResultContract>(await respone.Content.ReadAsStringAsync());
+            return JsonSerializer.Deserialize<ResultContract>(await response.Content.ReadAsStringAsync());
         }
         else
         {
@@ -103,15 +103,15 @@ public class FunctionUserService : IUserService
     public async Task<ResultContract> DeleteStoreAsync(string AccessToken, string StoreId)
     {
         string url = Configuration["function_url"] + "/api/UserService/deletestore?code=" + Configuration["function_code"];
-        var respone = await HttpClient.PostAsJsonAsync(url, new DeleteStoreContract()
+        var response = await HttpClient.PostAsJsonAsync(url, new DeleteStoreContract()
         {
             AccessToken = AccessToken,
             StoreId = StoreId
         });
 
-        if (respone.IsSuccessStatusCode)
+        if (response.IsSuccessStatusCode)
         {
-            return JsonSerializer.Deserialize<ResultContract>(await respone.Content.ReadAsStringAsync());
+            return JsonSerializer.Deserialize<ResultContract>(await response.Content.ReadAsStringAsync());
         }
         else
         {
@@ -125,15 +125,15 @@ public class FunctionUserService : IUserService
     public async Task<ResultContract<ProfileContract>> GetProfileAsync(string AccessToken)
     {
         string url = Configuration["function_url"] + "/api/UserService/profile?code=" + Configuration["function_code"];
-        var respone = await HttpClient.PostAsJsonAsync(url, new AccessContract()
+        var response = await HttpClient.PostAsJsonAsync(url, new AccessContract()
         {
             AccessToken = AccessToken,
             IsInClient = false
         });
 
-        if (respone.IsSuccessStatusCode)
+        if (response.IsSuccessStatusCode)
         {
-            return JsonSerializer.Deserialize<ResultContract<ProfileContract>>(await respone.Content.ReadAsStringAsync());
+            return JsonSerializer.Deserialize<ResultContract<ProfileContract>>(await response.Content.ReadAsStringAsync());
         }
         else
         {
@@ -144,15 +144,15 @@ public class FunctionUserService : IUserService
     public async Task<ResultContract<ProfileContract>> GetProfileAsync(string AccessToken, bool IsInClient)
     {
         string url = Configuration["function_url"] + "/api/UserService/profile?code=" + Configuration["function_code"];
-        var respone = await HttpClient.PostAsJsonAsync(url, new AccessContract()
+        var response = await HttpClient.PostAsJsonAsync(url, new AccessContract()
         {
             AccessToken = AccessToken,
             IsInClient = IsInClient
         });
 
-        if (respone.IsSuccessStatusCode)
+        if (response.IsSuccessStatusCode)
         {
-            return JsonSerializer.Deserialize<ResultContract<ProfileContract>>(await respone.Content.ReadAsStringAsync());
+            return JsonSerializer.Deserialize<ResultContract<ProfileContract>>(await response.Content.ReadAsStringAsync());
         }
         else
         {
@@ -166,15 +166,15 @@ public class FunctionUserService : IUserService
         // The staff list is requested with SetDefaultStoreContract, the same body shape as
         // setdefaultstore, with the store id passed as DefaultStoreId; ContextUserId and
         // IsInClient are left unset.
-        var respone = await HttpClient.PostAsJsonAsync(url, new SetDefaultStoreContract()
+        var response = await HttpClient.PostAsJsonAsync(url, new SetDefaultStoreContract()
         {
             AccessToken = AccessToken,
             DefaultStoreId = StoreId
         });
 
-        if (respone.IsSuccessStatusCode)
+        if (response.IsSuccessStatusCode)
         {
-            return JsonSerializer.Deserialize<ResultContract<List<string>>>(await respone.Content.ReadAsStringAsync());
+            return JsonSerializer.Deserialize<ResultContract<List<string>>>(await response.Content.ReadAsStringAsync());
         }
         else
         {
@@ -188,15 +188,15 @@ public class FunctionUserService : IUserService
     public async Task<ResultContract<StoreContract>> GetStoreAsync(string AccessToken, string StoreId)
     {
         string url = Configuration["function_url"] + "/api/UserService/GetStore?code=" + Configuration["function_code"];
-        var respone = await HttpClient.PostAsJsonAsync(url, new GetStoreContract()
+        var response = await HttpClient.PostAsJsonAsync(url, new GetStoreContract()
         {
             AccessToken = AccessToken,
             StoreId = StoreId
         });
 
-        if (respone.IsSuccessStatusCode)
+        if (response.IsSuccessStatusCode)
         {
-            return JsonSerializer.Deserialize<ResultContract<StoreContract>>(await respone.Content.ReadAsStringAsync());
+            return JsonSerializer.Deserialize<ResultContract<StoreContract>>(await response.Content.ReadAsStringAsync());
         }
         else
         {
@@ -210,11 +210,11 @@ public class FunctionUserService : IUserService
     /// Range query. StartTime and EndTime are sent as given, with no check that StartTime precedes
     /// EndTime or adjustment of DateTime.Kind, so the server sees their JSON form directly.
     /// </summary>
-    public async Task<ResultContract<List<WorkHistoryContract>>> GetWorkHistorieRangesAsync(string AccessToken, string StoreId, DateTime StartTime, DateTime EndTime)
+    public async Task<ResultContract<List<WorkHistoryContract>>> GetWorkHistoryRangesAsync(string AccessToken, string StoreId, DateTime StartTime, DateTime EndTime)
     {
         string url = Configuration["function_url"] + "/api/UserService/workhistorieranges?code=" + Configuration["function_code"];
         // Number is left at its default here; only the time range is set.
-        var respone = await HttpClient.PostAsJsonAsync(url, new GetWorkHistoriesContract()
+        var response = await HttpClient.PostAsJsonAsync(url, new GetWorkHistoriesContract()
         {
             AccessToken = AccessToken,
             StoreId = StoreId,
@@ -222,9 +222,9 @@ public class FunctionUserService : IUserService
             EndTime = EndTime
         });
 
-        if (respone.IsSuccessStatusCode)
+        if (response.IsSuccessStatusCode)
         {
-            return JsonSerializer.Deserialize<ResultContract<List<WorkHistoryContract>>>(await respone.Content.ReadAsStringAsync());
+            return JsonSerializer.Deserialize<ResultContract<List<WorkHistoryContract>>>(await response.Content.ReadAsStringAsync());
         }
         else
         {
@@ -239,16 +239,16 @@ public class FunctionUserService : IUserService
     public async Task<ResultContract<List<WorkHistoryContract>>> GetWorkHistoriesAsync(string AccessToken, string StoreId, int Number)
     {
         string url = Configuration["function_url"] + "/api/UserService/workhistories?code=" + Configuration["function_code"];
-        var respone = await HttpClient.PostAsJsonAsync(url, new GetWorkHistoriesContract()
+        var response = await HttpClient.PostAsJsonAsync(url, new GetWorkHistoriesContract()
         {
             AccessToken = AccessToken,
             StoreId = StoreId,
             Number = Number
         });
 
-        if (respone.IsSuccessStatusCode)
+        if (response.IsSuccessStatusCode)
         {
-            return JsonSerializer.Deserialize<ResultContract<List<WorkHistoryContract>>>(await respone.Content.ReadAsStringAsync());
+            return JsonSerializer.Deserialize<ResultContract<List<WorkHistoryContract>>>(await response.Content.ReadAsStringAsync());
         }
         else
         {
@@ -263,16 +263,16 @@ public class FunctionUserService : IUserService
     public async Task<ResultContract<List<WorkHistoryContract>>> GetWorkStoreHistoriesAsync(string AccessToken, string StoreId, int Number)
     {
         string url = Configuration["function_url"] + "/api/UserService/workstorehistories?code=" + Configuration["function_code"];
-        var respone = await HttpClient.PostAsJsonAsync(url, new GetWorkHistoriesContract()
+        var response = await HttpClient.PostAsJsonAsync(url, new GetWorkHistoriesContract()
         {
             AccessToken = AccessToken,
             StoreId = StoreId,
             Number = Number
         });
 
-        if (respone.IsSuccessStatusCode)
+        if (response.IsSuccessStatusCode)
         {
-            return JsonSerializer.Deserialize<ResultContract<List<WorkHistoryContract>>>(await respone.Content.ReadAsStringAsync());
+            return JsonSerializer.Deserialize<ResultContract<List<WorkHistoryContract>>>(await response.Content.ReadAsStringAsync());
         }
         else
         {
@@ -283,16 +283,16 @@ public class FunctionUserService : IUserService
     public async Task<ResultContract> PushMessageStartAsync(string AccessToken, string TargetId, string StoreId)
     {
         string url = Configuration["function_url"] + "/api/UserService/PushMessageStart?code=" + Configuration["function_code"];
-        var respone = await HttpClient.PostAsJsonAsync(url, new PushMessageStoreContract()
+        var response = await HttpClient.PostAsJsonAsync(url, new PushMessageStoreContract()
         {
             AccessToken = AccessToken,
             TargetId = TargetId,
             StoreId = StoreId
         });
 
-        if (respone.IsSuccessStatusCode)
+        if (response.IsSuccessStatusCode)
         {
-            return JsonSerializer.Deserialize<ResultContract>(await respone.Content.ReadAsStringAsync());
+            return JsonSerializer.Deserialize<ResultContract>(await response.Content.ReadAsStringAsync());
         }
         else
         {
@@ -306,16 +306,16 @@ public class FunctionUserService : IUserService
     public async Task<ResultContract> RemoveDeviceAsync(string AccessToken, string StoreId, DeviceContract Device)
     {
         string url = Configuration["function_url"] + "/api/UserService/RemoveDevice?code=" + Configuration["function_code"];
-        var respone = await HttpClient.PostAsJsonAsync(url, new ManageDeviceContract()
+        var response = await HttpClient.PostAsJsonAsync(url, new ManageDeviceContract()
         {
             AccessToken = AccessToken,
             StoreId = StoreId,
             Device = Device
         });
 
-        if (respone.IsSuccessStatusCode)
+        if (response.IsSuccessStatusCode)
         {
-            return JsonSerializer.Deserialize<ResultContract>(await respone.Content.ReadAsStringAsync());
+            return JsonSerializer.Deserialize<ResultContract>(await response.Content.ReadAsStringAsync());
         }
         else
         {
@@ -328,16 +328,16 @@ public class FunctionUserService : IUserService
     public async Task<ResultContract> RemoveMemberFromStoreAsync(string AccessToken, string StoreId, string UserId)
     {
         string url = Configuration["function_url"] + "/api/UserService/RemoveMemberFromStore?code=" + Configuration["function_code"];
-        var respone = await HttpClient.PostAsJsonAsync(url, new RemoveMemberContract()
+        var response = await HttpClient.PostAsJsonAsync(url, new RemoveMemberContract()
         {
             AccessToken = AccessToken,
             UserId = UserId,
             StoreId = StoreId
         });
 
-        if (respone.IsSuccessStatusCode)
+        if (response.IsSuccessStatusCode)
         {
-            return JsonSerializer.Deserialize<ResultContract>(await respone.Content.ReadAsStringAsync());
+            return JsonSerializer.Deserialize<ResultContract>(await response.Content.ReadAsStringAsync());
         }
         else
         {
@@ -351,15 +351,15 @@ public class FunctionUserService : IUserService
     public async Task<ResultContract> RequestPermissionConfirmAsync(string AccessToken, int RequestId)
     {
         string url = Configuration["function_url"] + "/api/UserService/RequestPermissionConfirm?code=" + Configuration["function_code"];
-        var respone = await HttpClient.PostAsJsonAsync(url, new PermissionContract()
+        var response = await HttpClient.PostAsJsonAsync(url, new PermissionContract()
         {
             AccessToken = AccessToken,
             RequestId = RequestId,
         });
 
-        if (respone.IsSuccessStatusCode)
+        if (response.IsSuccessStatusCode)
         {
-            return JsonSerializer.Deserialize<ResultContract>(await respone.Content.ReadAsStringAsync());
+            return JsonSerializer.Deserialize<ResultContract>(await response.Content.ReadAsStringAsync());
         }
         else
         {
@@ -372,15 +372,15 @@ public class FunctionUserService : IUserService
     public async Task<ResultContract> RequestPermissionDeniedAsync(string AccessToken, int RequestId)
     {
         string url = Configuration["function_url"] + "/api/UserService/RequestPermissionDenied?code=" + Configuration["function_code"];
-        var respone = await HttpClient.PostAsJsonAsync(url, new PermissionContract()
+        var response = await HttpClient.PostAsJsonAsync(url, new PermissionContract()
         {
             AccessToken = AccessToken,
             RequestId = RequestId,
         });
 
-        if (respone.IsSuccessStatusCode)
+        if (response.IsSuccessStatusCode)
         {
-            return JsonSerializer.Deserialize<ResultContract>(await respone.Content.ReadAsStringAsync());
+            return JsonSerializer.Deserialize<ResultContract>(await response.Content.ReadAsStringAsync());
         }
         else
         {
@@ -393,15 +393,15 @@ public class FunctionUserService : IUserService
         string url = Configuration["function_url"] + "/api/UserService/RequestPermissionStore?code=" + Configuration["function_code"];
         // The permission request reuses GetStoreContract, so it sends only the access token and
         // the store id.
-        var respone = await HttpClient.PostAsJsonAsync(url, new GetStoreContract()
+        var response = await HttpClient.PostAsJsonAsync(url, new GetStoreContract()
         {
             AccessToken = AccessToken,
             StoreId = StoreId
         });
 
-        if (respone.IsSuccessStatusCode)
+        if (response.IsSuccessStatusCode)
         {
-            return JsonSerializer.Deserialize<ResultContract>(await respone.Content.ReadAsStringAsync());
+            return JsonSerializer.Deserialize<ResultContract>(await response.Content.ReadAsStringAsync());
         }
         else
         {
@@ -420,7 +420,7 @@ public class FunctionUserService : IUserService
         string url = Configuration["function_url"] + "/api/UserService/setdefaultstore?code=" + Configuration["function_code"];
         // ContextUserId is sent as an empty string rather than left null, so this body has the
         // same shape as the four-argument overload.
-        var respone = await HttpClient.PostAsJsonAsync(url, new SetDefaultStoreContract()
+        var response = await HttpClient.PostAsJsonAsync(url, new SetDefaultStoreContract()
         {
             AccessToken = AccessToken,
             DefaultStoreId = StoreId,
@@ -428,9 +428,9 @@ public class FunctionUserService : IUserService
             IsInClient = false
         });
 
-        if (respone.IsSuccessStatusCode)
+        if (response.IsSuccessStatusCode)
         {
-            return JsonSerializer.Deserialize<ResultContract>(await respone.Content.ReadAsStringAsync());
+            return JsonSerializer.Deserialize<ResultContract>(await response.Content.ReadAsStringAsync());
         }
         else
         {
@@ -445,7 +445,7 @@ public class FunctionUserService : IUserService
     public async Task<ResultContract> SetDefaultStoreAsync(string AccessToken, string StoreId, string ContextUserId, bool IsInClient)
     {
         string url = Configuration["function_url"] + "/api/UserService/setdefaultstore?code=" + Configuration["function_code"];
-        var respone = await HttpClient.PostAsJsonAsync(url, new SetDefaultStoreContract()
+        var response = await HttpClient.PostAsJsonAsync(url, new SetDefaultStoreContract()
         {
             AccessToken = AccessToken,
             DefaultStoreId = StoreId,
@@ -453,9 +453,9 @@ public class FunctionUserService : IUserService
             IsInClient = IsInClient
         });
 
-        if (respone.IsSuccessStatusCode)
+        if (response.IsSuccessStatusCode)
         {
-            return JsonSerializer.Deserialize<ResultContract>(await respone.Content.ReadAsStringAsync());
+            return JsonSerializer.Deserialize<ResultContract>(await response.Content.ReadAsStringAsync());
         }
         else
         {
@@ -467,16 +467,16 @@ public class FunctionUserService : IUserService
     {
         string url = Configuration["function_url"] + "/api/UserService/SetStaffs?code=" + Configuration["function_code"];
         // The list is serialized as given; a null Staffs is sent as JSON null.
-        var respone = await HttpClient.PostAsJsonAsync(url, new SetStaffsContract()
+        var response = await HttpClient.PostAsJsonAsync(url, new SetStaffsContract()
         {
             AccessToken = AccessToken,
             StoreId = StoreId,
             Staffs = Staffs,
         });
 
-        if (respone.IsSuccessStatusCode)
+        if (response.IsSuccessStatusCode)
         {
-            return JsonSerializer.Deserialize<ResultContract>(await respone.Content.ReadAsStringAsync());
+            return JsonSerializer.Deserialize<ResultContract>(await response.Content.ReadAsStringAsync());
         }
         else
         {
@@ -489,16 +489,16 @@ public class FunctionUserService : IUserService
     public async Task<ResultContract> UpdateMemberAsync(string AccessToken, string StoreId, MemberContract Member)
     {
         string url = Configuration["function_url"] + "/api/UserService/UpdateMember?code=" + Configuration["function_code"];
-        var respone = await HttpClient.PostAsJsonAsync(url, new UpdateMemberContract()
+        var response = await HttpClient.PostAsJsonAsync(url, new UpdateMemberContract()
         {
             AccessToken = AccessToken,
             StoreId = StoreId,
             Member = Member
         });
 
-        if (respone.IsSuccessStatusCode)
+        if (response.IsSuccessStatusCode)
         {
-            return JsonSerializer.Deserialize<ResultContract>(await respone.Content.ReadAsStringAsync());
+            return JsonSerializer.Deserialize<ResultContract>(await response.Content.ReadAsStringAsync());
         }
         else
         {
@@ -513,16 +513,16 @@ public class FunctionUserService : IUserService
     public async Task<ResultContract> UpdateStoreAsync(string AccessToken, string StoreId, StoreContract Store)
     {
         string url = Configuration["function_url"] + "/api/UserService/updatestore?code=" + Configuration["function_code"];
-        var respone = await HttpClient.PostAsJsonAsync(url, new CreateOrUpdateStoreContract()
+        var response = await HttpClient.PostAsJsonAsync(url, new CreateOrUpdateStoreContract()
         {
             AccessToken = AccessToken,
             StoreId = StoreId,
             Store = Store
         });
 
-        if (respone.IsSuccessStatusCode)
+        if (response.IsSuccessStatusCode)
         {
-            return JsonSerializer.Deserialize<ResultContract>(await respone.Content.ReadAsStringAsync());
+            return JsonSerializer.Deserialize<ResultContract>(await response.Content.ReadAsStringAsync());
         }
         else
         {

@@ -30,7 +30,7 @@ namespace FenreTix.ViewModel
 
         [JsonInclude]
         [JsonPropertyName("stockMiminum")]
-        public double StockMiminum { get; set; }
+        public double StockMinimum { get; set; }
 
         [JsonInclude]
         [JsonPropertyName("stockNumber")]
@@ -71,13 +71,13 @@ namespace FenreTix.ViewModel
         /// Strictly greater, so a count that exactly equals the minimum is not flagged.
         /// </summary>
         [JsonIgnore]
-        public bool IsNeedMore { get => StockMiminum > StockNumber; }
+        public bool IsNeedMore { get => StockMinimum > StockNumber; }
         /// <summary>
         /// When stock is short this returns the shortfall, otherwise zero; minimum 10 with count 4
         /// gives 6, and minimum 3 with count 5 gives 0.
         /// </summary>
         [JsonIgnore]
-        public double StockNeed { get => (IsNeedMore ? StockMiminum - StockNumber : 0); }
+        public double StockNeed { get => (IsNeedMore ? StockMinimum - StockNumber : 0); }
         /// <summary>
         /// Builds a data URL from the content type and image bytes; a null byte array makes
         /// Convert.ToBase64String throw.
