@@ -71,7 +71,7 @@ public class StockTests
         var ctx = app.As("alice");
         await Shop(ctx);
         byte[] scaled = [1, 2, 3];
-        ctx.JSInterop.Setup<byte[]>("Arabe", _ => true).SetResult(scaled);
+        ctx.JSInterop.Setup<byte[]>("resizeImage", _ => true).SetResult(scaled);
         var cut = ctx.RenderPage<Stock>();
 
         foreach (var (name, photo) in new[] { ("เกลือ", false), ("น้ำตาล", true) })

@@ -91,7 +91,7 @@ namespace FenreTix.Layout
             UIService.InitializationUIUnauthorizeStorePending(store => { ShowUnauthorizePending(store); StateHasChanged(); });
         }
 
-        private async void Initialization()
+        private async void PushStartAndCloseWindow()
         {
             Close();
 
@@ -996,12 +996,12 @@ namespace FenreTix.Layout
         }
 
         /// <summary>
-        /// Initialization is not awaited, so the store view is shown while the start-message and
+        /// PushStartAndCloseWindow is not awaited, so the store view is shown while the start-message and
         /// window-close calls are still running.
         /// </summary>
         void CloseAndStart()
         {
-            Initialization();
+            PushStartAndCloseWindow();
             BackToShow();
         }
 

@@ -254,7 +254,7 @@ namespace FenreTix.Pages
         /// using the latest shift in UTC+7. The end time is left off while the user is still
         /// checked in.
         /// </summary>
-        async Task TestShared()
+        async Task ShareToday()
         {
             if (Ranges != null && Ranges.Count > 0)
             {
@@ -363,12 +363,12 @@ namespace FenreTix.Pages
                 StateHasChanged();
                 if (IsHaveStore)
                 {
-                    var res2 = await UserService.GetWorkHistoriesAsync(UIService.AccessToken, StoreSelected.StoreId, 7);
+                    var histories = await UserService.GetWorkHistoriesAsync(UIService.AccessToken, StoreSelected.StoreId, 7);
                     IsHaveToday = false;
-                    if (res2.Data.Count > 0)
+                    if (histories.Data.Count > 0)
                     {
                         Ranges = new List<ScheduleRangeViewModel>();
-                        foreach (var item in res2.Data)
+                        foreach (var item in histories.Data)
                         {
                             Ranges.Add(new ScheduleRangeViewModel
                             {
@@ -427,13 +427,13 @@ namespace FenreTix.Pages
                 // A day's row takes the check-in of that UTC+7 day, as the rows show times at +7 hours.
                 if (rawReportDates.Success && rawReportDates.Data.Any(t => t.CheckInTime.AddHours(7).Date == Loop.Date))
                 {
-                    var temp = rawReportDates.Data.Where(t => t.CheckInTime.AddHours(7).Date == Loop.Date).First();
+                    var log = rawReportDates.Data.Where(t => t.CheckInTime.AddHours(7).Date == Loop.Date).First();
                     ReportDates.Add(new DateHourViewModel
                     {
                         Date = Loop,
-                        Hours = temp.TimeSpan.TotalHours,
-                        CheckInTime = temp.CheckInTime,
-                        CheckOutTime = temp.CheckOutTime
+                        Hours = log.TimeSpan.TotalHours,
+                        CheckInTime = log.CheckInTime,
+                        CheckOutTime = log.CheckOutTime
                     });
                 }
                 else
@@ -473,13 +473,13 @@ namespace FenreTix.Pages
                 // A day's row takes the check-in of that UTC+7 day, as the rows show times at +7 hours.
                 if (rawReportDates.Success && rawReportDates.Data.Any(t => t.CheckInTime.AddHours(7).Date == Loop.Date))
                 {
-                    var temp = rawReportDates.Data.Where(t => t.CheckInTime.AddHours(7).Date == Loop.Date).First();
+                    var log = rawReportDates.Data.Where(t => t.CheckInTime.AddHours(7).Date == Loop.Date).First();
                     ReportDates.Add(new DateHourViewModel
                     {
                         Date = Loop,
-                        Hours = temp.TimeSpan.TotalHours,
-                        CheckInTime = temp.CheckInTime,
-                        CheckOutTime = temp.CheckOutTime
+                        Hours = log.TimeSpan.TotalHours,
+                        CheckInTime = log.CheckInTime,
+                        CheckOutTime = log.CheckOutTime
                     });
                 }
                 else
@@ -523,13 +523,13 @@ namespace FenreTix.Pages
                 // A day's row takes the check-in of that UTC+7 day, as the rows show times at +7 hours.
                 if (rawReportDates.Success && rawReportDates.Data.Any(t => t.CheckInTime.AddHours(7).Date == Loop.Date))
                 {
-                    var temp = rawReportDates.Data.Where(t => t.CheckInTime.AddHours(7).Date == Loop.Date).First();
+                    var log = rawReportDates.Data.Where(t => t.CheckInTime.AddHours(7).Date == Loop.Date).First();
                     ReportDates.Add(new DateHourViewModel
                     {
                         Date = Loop,
-                        Hours = temp.TimeSpan.TotalHours,
-                        CheckInTime = temp.CheckInTime,
-                        CheckOutTime = temp.CheckOutTime
+                        Hours = log.TimeSpan.TotalHours,
+                        CheckInTime = log.CheckInTime,
+                        CheckOutTime = log.CheckOutTime
                     });
                 }
                 else

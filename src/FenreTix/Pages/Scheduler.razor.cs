@@ -146,9 +146,9 @@ namespace FenreTix.Pages
                 builder.OpenElement(17, "div");
                 builder.AddAttribute(18, "class", "zone-p-tab2 w-tab-menu");
                 builder.OpenElement(19, "a");
-                // Both tab links reset the create form's default time range through InitIfNot, so
+                // Both tab links reset the create form's default time range through ResetCreateForm, so
                 // switching tabs also discards any times entered earlier.
-                builder.AddAttribute(20, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, InitIfNot));
+                builder.AddAttribute(20, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, ResetCreateForm));
                 builder.AddAttribute(21, "data-w-tab", "Tab 1");
                 builder.AddAttribute(22, "class", "tab-b w-inline-block w-tab-link w--current");
                 builder.AddMarkupContent(23, "<div class=\"tab-n\">ตารางงาน</div>\r\n                                    ");
@@ -156,7 +156,7 @@ namespace FenreTix.Pages
                 builder.CloseElement();
                 builder.AddMarkupContent(25, "\r\n                                ");
                 builder.OpenElement(26, "a");
-                builder.AddAttribute(27, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, InitIfNot));
+                builder.AddAttribute(27, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, ResetCreateForm));
                 builder.AddAttribute(28, "data-w-tab", "Tab 2");
                 builder.AddAttribute(29, "class", "tab-b w-inline-block w-tab-link");
                 builder.AddMarkupContent(30, "<div class=\"tab-n\">บันทึกการเข้างาน</div>\r\n                                    ");
@@ -321,7 +321,7 @@ namespace FenreTix.Pages
                 builder.OpenElement(120, "div");
                 builder.AddAttribute(121, "class", "zone-p-l2");
                 builder.OpenElement(122, "div");
-                // Schedules is already grouped by day and sorted newest first in LoadStoresAsync.
+                // Schedules is already grouped by day and sorted newest first in LoadSchedulesAsync.
                 // This block only renders it in that order.
                 if (Schedules != null && Schedules.Count > 0)
                 {
@@ -369,7 +369,7 @@ namespace FenreTix.Pages
                                 builder.OpenElement(149, "div");
                                 builder.AddAttribute(150, "class", "text-block-34");
                                 // DisplayName already falls back to DisplayName when there is no
-                                // nickname (see LoadStoresAsync). StaffName, which holds the user
+                                // nickname (see LoadSchedulesAsync). StaffName, which holds the user
                                 // id, is the last resort when both are empty.
                                 builder.AddContent(151, log.DisplayName != "" ? log.DisplayName : log.StaffName);
                                 builder.CloseElement();
@@ -815,7 +815,7 @@ namespace FenreTix.Pages
             await LoadTemplateAsync();
 
             var loadStaffTask = LoadStaffAsync();
-            var loadScheduleTask = LoadStoresAsync();
+            var loadScheduleTask = LoadSchedulesAsync();
 
             await Task.WhenAll(new List<Task>() { loadStaffTask, loadScheduleTask });
 
@@ -826,7 +826,7 @@ namespace FenreTix.Pages
             }
 
             // Sets the create form defaults for the first time. Tab clicks call this again later.
-            InitIfNot();
+            ResetCreateForm();
         }
         /// <summary>
         /// Webflow's script is started only once, after LIFF has loaded and the loaded markup it
@@ -851,7 +851,7 @@ namespace FenreTix.Pages
         /// Builds the check-in history list: one ScheduleViewModel per day, each holding that day's
         /// logs.
         /// </summary>
-        private async Task LoadStoresAsync()
+        private async Task LoadSchedulesAsync()
         {
             if (this.LiffState == StateLiff.LoadCompleted)
             {
@@ -1078,7 +1078,7 @@ namespace FenreTix.Pages
         /// Resets the create form to 16:00 through 23:59 of the current local day, for both a new
         /// and an existing model. Times entered earlier are never kept.
         /// </summary>
-        public void InitIfNot()
+        public void ResetCreateForm()
         {
             if (ModelCreate == null)
             {

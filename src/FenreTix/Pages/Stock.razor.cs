@@ -415,7 +415,7 @@ namespace FenreTix.Pages
             // same 5 MB limit; it is disposed when this method ends.
             using var streamRef = DotNetObjectReference.Create(new FileReference(_selectedFile, MaxFileSize));
 
-            var resizedImageBytes = await JSRuntime.InvokeAsync<byte[]>("Arabe", streamRef);
+            var resizedImageBytes = await JSRuntime.InvokeAsync<byte[]>("resizeImage", streamRef);
 
             imagePreviewUrl = $"data:{_selectedFile.ContentType};base64,{Convert.ToBase64String(resizedImageBytes)}";
 
@@ -853,8 +853,8 @@ namespace FenreTix.Pages
                     // The shortfall is rounded with midpoint values going up before it is added,
                     // so an item at 2.5 with a minimum of 5 gets 2.5 → 3 added and ends at 5.5; an
                     // item already at or above its minimum gets nothing added.
-                    double r = Math.Max(0, Math.Round(item.StockMinimum - item.StockNumber, MidpointRounding.ToPositiveInfinity));
-                    item.StockNumber = item.StockNumber + r;
+                    double shortfall = Math.Max(0, Math.Round(item.StockMinimum - item.StockNumber, MidpointRounding.ToPositiveInfinity));
+                    item.StockNumber = item.StockNumber + shortfall;
 
                     var result = await StockService.SetStockNumberAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), item.StockNumber);
                     var result2 = await StockService.SetCheckStockAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), false);
@@ -911,7 +911,7 @@ namespace FenreTix.Pages
             }
 
             [JSInvokable]
-            public async Task<byte[]> ReadByteD()
+            public async Task<byte[]> ReadBytes()
             {
                 using var memoryStream = new MemoryStream();
 

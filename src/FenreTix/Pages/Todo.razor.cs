@@ -90,7 +90,7 @@ namespace FenreTix.Pages
             await Task.WhenAll(task1, task2);
         }
 
-        public Dictionary<string, TodoObjViewModel> SuperGroups = new();
+        public Dictionary<string, TodoGroupViewModel> TodoGroups = new();
         private async Task LoadStaffAsync()
         {
             var defaultStaffs = new List<StaffViewModel> {
@@ -140,20 +140,20 @@ namespace FenreTix.Pages
                         IsRemove = c.IsRemove,
                     }).ToList();
 
-                    this.SuperGroups = new Dictionary<string, TodoObjViewModel>();
+                    this.TodoGroups = new Dictionary<string, TodoGroupViewModel>();
                     foreach (TodoViewModel item in this.Todos)
                     {
-                        if (!SuperGroups.ContainsKey(item.Group))
+                        if (!TodoGroups.ContainsKey(item.Group))
                         {
-                            SuperGroups[item.Group] = new TodoObjViewModel
+                            TodoGroups[item.Group] = new TodoGroupViewModel
                             {
                                 GroupName = item.Group,
                                 EditGroupName = item.Group,
-                                Todos = new List<ThisObjViewModel>(),
+                                Todos = new List<TodoRowViewModel>(),
                                 IsNewGroup = false,
                             };
                         }
-                        SuperGroups[item.Group].Todos.Add(new ThisObjViewModel
+                        TodoGroups[item.Group].Todos.Add(new TodoRowViewModel
                         {
                             Value = item,
                             EditName = item.Name,
@@ -163,7 +163,7 @@ namespace FenreTix.Pages
                 else
                 {
                     this.Todos = new List<TodoViewModel>();
-                    this.SuperGroups = new Dictionary<string, TodoObjViewModel>();
+                    this.TodoGroups = new Dictionary<string, TodoGroupViewModel>();
                 }
                 this.StateHasChanged();
             }
@@ -175,11 +175,11 @@ namespace FenreTix.Pages
         }
         public void TodoGroupNameCancel()
         {
-            foreach (var item in SuperGroups)
+            foreach (var item in TodoGroups)
             {
                 item.Value.IsRemove = false;
                 item.Value.EditGroupName = item.Value.GroupName;
-                var removeTodos = new List<ThisObjViewModel>();
+                var removeTodos = new List<TodoRowViewModel>();
                 foreach (var item2 in item.Value.Todos)
                 {
                     // A new row is dropped: it has no saved counterpart to restore. A saved row
@@ -201,7 +201,7 @@ namespace FenreTix.Pages
 
                 if (item.Value.IsNewGroup)
                 {
-                    SuperGroups.Remove(item.Key);
+                    TodoGroups.Remove(item.Key);
                 }
             }
             this.IsShowEdit = false;
@@ -211,11 +211,11 @@ namespace FenreTix.Pages
         {
             // Every new group uses the same fixed key. Adding a second new group before saving
             // replaces the first one instead of adding another.
-            this.SuperGroups["กลุ่มงานใหม่"] = new TodoObjViewModel
+            this.TodoGroups["กลุ่มงานใหม่"] = new TodoGroupViewModel
             {
                 GroupName = "กลุ่มงานใหม่",
                 EditGroupName = "กลุ่มงานใหม่",
-                Todos = new List<ThisObjViewModel>(),
+                Todos = new List<TodoRowViewModel>(),
                 IsNewGroup = true,
             }; 
             this.StateHasChanged();
@@ -224,7 +224,7 @@ namespace FenreTix.Pages
         public TodoEditContract ModelEdit { get; set; } = new();
         async void TodoGroupNameSubmit()
         {
-            foreach (var item in this.SuperGroups)
+            foreach (var item in this.TodoGroups)
             {
                 if (!item.Value.IsRemove)
                 {
@@ -318,13 +318,13 @@ namespace FenreTix.Pages
             public string GroupName { get; set; } = "";
             public Dictionary<string, TodoViewModel> Todos { get; set; } = new();
         }
-        public partial class TodoObjViewModel
+        public partial class TodoGroupViewModel
         {
             public string GroupName { get; set; } = "";
             public string EditGroupName { get; set; } = "";
             public bool IsRemove { get; set; } = false;
             public bool IsNewGroup { get; set; } = false;
-            public List<ThisObjViewModel> Todos { get; set; } = new();
+            public List<TodoRowViewModel> Todos { get; set; } = new();
 
             /// <summary>
             /// Adds a blank new row to the group in edit mode; the save step creates it once it
@@ -332,10 +332,10 @@ namespace FenreTix.Pages
             /// </summary>
             public void AddTodo()
             {
-                Todos.Add(new ThisObjViewModel { Value = new TodoViewModel(), IsNewTodo = true });
+                Todos.Add(new TodoRowViewModel { Value = new TodoViewModel(), IsNewTodo = true });
             }
         }
-        public class ThisObjViewModel
+        public class TodoRowViewModel
         {
             public TodoViewModel Value { get; set; } = new TodoViewModel();
             public string EditName { get; set; } = "";
@@ -444,12 +444,12 @@ namespace FenreTix.Pages
         {
             // สร้างข้อความบน LINE
             var msg = "";
-            if (this.SuperGroups != null && this.SuperGroups.Sum(c => c.Value.Todos.Count) > 0)
+            if (this.TodoGroups != null && this.TodoGroups.Sum(c => c.Value.Todos.Count) > 0)
             {
                 msg = $"ภารกิจประจำวันที่ {this.TabSelected.DateUTC_TH.ToString("d/MM/yyyy", new CultureInfo("th"))} - เสร็จสมบูรณ์{Environment.NewLine}";
-                foreach (var itemSuperGroup in this.SuperGroups)
+                foreach (var todoGroup in this.TodoGroups)
                 {
-                    foreach (var item in itemSuperGroup.Value.Todos.Where(c => c.Value.IsCompleted))
+                    foreach (var item in todoGroup.Value.Todos.Where(c => c.Value.IsCompleted))
                     {
                         msg = $"{msg}{Environment.NewLine}✅ {item.Value.Name} ({item.Value.StaffName})";
                     }

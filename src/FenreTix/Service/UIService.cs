@@ -26,9 +26,9 @@ public class UIService : IUIService
     private bool _isUtou = false;
     private List<StoreViewModel> _stores = null!;
     private StoreViewModel _store = null!;
-    private Action Execution = null!;
+    private Action ExecutionStoreSelectChanged = null!;
     private List<RequestContract> _requests = null!;
-    private Action<string> ExecutionInitAsync = null!;
+    private Action<string> ExecutionLayoutInit = null!;
     private Action<string> ExecutionUISetupStore = null!;
     private Action ExecutionUIShowStore = null!;
     private Action<bool> ExecutionUIShowCreate = null!;
@@ -104,7 +104,7 @@ public class UIService : IUIService
     void IUIService.InitializationUIShowStore(Action execute) => ExecutionUIShowStore = execute;
     void IUIService.InitializationUIShowCreate(Action<bool> execute) => ExecutionUIShowCreate = execute;
 
-    void IUIService.InitializationLayoutInit(Action<string> execute) => ExecutionInitAsync = execute;
+    void IUIService.InitializationLayoutInit(Action<string> execute) => ExecutionLayoutInit = execute;
     void IUIService.InitializationUISetupStore(Action<string> execute) => ExecutionUISetupStore = execute;
     void IUIService.InitializationUIUnauthorizeStore(Action<StoreContract> execute) => ExecutionUIShowUnauthorizeStore = execute;
     void IUIService.InitializationUIUnauthorize(Action execute) => ExecutionUIUnauthorizeStore = execute;
@@ -115,16 +115,16 @@ public class UIService : IUIService
     {
         this.Stores = Stores;
         this.StoreSelected = StoreSelected;
-        Execution?.Invoke();
+        ExecutionStoreSelectChanged?.Invoke();
     }
     public void SetStores(StoreViewModel StoreSelected)
     {
         this.StoreSelected = StoreSelected;
-        Execution?.Invoke();
+        ExecutionStoreSelectChanged?.Invoke();
     }
     public void SetRequests(List<RequestContract> Requests) => this.Requests = Requests;
-    public void InitializationStoreSelectChanged(Action ExecutionStoreSelectChanged) => Execution = ExecutionStoreSelectChanged;
-    public void LayoutInit(string StoreId) => ExecutionInitAsync?.Invoke(StoreId);
+    public void InitializationStoreSelectChanged(Action ExecutionStoreSelectChanged) => this.ExecutionStoreSelectChanged = ExecutionStoreSelectChanged;
+    public void LayoutInit(string StoreId) => ExecutionLayoutInit?.Invoke(StoreId);
     public void UISetupStore(string SenderId) => ExecutionUISetupStore?.Invoke(SenderId);
     public void UIShowStore() => ExecutionUIShowStore?.Invoke();
     public void UIShowCreate(bool IsBackClose = false) => ExecutionUIShowCreate?.Invoke(IsBackClose);
