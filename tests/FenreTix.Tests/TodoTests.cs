@@ -112,9 +112,9 @@ public class TodoTests : IDisposable
     {
         Open(false, ("เปิดร้าน", "ถูพื้น"), ("เปิดร้าน", "เปิดไฟ"), ("ปิดร้าน", "ปิดแอร์"));
         var page = cut.FindComponent<Todo>();
-        var renders = page.RenderCount;
+        var shown = page.Instance.TodoGroups;
         ClickText("แก้ไข");
-        page.WaitForState(() => page.RenderCount >= renders + 2, Wait);   // edit mode, then its reload
+        page.WaitForState(() => page.Instance.TodoGroups != shown, Wait);   // edit mode's reload
 
         Type(".text-field-5", 0, "ก่อนเปิดร้าน");   // rename a group
         Type(".text-field-4", 0, "กวาดพื้น");       // rename a task
