@@ -293,7 +293,7 @@ namespace FenreTix.Layout
 
             // The profile is reloaded whether or not the confirm call succeeded, so the request
             // list reflects the server either way.
-            var response = await UserService.RequestPermissionConfirmAsync(UIService.AccessToken, request.RequestId);
+            await UserService.RequestPermissionConfirmAsync(UIService.AccessToken, request.RequestId);
             await LoadStoreProfileRequestAsync();
 
             IsBusy = false;
@@ -305,7 +305,7 @@ namespace FenreTix.Layout
             IsBusy = true;
             StateHasChanged();
 
-            var response = await UserService.RequestPermissionDeniedAsync(UIService.AccessToken, request.RequestId);
+            await UserService.RequestPermissionDeniedAsync(UIService.AccessToken, request.RequestId);
             await LoadStoreProfileRequestAsync();
 
             IsBusy = false;
@@ -649,7 +649,7 @@ namespace FenreTix.Layout
 
             try
             {
-                var result = await UserService.DeleteStoreAsync(UIService.AccessToken, StoreEditSelected.StoreId);
+                await UserService.DeleteStoreAsync(UIService.AccessToken, StoreEditSelected.StoreId);
 
                 // The profile is reloaded whatever the delete result, and the selection moves to the
                 // first store when the current route store is no longer in the list.
@@ -746,7 +746,6 @@ namespace FenreTix.Layout
             // Reads LIFF state directly, so this is expected to run only after the UI service has
             // initialized LIFF.
             bool isInClient = UIService.LIFF.IsInClient;
-            bool isLogin = UIService.LIFF.IsLogin;
 
             // The previous selection is kept so its id can be found and replaced in the current
             // path after the switch.

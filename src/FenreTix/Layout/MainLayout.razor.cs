@@ -154,7 +154,6 @@ namespace FenreTix.Layout
         {
             var context = UIService.Context;
             bool IsInClient = UIService.LIFF.IsInClient;
-            bool IsLogin = UIService.LIFF.IsLogin;
 
             StoreSelected = store;
 

@@ -14,7 +14,7 @@ namespace FenreTix.Layout
             IsBusy = true;
             StateHasChanged();
 
-            var Result = await UserService.RequestPermissionConfirmAsync(UIService.AccessToken, request.RequestId);
+            await UserService.RequestPermissionConfirmAsync(UIService.AccessToken, request.RequestId);
 
             await LoadStoreProfileRequestAsync();
 
@@ -30,7 +30,7 @@ namespace FenreTix.Layout
             IsBusy = true;
             StateHasChanged();
 
-            var Result = await UserService.RequestPermissionDeniedAsync(UIService.AccessToken, request.RequestId);
+            await UserService.RequestPermissionDeniedAsync(UIService.AccessToken, request.RequestId);
 
             await LoadStoreProfileRequestAsync();
             IsBusy = false;

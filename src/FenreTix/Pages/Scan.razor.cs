@@ -37,11 +37,10 @@ namespace FenreTix.Pages
 
         private async Task ExeBackground()
         {
-            var loadTask = Task.Run(async () =>
+            await Task.Run(async () =>
             {
                 await LoadStoresAsync();
             });
-            await Task.WhenAll(loadTask);
 
             // Setup only runs once stores are loaded and the LIFF state exists.
             if (StoreState >= StateStore.LoadCompleted && UIService.LIFF != null)
@@ -201,7 +200,6 @@ namespace FenreTix.Pages
             {
                 Stores = UIService.Stores;
             });
-            await Task.WhenAll();
         }
         private async Task Logout()
         {
@@ -314,8 +312,6 @@ namespace FenreTix.Pages
             IsShowNoQR = false;
             IsShowReport = false;
         }
-
-        #region "---"
 
         bool IsShowReport;
         bool IsBusy;
@@ -542,6 +538,5 @@ namespace FenreTix.Pages
                 }
             }
         }
-        #endregion"---"
     }
 }

@@ -1181,7 +1181,7 @@ namespace FenreTix.Pages
             this.IsBusy = true;
             this.StateHasChanged();
 
-            var result = await SchedulerService.SetStaffAsync(UIService.AccessToken, StoreSelected.StoreId, TemplatesSelected.DayOfWeek, Range.OrderId, Staff.KeyName);
+            await SchedulerService.SetStaffAsync(UIService.AccessToken, StoreSelected.StoreId, TemplatesSelected.DayOfWeek, Range.OrderId, Staff.KeyName);
             this.IsBusy = false;
             this.Close();
             this.StateHasChanged();

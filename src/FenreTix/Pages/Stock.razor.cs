@@ -429,7 +429,7 @@ namespace FenreTix.Pages
                 ModelCreate.ImageContentType = _selectedFile.ContentType;
             }
 
-            var reducedSize = (long)resizedImageBytes.Count();
+            var reducedSize = resizedImageBytes.Count();
             CompressionSize = $"{reducedSize:N0} bytes";
 
             FileReduced = "File size: ";
@@ -546,8 +546,7 @@ namespace FenreTix.Pages
             IsBusy = true;
             await InvokeAsync(StateHasChanged);
 
-            var result = new ResultContract();
-            result = await StockService.RemoveStockAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(ShowItem.Id));
+            var result = await StockService.RemoveStockAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(ShowItem.Id));
             if (result.Success)
             {
                 var delete = DataStocks
@@ -678,12 +677,11 @@ namespace FenreTix.Pages
 
         ImageX GenerateImageX(string name, byte[] data)
         {
-            var imageX = new ImageX()
+            return new ImageX()
             {
                 Name = name,
                 Data = data
             };
-            return imageX;
         }
 
         string MessageDes = "";
@@ -783,7 +781,7 @@ namespace FenreTix.Pages
             var number = Convert.ToDouble(e.Value);
             // Kept on the item too, so the buy list and the next step start from the typed count.
             item.StockNumber = number;
-            var result = await StockService.SetStockNumberAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), number);
+            await StockService.SetStockNumberAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), number);
 
         }
 
@@ -794,10 +792,10 @@ namespace FenreTix.Pages
             MessagePublic = $"รายการซื้อของ " + DataStocks.Count(x => x.IsNeedMore == true).ToString();
             StateHasChanged();
 
-            var result = await StockService.SetStockNumberAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), item.StockNumber);
+            await StockService.SetStockNumberAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), item.StockNumber);
             // The changed item is posted to the hub function, which pushes it to other clients
             // through the UpdateStock handler.
-            var response = await HttpClient.PostAsJsonAsync($"{Configuration["function_url"]}/api/StockHub_UpdateStock?code={Configuration["function_code"]}", item);
+            await HttpClient.PostAsJsonAsync($"{Configuration["function_url"]}/api/StockHub_UpdateStock?code={Configuration["function_code"]}", item);
 
         }
 
@@ -806,7 +804,7 @@ namespace FenreTix.Pages
             MessagePublic = $"รายการซื้อของ " + DataStocks.Count(x => x.IsNeedMore == true).ToString();
             StateHasChanged();
 
-            var result = await StockService.SetCheckStockAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), item.IsCheckComplete);
+            await StockService.SetCheckStockAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), item.IsCheckComplete);
         }
 
         async Task SharedStock()
@@ -856,8 +854,8 @@ namespace FenreTix.Pages
                     double shortfall = Math.Max(0, Math.Round(item.StockMinimum - item.StockNumber, MidpointRounding.ToPositiveInfinity));
                     item.StockNumber = item.StockNumber + shortfall;
 
-                    var result = await StockService.SetStockNumberAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), item.StockNumber);
-                    var result2 = await StockService.SetCheckStockAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), false);
+                    await StockService.SetStockNumberAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), item.StockNumber);
+                    await StockService.SetCheckStockAsync(UIService.AccessToken, TargetStoreId, Convert.ToInt32(item.Id), false);
                 }
 
                 StateHasChanged();

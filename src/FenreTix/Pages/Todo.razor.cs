@@ -85,9 +85,9 @@ namespace FenreTix.Pages
             }
             // Both loads run in parallel. They read TargetStoreId, so it must be set before they
             // start.
-            var task1 = this.LoadTodoAsync();
-            var task2 = this.LoadStaffAsync();
-            await Task.WhenAll(task1, task2);
+            var loadTodoTask = this.LoadTodoAsync();
+            var loadStaffTask = this.LoadStaffAsync();
+            await Task.WhenAll(loadTodoTask, loadStaffTask);
         }
 
         public Dictionary<string, TodoGroupViewModel> TodoGroups = new();

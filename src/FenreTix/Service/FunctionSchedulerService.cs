@@ -53,8 +53,7 @@ namespace FenreTix.Service
                 // The default JsonSerializer options match property names case-sensitively. The
                 // backend's JSON names must match the contract properties exactly, or the fields
                 // stay at their defaults.
-                var resultObj = JsonSerializer.Deserialize<ResultContract<ScheduleRangeContract?>>(result);
-                return resultObj!;
+                return JsonSerializer.Deserialize<ResultContract<ScheduleRangeContract?>>(result)!;
             }
             else
             {
@@ -83,8 +82,7 @@ namespace FenreTix.Service
             if (response.IsSuccessStatusCode)
             {
                 var result = await response.Content.ReadAsStringAsync();
-                var resultObj = JsonSerializer.Deserialize<ResultContract<List<ScheduleTemplateContract>?>>(result);
-                return resultObj!;
+                return JsonSerializer.Deserialize<ResultContract<List<ScheduleTemplateContract>?>>(result)!;
             }
             else
             {
@@ -113,8 +111,7 @@ namespace FenreTix.Service
             if (response.IsSuccessStatusCode)
             {
                 var result = await response.Content.ReadAsStringAsync();
-                var resultObj = JsonSerializer.Deserialize<ResultContract<List<WorkHistoryContract>?>>(result);
-                return resultObj!;
+                return JsonSerializer.Deserialize<ResultContract<List<WorkHistoryContract>?>>(result)!;
             }
             else
             {
@@ -150,8 +147,7 @@ namespace FenreTix.Service
             if (response.IsSuccessStatusCode)
             {
                 var result = await response.Content.ReadAsStringAsync();
-                var resultObj = JsonSerializer.Deserialize<ResultContract>(result);
-                return resultObj!;
+                return JsonSerializer.Deserialize<ResultContract>(result)!;
             }
             else
             {
@@ -187,8 +183,7 @@ namespace FenreTix.Service
             if (response.IsSuccessStatusCode)
             {
                 var result = await response.Content.ReadAsStringAsync();
-                var resultObj = JsonSerializer.Deserialize<ResultContract<ScheduleRangeContract?>>(result);
-                return resultObj!;
+                return JsonSerializer.Deserialize<ResultContract<ScheduleRangeContract?>>(result)!;
             }
             else
             {

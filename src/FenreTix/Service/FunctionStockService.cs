@@ -57,13 +57,12 @@ namespace FenreTix.Service
             {
                 // Any non-success status maps to this fixed failure, and the response body is not
                 // read.
-                var result = new ResultContract
+                return new ResultContract
                 {
                     Success = false,
                     ErrorMessage = "Failed to edit stock"
 
                 };
-                return result;
             }
         }
 
@@ -85,13 +84,12 @@ namespace FenreTix.Service
             }
             else
             {
-                var result = new ResultContract
+                return new ResultContract
                 {
                     Success = false,
                     ErrorMessage = "Failed to edit stock"
 
                 };
-                return result;
             }
         }
 
@@ -115,13 +113,12 @@ namespace FenreTix.Service
             {
                 // The failure result carries an empty list rather than null, so callers can
                 // enumerate Data without a null check on this path.
-                var result = new ResultContract<List<StockContract>>
+                return new ResultContract<List<StockContract>>
                 {
                     Success = false,
                     ErrorMessage = "Failed to edit stock",
                     Data = new List<StockContract>()
                 };
-                return result;
             }
         }
 
@@ -142,13 +139,12 @@ namespace FenreTix.Service
             }
             else
             {
-                var result = new ResultContract
+                return new ResultContract
                 {
                     Success = false,
                     ErrorMessage = "Failed to edit stock"
 
                 };
-                return result;
             }
         }
 
@@ -174,13 +170,12 @@ namespace FenreTix.Service
             }
             else
             {
-                var result = new ResultContract
+                return new ResultContract
                 {
                     Success = false,
                     ErrorMessage = "Failed to edit stock"
 
                 };
-                return result;
             }
         }
 
@@ -206,13 +201,12 @@ namespace FenreTix.Service
             }
             else
             {
-                var result = new ResultContract
+                return new ResultContract
                 {
                     Success = false,
                     ErrorMessage = "Failed to edit stock"
 
                 };
-                return result;
             }
         }
     }

@@ -66,8 +66,7 @@ public class UIService : IUIService
         await LIFFv2Extension.LIFF_InitAsync(JSRuntime, Configuration["LiffId"]);
         if (string.IsNullOrEmpty(AccessToken))
         {
-            var t = await LIFFv2Extension.LIFF_GetAccessTokenAsync(JSRuntime);
-            AccessToken = t;
+            AccessToken = await LIFFv2Extension.LIFF_GetAccessTokenAsync(JSRuntime);
         }
         // The login, in-client and context queries do not depend on each other, so they are
         // started together.
@@ -85,9 +84,7 @@ public class UIService : IUIService
 
         // The profile is only requested when logged in. Otherwise an empty UserProfile is stored,
         // so Profile is not left unset after init.
-        var profile = isLogin ? await LIFFv2Extension.LIFF_GetProfileAsync(JSRuntime) : new UserProfile();
-
-        Profile = profile;
+        Profile = isLogin ? await LIFFv2Extension.LIFF_GetProfileAsync(JSRuntime) : new UserProfile();
         LIFF = new() { IsLogin = isLogin, IsInClient = isInClient };
         // Both flags come from Context.Type. "utou" sets both to true, "external" sets only
         // IsUtouOrExternal, and any other type leaves both false.
