@@ -418,15 +418,15 @@ namespace FenreTix.Pages
             // The report has one row per calendar day in the period. A day with no log, or any day
             // when the request fails, gets 0 hours and shows "-". Only the first log whose
             // check-in falls on that day is counted.
-            for (var Loop = DateStart; Loop <= DateEnd; Loop = Loop.AddDays(1))
+            for (var day = DateStart; day <= DateEnd; day = day.AddDays(1))
             {
                 // A day's row takes the check-in of that UTC+7 day, as the rows show times at +7 hours.
-                if (rawReportDates.Success && rawReportDates.Data.Any(t => t.CheckInTime.AddHours(7).Date == Loop.Date))
+                if (rawReportDates.Success && rawReportDates.Data.Any(t => t.CheckInTime.AddHours(7).Date == day.Date))
                 {
-                    var log = rawReportDates.Data.Where(t => t.CheckInTime.AddHours(7).Date == Loop.Date).First();
+                    var log = rawReportDates.Data.Where(t => t.CheckInTime.AddHours(7).Date == day.Date).First();
                     ReportDates.Add(new DateHourViewModel
                     {
-                        Date = Loop,
+                        Date = day,
                         Hours = log.TimeSpan.TotalHours,
                         CheckInTime = log.CheckInTime,
                         CheckOutTime = log.CheckOutTime
@@ -436,7 +436,7 @@ namespace FenreTix.Pages
                 {
                     ReportDates.Add(new DateHourViewModel
                     {
-                        Date = Loop,
+                        Date = day,
                         Hours = 0
                     });
                 }
@@ -464,15 +464,15 @@ namespace FenreTix.Pages
 
             ReportDates = new List<DateHourViewModel>();
 
-            for (var Loop = DateStart; Loop <= DateEnd; Loop = Loop.AddDays(1))
+            for (var day = DateStart; day <= DateEnd; day = day.AddDays(1))
             {
                 // A day's row takes the check-in of that UTC+7 day, as the rows show times at +7 hours.
-                if (rawReportDates.Success && rawReportDates.Data.Any(t => t.CheckInTime.AddHours(7).Date == Loop.Date))
+                if (rawReportDates.Success && rawReportDates.Data.Any(t => t.CheckInTime.AddHours(7).Date == day.Date))
                 {
-                    var log = rawReportDates.Data.Where(t => t.CheckInTime.AddHours(7).Date == Loop.Date).First();
+                    var log = rawReportDates.Data.Where(t => t.CheckInTime.AddHours(7).Date == day.Date).First();
                     ReportDates.Add(new DateHourViewModel
                     {
-                        Date = Loop,
+                        Date = day,
                         Hours = log.TimeSpan.TotalHours,
                         CheckInTime = log.CheckInTime,
                         CheckOutTime = log.CheckOutTime
@@ -482,7 +482,7 @@ namespace FenreTix.Pages
                 {
                     ReportDates.Add(new DateHourViewModel
                     {
-                        Date = Loop,
+                        Date = day,
                         Hours = 0
                     });
                 }
@@ -514,15 +514,15 @@ namespace FenreTix.Pages
 
             ReportDates = new List<DateHourViewModel>();
 
-            for (var Loop = DateStart; Loop <= DateEnd; Loop = Loop.AddDays(1))
+            for (var day = DateStart; day <= DateEnd; day = day.AddDays(1))
             {
                 // A day's row takes the check-in of that UTC+7 day, as the rows show times at +7 hours.
-                if (rawReportDates.Success && rawReportDates.Data.Any(t => t.CheckInTime.AddHours(7).Date == Loop.Date))
+                if (rawReportDates.Success && rawReportDates.Data.Any(t => t.CheckInTime.AddHours(7).Date == day.Date))
                 {
-                    var log = rawReportDates.Data.Where(t => t.CheckInTime.AddHours(7).Date == Loop.Date).First();
+                    var log = rawReportDates.Data.Where(t => t.CheckInTime.AddHours(7).Date == day.Date).First();
                     ReportDates.Add(new DateHourViewModel
                     {
-                        Date = Loop,
+                        Date = day,
                         Hours = log.TimeSpan.TotalHours,
                         CheckInTime = log.CheckInTime,
                         CheckOutTime = log.CheckOutTime
@@ -532,7 +532,7 @@ namespace FenreTix.Pages
                 {
                     ReportDates.Add(new DateHourViewModel
                     {
-                        Date = Loop,
+                        Date = day,
                         Hours = 0
                     });
                 }

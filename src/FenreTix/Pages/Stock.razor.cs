@@ -468,7 +468,7 @@ namespace FenreTix.Pages
 
         async Task SaveImageToDatabase(string name, byte[] data)
         {
-            var image = new ImageX()
+            var image = new ImageFile()
             {
                 Name = name,
                 Data = data
@@ -675,9 +675,9 @@ namespace FenreTix.Pages
         }
 
 
-        ImageX GenerateImageX(string name, byte[] data)
+        ImageFile GenerateImageFile(string name, byte[] data)
         {
-            return new ImageX()
+            return new ImageFile()
             {
                 Name = name,
                 Data = data
@@ -891,7 +891,7 @@ namespace FenreTix.Pages
         }
 
 
-        public class ImageX
+        public class ImageFile
         {
             public string Name { get; set; }
             public byte[] Data { get; set; }
